@@ -13,7 +13,7 @@ namespace App.Menus
     using TorlevikUi._BaseClasses;
     using TorlevikUi.Wait;
     
-    internal static class MenuActions
+    internal static partial class MenuActions
     {
         
         internal static void ImportTableData(object sender, System.EventArgs e)

@@ -11,7 +11,7 @@ using Sig = TorlevikUi.Sig;
 
 namespace App.Menus
 {
-   internal static class DatabaseSetup
+   internal static partial class DatabaseSetup
    {
       internal static bool RunSchemaUpdate()
       {

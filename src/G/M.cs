@@ -8,24 +8,6 @@ namespace App.Menus
 {
     internal partial class StarterMainForm : RibbonBaseForm, TorlevikUi.Interfaces.IStarterMainForm
     {
-        internal ExternalAppHost AppInfo;
-        internal bool IsConnected;
-        internal bool IsLicensed;
-        private bool errorReported;
-        private MenuEntry menuImport;
-        private MenuEntry menuExport;
-        private MenuEntry menuBackup;
-        private MenuEntry menuRestore;
-        private MenuEntry menuUsers;
-        private MenuEntry helpAction;
-        private MenuEntry aboutAction;
-        private MenuEntry exitAction;
-        private MenuEntry menuLabels;
-        private MenuEntry menuLoadDbf;
-        private MenuEntry findAction;
-        private MenuEntry menuActivate;
-        private MenuEntry menuDeactivate;
-        private MenuEntry backupAction;
 
         private void UpdateMenuState(object sender, EventArgs e)
         {

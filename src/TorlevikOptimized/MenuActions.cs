@@ -6,7 +6,7 @@ namespace App.Menus
     using System.Data;
     using System.Data.SqlClient;
 
-    internal static class MenuActions
+    internal static partial class MenuActions
     {
         internal static void RunDataPurge(object sender, EventArgs e)
         {

@@ -8,7 +8,7 @@ namespace App.Menus {
   using DevComponents.DotNetBar;
   using TorlevikController;
   using TorlevikUi.Forms.Booking;
-  internal static class MenuBuilder {
+  internal static partial class MenuBuilder {
     private static MenuElement BuildBookingMenu() {
       var menu = new MenuElement(_Divers.Iif_langue(Globals.Langue, StringTable.Lookup(76243), StringTable.Lookup(76262), StringTable.Lookup(76283)));
       var sql = string.Format(StringTable.Lookup(76304) + Api.Iif(Globals.CurrentUser[StringTable.Lookup(36366)].ToString() != "", StringTable.Lookup(36385) + Globals.CurrentUser[StringTable.Lookup(36366)].ToString() + StringTable.Lookup(36438), "") + StringTable.Lookup(36449), GlobalSettings.PrimaryText, Globals.CurrentUser[StringTable.Lookup(36496)], (Globals.Params[StringTable.Lookup(36509)] == "" ? "" : StringTable.Lookup(36530) + Globals.Params[StringTable.Lookup(36509)] + StringTable.Lookup(19773)));

@@ -3,9 +3,6 @@ namespace App.Menus
 internal static partial class MenuBuilder
 {
 
-	// field
-	private static TorlevikUi._BaseClasses.MenuElement contextMenuItem;
-
 	// method
 	private static TorlevikUi._BaseClasses.MenuElement CreateMainMenu()
 {

@@ -1,6 +1,6 @@
 #pragma warning restore 1591
 namespace App.Menus {
-    internal static class MenuActions {
+    internal static partial class MenuActions {
         internal static void OpenTaggedListing(object sender, System.EventArgs e) {
             if (!TorlevikUi._Divers.CloseAllForms()) return;
             TorlevikUi._BaseClasses.MenuElement __me = (TorlevikUi._BaseClasses.MenuElement)sender;

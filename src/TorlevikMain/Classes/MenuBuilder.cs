@@ -11,7 +11,7 @@ using TorlevikUi.Forms.Accounting;
 
 namespace App.Menus
 {
-	internal static class MenuBuilder
+	internal static partial class MenuBuilder
 	{
 		private static MenuElement BuildEditMenu()
 			{

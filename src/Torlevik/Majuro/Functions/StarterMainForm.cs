@@ -20,9 +20,6 @@ namespace App.Menus {
     using System.Net.Mail;
     using TorlevikUi.Functions;
     internal partial class StarterMainForm : RibbonBaseForm, TorlevikUi.Interfaces.IStarterMainForm {
-        internal ExternalAppHost AppInfo;
-        internal int ResultCode = 0;
-        internal LogoSplash SplashWindow = null;
         private void HandleKeyDown(object sender, System.Windows.Forms.KeyEventArgs e) {
             if (AppInfo != null && AppInfo.CurrentKind == ExternalAppHost.ZallarelApplEnum.Torlevik && AppInfo.IsRoaming) {
                 if (TorlevikUi.Globals.FunctionKeysMajuro != null) {

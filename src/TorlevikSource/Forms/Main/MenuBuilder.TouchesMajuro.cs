@@ -16,11 +16,6 @@ namespace App.Menus
 {
     internal static partial class MenuBuilder
     {
-        private static MenuElement contextMenuItem;
-        private static MenuElement filterMenuItem;
-        private static MenuElement contextMenu;
-        private static MenuElement accountingMenuItem;
-        private static MenuElement sideMenu;
 
         private static string BuildSigCaption(Mss.Sig sig, int numt, ref Boolean blnSerie)
         {

@@ -23,9 +23,6 @@ namespace App.Menus
 {
     internal static partial class MenuBuilder
     {
-        private static TorlevikUi._BaseClasses.MenuElement contextMenuItem;
-        private static List<IntPtr> menuHandles;
-        private static Int64 updateTicks;
 
         private static bool IsSigAllowed(TorlevikUi.Sig.Sig sig)
         {

@@ -10,9 +10,8 @@ using TorlevikUi;
 using TorlevikUi._BaseClasses;
 namespace App.Menus
 {
-internal static class MenuBuilder
+internal static partial class MenuBuilder
 {
-private static TorlevikUi._BaseClasses.MenuElement filterMenuItem;
 internal static void RebuildExerciseMenu()
 {
 ((System.Collections.CollectionBase)((DevComponents.DotNetBar.BaseItem)filterMenuItem).SubItems).Clear();

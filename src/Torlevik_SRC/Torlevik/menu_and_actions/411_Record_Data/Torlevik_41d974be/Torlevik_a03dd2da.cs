@@ -17,8 +17,6 @@ namespace App.Menus
 	/// </summary>
 	static partial class MenuBuilder
 	{
-		static MenuElement contextMenu;
-		static MenuElement accountingMenuItem;
 
 		internal static void PopulateHourMenu( ) {
 			if (accountingMenuItem == null || Convert.ToBoolean( Globals.CurrentUser[StringTable.Lookup(20935)] )) {
