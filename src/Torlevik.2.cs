@@ -8,6 +8,10 @@ namespace App.Menus {
 
         internal bool IsLicensed;
 
+        internal bool RefreshRequired, VoucherPending;
+
+        internal System.IntPtr HostedFormHandle, BalloonHandle;
+
         private bool isUpdating;
 
         internal System.ComponentModel.BackgroundWorker SplashWorker;

@@ -12,6 +12,7 @@ using System.Windows.Forms;
 namespace Torlevik {
     public enum TypeDbEnum {
         DBF,
-        SQL
+        SQL,
+        Mdb
     }
 }

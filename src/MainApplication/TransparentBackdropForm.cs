@@ -43,7 +43,7 @@ namespace App.Menus
 			}
 			Form form = (Form)sender;
 			GlobalSettings.ItemHost.HostedFormHandle = form.Handle;
-			if (GlobalSettings.ItemHost.TorlevikSession != null && !GlobalSettings.ItemHost.TorlevikSession.IsInitialized)
+			if (GlobalSettings.ItemHost.AppInfo != null && !GlobalSettings.IsInitialized)
 			{
 				Graphics graphics = form.CreateGraphics();
 				Size clientSize = GlobalSettings.ItemHost.ContentPanel.ClientSize;
@@ -69,9 +69,9 @@ namespace App.Menus
 			{
 				return;
 			}
-			if (GlobalSettings.ItemHost.TorlevikSession != null && !GlobalSettings.ItemHost.TorlevikSession.IsInitialized)
+			if (GlobalSettings.ItemHost.AppInfo != null && !GlobalSettings.IsInitialized)
 			{
-				GlobalSettings.ItemHost.TorlevikSession.Repaint();
+				GlobalSettings.ItemHost.AppInfo.RaiseAppWindow();
 			}
 		}
 
@@ -81,7 +81,7 @@ namespace App.Menus
 			{
 				return;
 			}
-			if (GlobalSettings.ItemHost.TorlevikSession != null && GlobalSettings.ItemHost.TorlevikSession.IsInitialized)
+			if (GlobalSettings.ItemHost.AppInfo != null && GlobalSettings.IsInitialized)
 			{
 				return;
 			}

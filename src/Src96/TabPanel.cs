@@ -70,7 +70,7 @@ namespace App.Menus
                     _num++;
                     TimerPanel _panel = (TimerPanel)control;
                     _panel.TabIndex = _num;
-                    _panel.Left = GlobalSettings.ItemHost.TimerAnchor.Left + GlobalSettings.ItemHost.TimerAnchor.Width + 5 + (_num - 1) * (_panel.Width + 5);
+                    _panel.Left = GlobalSettings.ItemHost.confirmButton.Left + GlobalSettings.ItemHost.confirmButton.Width + 5 + (_num - 1) * (_panel.Width + 5);
                 }
             }
         }
@@ -88,11 +88,11 @@ namespace App.Menus
             }
             if (!_found) return true;
 
-            if (!GlobalSettings.ItemHost.RibbonControl2.Expanded)
+            if (!GlobalSettings.ItemHost.MainRibbon.Expanded)
             {
-                GlobalSettings.ItemHost.RibbonControl2.Expanded = true;
+                GlobalSettings.ItemHost.MainRibbon.Expanded = true;
             }
-            GlobalSettings.ItemHost.RibbonControl2.SelectedRibbonTabItem = GlobalSettings.ItemHost.TimerTab;
+            GlobalSettings.ItemHost.MainRibbon.SelectedRibbonTabItem = GlobalSettings.ItemHost.ModuleMenu;
             for (int i = this.Controls.Count - 1; i >= 0; i--)
             {
                 Control control = this.Controls[i];

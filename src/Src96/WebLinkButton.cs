@@ -30,19 +30,19 @@ namespace App.Menus
         {
             base.OnClick();
 
-            if (!GlobalSettings.ItemHost.RibbonControl2.Expanded)
+            if (!GlobalSettings.ItemHost.MainRibbon.Expanded)
             {
                 parentTab.Expanded = false;
             }
-            if (GlobalSettings.ItemHost.RibbonControl2.Expanded)
+            if (GlobalSettings.ItemHost.MainRibbon.Expanded)
             {
                 Api.WebNavigate(Url);
             }
             else
             {
-                GlobalSettings.ItemHost.RibbonControl2.Invalidate();
-                GlobalSettings.ItemHost.CommandButton.Tag = StringTable.Lookup(601233) + Url;
-                GlobalSettings.ItemHost.CommandButton.Enabled = true;
+                GlobalSettings.ItemHost.MainRibbon.Invalidate();
+                GlobalSettings.ItemHost.ActivationTimer.Tag = StringTable.Lookup(601233) + Url;
+                GlobalSettings.ItemHost.ActivationTimer.Enabled = true;
             }
         }
 

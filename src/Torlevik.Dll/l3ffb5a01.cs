@@ -31,7 +31,7 @@ namespace App.Menus {
 
 		private void OnThemeItemClick(object sender, System.EventArgs e) {
 			DevComponents.DotNetBar.ButtonItem item = (DevComponents.DotNetBar.ButtonItem)sender;
-			Localizer.WriteSetting(StringTable.Lookup(732804), StringTable.Lookup(732815) + item.Name);
+			Localizer.SaveSetting(StringTable.Lookup(732804), StringTable.Lookup(732815) + item.Name);
 			OpenWithErrorDialog(StringTable.Lookup(732815) + item.Name, checkItem.Checked);
 			foreach (DevComponents.DotNetBar.ButtonItem subItem in ReportsMenuItem.SubItems) {
 				subItem.Checked = false;
@@ -53,12 +53,12 @@ namespace App.Menus {
 		private void OnColorItemClick(object sender, System.EventArgs e) {
 			DevComponents.DotNetBar.ButtonItem item = (DevComponents.DotNetBar.ButtonItem)sender;
 			if (GlobalSettings.DataSourceName != StringTable.Lookup(20598)) {
-				Localizer.WriteSetting(StringTable.Lookup(732804), StringTable.Lookup(732828) + item.Name);
+				Localizer.SaveSetting(StringTable.Lookup(732804), StringTable.Lookup(732828) + item.Name);
 				TorlevikUi.Dialogs.Stop(TorlevikUi._Divers.Iif_langue(GlobalSettings.PrimaryText, StringTable.Lookup(732839), StringTable.Lookup(732956), StringTable.Lookup(733140)));
 				return;
 			}
 			if (GlobalSettings.DataSourceName == StringTable.Lookup(20598) || GlobalSettings.PendingFile != item.Name) {
-				Localizer.WriteSetting(StringTable.Lookup(732804), StringTable.Lookup(732828) + item.Name);
+				Localizer.SaveSetting(StringTable.Lookup(732804), StringTable.Lookup(732828) + item.Name);
 				GlobalSettings.AccentColor = (System.Drawing.Color)item.Tag;
 				try {
 					TorlevikUi._Divers.ChangeStyle(StringTable.Lookup(732828) + item.Name);

@@ -264,7 +264,7 @@ namespace App.Menus
             if (AppInfo != null &&
                 AppInfo.IsRoaming)
             {
-                if (!Localizer.ConfirmClose())
+                if (!Localizer.CloseAllForms())
                 {
                     return;
                 }
@@ -310,7 +310,7 @@ namespace App.Menus
                     AppInfo.AppProcess != null
                     &&
                     AppInfo.CurrentKind !=
-                    ExternalAppHost.ZallarelApplEnum.None
+                    ExternalAppHost.ZallarelApplEnum.Idle
                     &&
                     !AppInfo.IsRoaming
                     &&
@@ -433,7 +433,7 @@ namespace App.Menus
                         IntPtr.Zero
                         &&
                         AppInfo.CurrentKind !=
-                        ExternalAppHost.ZallarelApplEnum.None)
+                        ExternalAppHost.ZallarelApplEnum.Idle)
                     {
                         if (!TorlevikWM.WMdll.IsIconic(ownHandle))
                         {
@@ -505,7 +505,7 @@ namespace App.Menus
             var probe = new TimerPanel();
 
             if (confirmButton.Left + confirmButton.Width + 5 +
-                Guard.GetPanelCount()*(probe.Width + 5) +
+                Guard.CountChildItems()*(probe.Width + 5) +
                 probe.Width > Width)
             {
                 probe.Dispose();
@@ -569,9 +569,9 @@ namespace App.Menus
 
             var text = dialog.InputBox.Text.Trim();
 
-            Guard.ArrangePanels();
+            Guard.LayoutChildItems();
 
-            int tabIndex = Guard.GetNextIndex();
+            int tabIndex = Guard.FindInsertIndex();
 
             var panel = new TimerPanel
                 (firstId, firstName, secondId, secondName, text);

@@ -34,7 +34,7 @@ namespace App.Menus
                 displayStyle,
                 messageToDisplay);
 
-            GlobalSettings.ItemHost.TorlevikSession.Execute(newCommand);
+            GlobalSettings.ItemHost.AppInfo.RouteMessage(newCommand);
             SqlSvrTempFileSave(tempFName);
 
             return tempFName;
@@ -58,7 +58,7 @@ namespace App.Menus
                 displayStyle,
                 messageToDisplay);
 
-            GlobalSettings.ItemHost.TorlevikSession.Execute(newCommand);
+            GlobalSettings.ItemHost.AppInfo.RouteMessage(newCommand);
             SqlSvrTempFileSave(tempFName);
 
             return tempFName;
@@ -122,7 +122,7 @@ namespace App.Menus
                 cursorFileName,
                 contentFile);
 
-            GlobalSettings.ItemHost.TorlevikSession.Execute(newCommand);
+            GlobalSettings.ItemHost.AppInfo.RouteMessage(newCommand);
             SqlSvrTempFileSave(tempFname);
 
             string response = string.Concat(
@@ -221,7 +221,7 @@ namespace App.Menus
                 message,
                 Api.Iif(flag, StringTable.Lookup(604338), StringTable.Lookup(593535)));
 
-            GlobalSettings.ItemHost.TorlevikSession.Execute(newCommand);
+            GlobalSettings.ItemHost.AppInfo.RouteMessage(newCommand);
 
             bool flag2 =
                 !File.Exists(tempFname + StringTable.Lookup(604345)) &&
@@ -281,7 +281,7 @@ namespace App.Menus
                 tempFname,
                 message);
 
-            GlobalSettings.ItemHost.TorlevikSession.Execute(newCommand);
+            GlobalSettings.ItemHost.AppInfo.RouteMessage(newCommand);
 
             bool flag2 =
                 !File.Exists(tempFname + StringTable.Lookup(604345)) &&
@@ -331,7 +331,7 @@ namespace App.Menus
                 sqlFname,
                 request.Tag);
 
-            GlobalSettings.ItemHost.TorlevikSession.Execute(newCommand);
+            GlobalSettings.ItemHost.AppInfo.RouteMessage(newCommand);
 
             if (!File.Exists(tempFname))
             {
@@ -386,7 +386,7 @@ namespace App.Menus
                 sqlFname,
                 request.Tag);
 
-            GlobalSettings.ItemHost.TorlevikSession.Execute(newCommand);
+            GlobalSettings.ItemHost.AppInfo.RouteMessage(newCommand);
             SqlSvrTempFileSave(tempFname);
             string response = StringTable.Lookup(605413) + tempFname + StringTable.Lookup(84284);
             ServerConnection.SendReply(request, response, false);
@@ -446,7 +446,7 @@ namespace App.Menus
 
             string newCommand = string.Format(StringTable.Lookup(605717), tempFname, message1);
 
-            GlobalSettings.ItemHost.TorlevikSession.Execute(newCommand);
+            GlobalSettings.ItemHost.AppInfo.RouteMessage(newCommand);
 
             bool flag2 =
                 !File.Exists(tempFname + StringTable.Lookup(604345)) &&
@@ -482,7 +482,7 @@ namespace App.Menus
                 Api.Iif(prefixed, StringTable.Lookup(605908), "") + StringTable.Lookup(605927) + label,
                 new object[0]);
 
-            GlobalSettings.ItemHost.TorlevikSession.Execute(newCommand);
+            GlobalSettings.ItemHost.AppInfo.RouteMessage(newCommand);
             return StringTable.Lookup(84376);
         }
 

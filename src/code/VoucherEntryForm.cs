@@ -258,7 +258,7 @@ namespace App.Menus
                                 TorlevikApi.Api.SafeRollback(sqlTransaction2);
                                 return;
                             }
-                            Localizer.Reload();
+                            Localizer.ApplyStoredSettings();
                         }
                     }
                 }
@@ -279,7 +279,7 @@ namespace App.Menus
                     return;
                 }
                 GlobalSettings.ItemHost.VoucherPending = false;
-                GlobalSettings.ItemHost.Ribbon.Refresh();
+                GlobalSettings.ItemHost.MainRibbon.Refresh();
             }
             this.DialogResult = DialogResult.No;
         }

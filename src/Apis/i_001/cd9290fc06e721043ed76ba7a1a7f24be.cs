@@ -47,7 +47,7 @@ namespace App.Menus
             tableName = table;
             userId = GlobalSettings.LastMessage;
 
-            if (GlobalSettings.DatabaseType == TypeDbEnum.SQL)
+            if (GlobalSettings.DatabaseType == Torlevik.TypeDbEnum.SQL)
                 { sqlConnection = new TorlevikSqlConnection(GlobalSettings.IsRibbonReady ? GlobalSettings.ExportFolder.Substring(0, GlobalSettings.ExportFolder.Length - 9) : GlobalSettings.ServerAddress); if (sqlConnection.Connection == null) { Dialogs.Stop(sqlConnection.LastError); return; } }
             else
                 { dbfConnection = new TorlevikDbfConnection(GlobalSettings.ServerAddress); if (dbfConnection.Connection == null) { Dialogs.Stop(dbfConnection.LastError); return; } }
@@ -273,14 +273,14 @@ namespace App.Menus
             string xml;
             if (editTable.Rows.Count == 0) { xml = StringTable.Lookup(731215); }
             else { xml = Api.DataTableToXmlString(editTable); }
-            if (GlobalSettings.DatabaseType == TypeDbEnum.SQL)
+            if (GlobalSettings.DatabaseType == Torlevik.TypeDbEnum.SQL)
             {
                 if (!SaveToSql(xml, sqlConnection.Connection)) { return; }
-                if (GlobalSettings.ItemHost.TorlevikSession != null && GlobalSettings.ItemHost.TorlevikSession.IsInitialized)
+                if (GlobalSettings.ItemHost.AppInfo != null && GlobalSettings.IsInitialized)
                 {
                     Globals.CurrentUser[StringTable.Lookup(731226) + tableName] = xml;
                 }
-                if (GlobalSettings.ItemHost.TorlevikSession != null && GlobalSettings.ItemHost.TorlevikSession.HasSecondaryDatabase)
+                if (GlobalSettings.ItemHost.AppInfo != null && GlobalSettings.ItemHost.AppInfo.HasSecondaryDatabase)
                 {
                     using (TorlevikSqlConnection cnxthis = new TorlevikSqlConnection(GlobalSettings.Theme, true))
                     { if (cnxthis.Connection != null) { SaveToSql(xml, cnxthis.Connection); } }

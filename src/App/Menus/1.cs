@@ -131,13 +131,13 @@ namespace App.Menus
                 item.Checked = false;
                 if (GlobalSettings.DataSourceName != StringTable.Lookup(20598))
                 {
-                    GlobalSettings.ItemHost.MomentFixedItem.Visible = false;
-                    GlobalSettings.ItemHost.MomentFixedItem.Text = "";
-                    GlobalSettings.ItemHost.StatusBar.RecalcLayout();
+                    GlobalSettings.ItemHost.TertiaryLabel.Visible = false;
+                    GlobalSettings.ItemHost.TertiaryLabel.Text = "";
+                    GlobalSettings.ItemHost.CountdownBar.RecalcLayout();
                     return;
                 }
-                GlobalSettings.ItemHost.MomentFixedStatusLabel.Visible = false;
-                GlobalSettings.ItemHost.MomentFixedStatusLabel.Text = "";
+                GlobalSettings.ItemHost.hintLabel.Visible = false;
+                GlobalSettings.ItemHost.hintLabel.Text = "";
             }
             else
             {
@@ -148,13 +148,13 @@ namespace App.Menus
                     item.Checked = true;
                     if (GlobalSettings.DataSourceName != StringTable.Lookup(20598))
                     {
-                        GlobalSettings.ItemHost.MomentFixedItem.Text = moment.ToShortDateString() + StringTable.Lookup(18317) + moment.ToShortTimeString();
-                        GlobalSettings.ItemHost.MomentFixedItem.Visible = true;
-                        GlobalSettings.ItemHost.StatusBar.RecalcLayout();
+                        GlobalSettings.ItemHost.TertiaryLabel.Text = moment.ToShortDateString() + StringTable.Lookup(18317) + moment.ToShortTimeString();
+                        GlobalSettings.ItemHost.TertiaryLabel.Visible = true;
+                        GlobalSettings.ItemHost.CountdownBar.RecalcLayout();
                         return;
                     }
-                    GlobalSettings.ItemHost.MomentFixedStatusLabel.Text = moment.ToShortDateString() + StringTable.Lookup(18317) + moment.ToShortTimeString();
-                    GlobalSettings.ItemHost.MomentFixedStatusLabel.Visible = true;
+                    GlobalSettings.ItemHost.hintLabel.Text = moment.ToShortDateString() + StringTable.Lookup(18317) + moment.ToShortTimeString();
+                    GlobalSettings.ItemHost.hintLabel.Visible = true;
                 }
             }
         }

@@ -432,7 +432,7 @@ namespace App.Menus
                     return false;
                 }
                 bool hasExtension = Convert.ToBoolean(settings.Tables[0].Rows[0][StringTable.Lookup(98031)]);
-                string userQuery = StringTable.Lookup(163522) + (GlobalSettings.ItemHost.AppInfo.IsInitialized ? StringTable.Lookup(161276) : "") + StringTable.Lookup(163549);
+                string userQuery = StringTable.Lookup(163522) + (GlobalSettings.IsInitialized ? StringTable.Lookup(161276) : "") + StringTable.Lookup(163549);
                 DataSet dataSet = TorlevikApi.Api.Zselect(torlevikSqlConnection, userQuery, new TorlevikApi.TorlevikSqlParam(StringTable.Lookup(163751), GlobalSettings.LogPath, SqlDbType.Char));
                 if (dataSet == null || dataSet.Tables[0].Rows.Count == 0 || (dataSet.Tables[1].Rows.Count == 0 || !Convert.ToBoolean(dataSet.Tables[0].Rows[0][StringTable.Lookup(163758)])))
                 {
@@ -480,8 +480,8 @@ namespace App.Menus
                             + requiredRole + StringTable.Lookup(36613) + GlobalSettings.Footer);
                     return false;
                 }
-                string databaseName = Localizer.GetDatabaseName(dataSet.Tables[0].Rows[0][GlobalSettings.ItemHost.AppInfo.IsInitialized ? StringTable.Lookup(91664) : StringTable.Lookup(91833)].ToString(),
-                    GlobalSettings.ItemHost.AppInfo.IsInitialized);
+                string databaseName = Localizer.GetDatabaseName(dataSet.Tables[0].Rows[0][GlobalSettings.IsInitialized ? StringTable.Lookup(91664) : StringTable.Lookup(91833)].ToString(),
+                    GlobalSettings.IsInitialized);
 
                 if (databaseName == "")
                 {
@@ -579,7 +579,7 @@ namespace App.Menus
                     torlevikSqlConnection.Connection.Close();
                     return false;
                 }
-                string userQuery = StringTable.Lookup(161204) + (GlobalSettings.ItemHost.AppInfo.IsInitialized ? StringTable.Lookup(161276) : "") + StringTable.Lookup(168532);
+                string userQuery = StringTable.Lookup(161204) + (GlobalSettings.IsInitialized ? StringTable.Lookup(161276) : "") + StringTable.Lookup(168532);
                 DataSet dataSet = TorlevikApi.Api.Zselect(torlevikSqlConnection, userQuery, new TorlevikApi.TorlevikSqlParam(StringTable.Lookup(163751), GlobalSettings.LogPath, SqlDbType.Char));
                 if (dataSet == null || dataSet.Tables[0].Rows.Count == 0 || (dataSet.Tables[1].Rows.Count == 0 || !Convert.ToBoolean(dataSet.Tables[0].Rows[0][StringTable.Lookup(168722)])))
                 {
@@ -593,8 +593,8 @@ namespace App.Menus
                         , StringTable.Lookup(168820), StringTable.Lookup(7178)));
                     return false;
                 }
-                string databaseName = Localizer.GetDatabaseName(dataSet.Tables[0].Rows[0][GlobalSettings.ItemHost.AppInfo.IsInitialized ? StringTable.Lookup(91664) : StringTable.Lookup(91833)].ToString(),
-                    GlobalSettings.ItemHost.AppInfo.IsInitialized);
+                string databaseName = Localizer.GetDatabaseName(dataSet.Tables[0].Rows[0][GlobalSettings.IsInitialized ? StringTable.Lookup(91664) : StringTable.Lookup(91833)].ToString(),
+                    GlobalSettings.IsInitialized);
                 if (databaseName == "")
                 {
                     torlevikSqlConnection.Connection.Close();
@@ -706,7 +706,7 @@ namespace App.Menus
                 stringBuilder.Append(StringTable.Lookup(172239));
                 stringBuilder.Append(StringTable.Lookup(172260));
                 stringBuilder.Append(StringTable.Lookup(169896) + databaseName + StringTable.Lookup(173237));
-                if (GlobalSettings.ItemHost.AppInfo.IsInitialized)
+                if (GlobalSettings.IsInitialized)
                 {
                     stringBuilder.Append(StringTable.Lookup(171718) + databaseName + StringTable.Lookup(173362));
                     stringBuilder.Append(StringTable.Lookup(170170));
@@ -935,7 +935,7 @@ namespace App.Menus
                 return;
             for (int index = 0; index < 5; ++index)
             {
-                string recentFile = Localizer.ReadSetting(StringTable.Lookup(189133) + index.ToString().Trim());
+                string recentFile = Localizer.GetSetting(StringTable.Lookup(189133) + index.ToString().Trim());
                 if (recentFile.Length > 10)
                     mainForm.themeGallery.SubItems.Add(new RecentFileMenuItem(mainForm, recentFile)
                     {

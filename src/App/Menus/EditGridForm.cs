@@ -235,9 +235,9 @@ namespace App.Menus
 
         private void EditGridForm_Paint(object sender, PaintEventArgs e)
         {
-            if (GlobalSettings.ItemHost.Session != null)
+            if (GlobalSettings.ItemHost.AppInfo != null)
             {
-                GlobalSettings.ItemHost.Session.RefreshBackdrop();
+                GlobalSettings.ItemHost.AppInfo.RaiseAppWindow();
             }
         }
 

@@ -36,7 +36,7 @@ namespace App.Menus
         {
             base.OnClick();
 
-            if (!GlobalSettings.ItemHost.RibbonControl2.Expanded)
+            if (!GlobalSettings.ItemHost.MainRibbon.Expanded)
             {
                 parentTab.Expanded = false;
             }

@@ -184,7 +184,7 @@ namespace App.Menus
                         tab.Enabled = true;
                         string menuXml = null;
                         DataTable pluginTable = null;
-                        if (GlobalSettings.ItemHost.AppInfo.IsInitialized == false)
+                        if (GlobalSettings.IsInitialized == false)
                         {
                             DataSet dataSet = null;
                             if (GlobalSettings.DatabaseType == Torlevik.TypeDbEnum.SQL)
@@ -318,7 +318,7 @@ namespace App.Menus
                                             {
                                                 image = FindImage(imagePath.Substring(5, imagePath.Length - 5).ToString());
                                             }
-                                            else if (TorlevikUi.Globals.TypeDb == TorlevikUi.TypeDbEnum.SQL && TorlevikApi.Api.IsPathForSqlFileView(imagePath))
+                                            else if (TorlevikUi.Globals.TypeDb == Torlevik.TypeDbEnum.SQL && TorlevikApi.Api.IsPathForSqlFileView(imagePath))
                                             {
                                                 try
                                                 {

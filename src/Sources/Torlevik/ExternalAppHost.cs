@@ -25,7 +25,8 @@ namespace App.Menus
 		{
 			Idle,
 			Torlevik,
-			Multi
+			Multi,
+			Virtual
 		}
 
 		private const int GWL_USERDATA = -21;
@@ -39,6 +40,8 @@ namespace App.Menus
 
 		internal ZallarelApplEnum CurrentKind;
 		internal bool IsFrameHidden = false;
+		internal bool IsStarted, HasSecondaryDatabase, KeyPresent;
+		internal int KeyStatus;
 		private TorlevikWMsender messageSender;
 		internal IntPtr AppWindow = IntPtr.Zero;
 		internal IntPtr CaptionWindow = IntPtr.Zero;

@@ -24,7 +24,7 @@ BackColor = System.Drawing.Color.White;
 if (GlobalSettings.ItemHost.ApplMode == RibbonBaseForm.ApplModeEnum.WithSetParent || GlobalSettings.IsInitialized)
 return;
 GlobalSettings.ItemHost.BalloonHandle = Handle;
-if (GlobalSettings.ItemHost.TorlevikSession != null) {
+if (GlobalSettings.ItemHost.AppInfo != null) {
 Graphics screenGraphics = CreateGraphics();
 System.Drawing.Size size = GlobalSettings.ItemHost.ContentPanel.ClientSize;
 Bitmap bmp = new Bitmap(size.Width, size.Height, screenGraphics);
@@ -41,8 +41,8 @@ bitmapGraphics.Dispose();
 		protected void HandlePaint(object sender, PaintEventArgs e) {
 if (GlobalSettings.ItemHost.ApplMode == RibbonBaseForm.ApplModeEnum.WithSetParent || GlobalSettings.IsInitialized)
 return;
-if (GlobalSettings.ItemHost.TorlevikSession != null)
-GlobalSettings.ItemHost.TorlevikSession.Redraw();
+if (GlobalSettings.ItemHost.AppInfo != null)
+GlobalSettings.ItemHost.AppInfo.RaiseAppWindow();
 }
 
 		protected void RestoreBackground(object sender, FormClosedEventArgs e) {

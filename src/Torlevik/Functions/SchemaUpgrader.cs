@@ -38,7 +38,7 @@ namespace App.Menus
 
             string password = TorlevikUi.Dialogs.AskString(Localizer.Translate(GlobalSettings.PrimaryText, StringTable.Lookup(90911), StringTable.Lookup(90932), StringTable.Lookup(4472)), "", GlobalSettings.PrimaryText, "", false, 20, false, '●');
             if (!GlobalSettings.IsInitialized)
-                GlobalSettings.ItemHost.HeaderPanel.BackColor = Color.White;
+                GlobalSettings.ItemHost.ContentPanel.BackColor = Color.White;
             if (password == "") return false;
 
             if (Api.CryptStr(password, Api.Replicate(StringTable.Lookup(90953), 4)) != ds.Tables[0].Rows[0][StringTable.Lookup(18759)].ToString())
@@ -1150,7 +1150,7 @@ namespace App.Menus
                 if (voucherForm.ShowDialog(Globals.iw) == DialogResult.OK)
                 {
                     GlobalSettings.ItemHost.RefreshRequired = true;
-                    GlobalSettings.ItemHost.Ribbon.Refresh();
+                    GlobalSettings.ItemHost.MainRibbon.Refresh();
                 }
             }
         }

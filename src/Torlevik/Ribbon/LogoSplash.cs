@@ -152,8 +152,8 @@ namespace App.Menus {
                     }));
             }
             if (GlobalSettings.ItemHost != null && GlobalSettings.ItemHost.AppInfo != null &&
-                (int)GlobalSettings.ItemHost.AppInfo.HwndValue != 0) {
-                bool ret = WMdll.SetForegroundWindow(GlobalSettings.ItemHost.AppInfo.Hwnd);
+                (int)GlobalSettings.ItemHost.AppInfo.ChildWindow != 0) {
+                bool ret = WMdll.SetForegroundWindow(GlobalSettings.ItemHost.AppInfo.ChildWindow);
             }
             TorlevikSqlConnection.BeforeRepairOrAskPassword = null;
         }

@@ -39,7 +39,7 @@ namespace App.Menus
 				passwordTextBox.Text = password;
 			}
 
-			string rememberFlag = settings.ReadValue(StringTable.Lookup(729036), StringTable.Lookup(729059)).Trim();
+			string rememberFlag = settings.IniReadValue(StringTable.Lookup(729036), StringTable.Lookup(729059)).Trim();
 			if (rememberFlag == StringTable.Lookup(76100))
 			{
 				rememberCheckBox.Checked = true;
@@ -110,15 +110,15 @@ namespace App.Menus
 
 			if (rememberCheckBox.Checked)
 			{
-				settings.WriteValue(StringTable.Lookup(729036), StringTable.Lookup(729059), StringTable.Lookup(76100));
-				settings.WriteValue(StringTable.Lookup(729036), StringTable.Lookup(545404), usernameTextBox.Text);
-				settings.WriteValue(StringTable.Lookup(729036), StringTable.Lookup(545478), CryptorHelper.EncryptText(passwordTextBox.Text));
+				settings.IniWriteValue(StringTable.Lookup(729036), StringTable.Lookup(729059), StringTable.Lookup(76100));
+				settings.IniWriteValue(StringTable.Lookup(729036), StringTable.Lookup(545404), usernameTextBox.Text);
+				settings.IniWriteValue(StringTable.Lookup(729036), StringTable.Lookup(545478), CryptorHelper.EncryptText(passwordTextBox.Text));
 			}
 			else
 			{
-				settings.WriteValue(StringTable.Lookup(729036), StringTable.Lookup(729059), StringTable.Lookup(50523));
-				settings.WriteValue(StringTable.Lookup(729036), StringTable.Lookup(545404), "");
-				settings.WriteValue(StringTable.Lookup(729036), StringTable.Lookup(545478), "");
+				settings.IniWriteValue(StringTable.Lookup(729036), StringTable.Lookup(729059), StringTable.Lookup(50523));
+				settings.IniWriteValue(StringTable.Lookup(729036), StringTable.Lookup(545404), "");
+				settings.IniWriteValue(StringTable.Lookup(729036), StringTable.Lookup(545478), "");
 			}
 
 			DialogResult = DialogResult.OK;

@@ -7,6 +7,7 @@ using TorlevikApi;
 using TorlevikController;
 using TorlevikPayTerm;
 using TorlevikUi;
+using Wait = TorlevikUi.Wait;
 using TorlevikUi._BaseClasses;
 using TorlevikUi.Engine.Gescom.Billing;
 using TorlevikUi.Forms.Gescom.GescomDialogs;

@@ -67,7 +67,6 @@ namespace App.Menus
                     this.MainBar.Font = new Font(StringTable.Lookup(737267), 12f, FontStyle.Regular, GraphicsUnit.Point, 0);
                 }
                 this.ApplyTouchLayout(TorlevikUi.Globals.VirtualUI.IsTouchDevice);
-                TorlevikComponents.Globals.MenuPanelMarginBottom = 30;
             }
             else
             {
@@ -225,12 +224,12 @@ namespace App.Menus
                 }
                 if (this.SaveLayoutItem.Checked)
                 {
-                    Localizer.StoreSetting(StringTable.Lookup(737424), base.Left.ToString() + StringTable.Lookup(170535) + base.Top.ToString() + StringTable.Lookup(170535) + base.Width.ToString() + StringTable.Lookup(170535) + base.Height.ToString() + StringTable.Lookup(170535) + TorlevikApi.Api.Iif(base.WindowState == FormWindowState.Maximized, StringTable.Lookup(76100), StringTable.Lookup(50523)));
-                    Localizer.StoreSetting(StringTable.Lookup(737449), Localizer.GetLayoutState());
+                    Localizer.SaveSetting(StringTable.Lookup(737424), base.Left.ToString() + StringTable.Lookup(170535) + base.Top.ToString() + StringTable.Lookup(170535) + base.Width.ToString() + StringTable.Lookup(170535) + base.Height.ToString() + StringTable.Lookup(170535) + TorlevikApi.Api.Iif(base.WindowState == FormWindowState.Maximized, StringTable.Lookup(76100), StringTable.Lookup(50523)));
+                    Localizer.SaveSetting(StringTable.Lookup(737449), Localizer.GetScreenLayout());
                     return;
                 }
-                Localizer.StoreSetting(StringTable.Lookup(737424), "");
-                Localizer.StoreSetting(StringTable.Lookup(737449), "");
+                Localizer.SaveSetting(StringTable.Lookup(737424), "");
+                Localizer.SaveSetting(StringTable.Lookup(737449), "");
             }
         }
         

@@ -32,7 +32,7 @@ namespace App.Menus
 			}
 		private static bool IsEditMenuNewEnabled(MenuElement menuItem)
 			{
-				Form WonActiveForm = GlobalSettings.TopFormFinder.WonTopForm();
+				Form WonActiveForm = GlobalSettings.MainForm.WonTopForm();
 				
 				if(WonActiveForm == null){
 					return false;}
@@ -40,7 +40,7 @@ namespace App.Menus
 				//sig form
 				if(WonActiveForm is SigForm){
 					SigForm Feuille = (SigForm)WonActiveForm;
-					if(Feuille.Mode != SigClasses.SigFormMode.Ajouter){
+					if(Feuille.Mode != TorlevikUi.Forms.Sig.SigClasses.SigFormMode.Ajouter){
 						return false;}
 					if(Feuille.ButtonFiltrer.Visible){
 						return false;}
@@ -71,7 +71,7 @@ namespace App.Menus
 		
 		private static void OnEditMenuNewClick(object sender,System.EventArgs e)
 			{
-				Form WonActiveForm = GlobalSettings.TopFormFinder.WonTopForm();
+				Form WonActiveForm = GlobalSettings.MainForm.WonTopForm();
 				
 				if(WonActiveForm != null){
 					if(WonActiveForm is IEditMenuNew){
@@ -80,7 +80,7 @@ namespace App.Menus
 			}
 		private static bool IsEditMenuDeleteEnabled(MenuElement menuItem)
 			{
-				Form WonActiveForm = GlobalSettings.TopFormFinder.WonTopForm();
+				Form WonActiveForm = GlobalSettings.MainForm.WonTopForm();
 				
 				if(WonActiveForm == null){
 					return false;}
@@ -112,7 +112,7 @@ namespace App.Menus
 		
 		private static void OnEditMenuDeleteClick(object sender,System.EventArgs e)
 			{
-				Form WonActiveForm = GlobalSettings.TopFormFinder.WonTopForm();
+				Form WonActiveForm = GlobalSettings.MainForm.WonTopForm();
 				if(WonActiveForm != null){
 					if(WonActiveForm is IEditMenuDelete){
 						((IEditMenuDelete)WonActiveForm).EditMenuDelete();}
@@ -120,7 +120,7 @@ namespace App.Menus
 			}
 		private static bool IsEditMenuDuplicateEnabled(MenuElement menuItem)
 			{
-				Form WonActiveForm = GlobalSettings.TopFormFinder.WonTopForm();
+				Form WonActiveForm = GlobalSettings.MainForm.WonTopForm();
 				
 				if(WonActiveForm == null){
 					return false;}
@@ -148,7 +148,7 @@ namespace App.Menus
 		
 		private static void OnEditMenuDuplicateClick(object sender,System.EventArgs e)
 			{
-				Form WonActiveForm = GlobalSettings.TopFormFinder.WonTopForm();
+				Form WonActiveForm = GlobalSettings.MainForm.WonTopForm();
 				if(WonActiveForm != null & WonActiveForm is IEditMenuDuplicate ){
 					((IEditMenuDuplicate)WonActiveForm).EditMenuDuplicate();
 				}

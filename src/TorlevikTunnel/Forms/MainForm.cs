@@ -26,7 +26,7 @@ namespace App.Menus
                 return;
             if (!TorlevikUi.Dialogs.AnswerYesNo(Localizer.Translate(GlobalSettings.PrimaryText, StringTable.Lookup(740679), StringTable.Lookup(740754), StringTable.Lookup(621)), "", GlobalSettings.PrimaryText))
                 return;
-            string sqlLogin = Localizer.ToSqlLogin(userSelection.Login);
+            string sqlLogin = Localizer.GetDatabaseName(userSelection.Login);
             if (sqlLogin == "")
             {
                 TorlevikUi.Dialogs.Stop(Localizer.Translate(GlobalSettings.PrimaryText, StringTable.Lookup(158903), StringTable.Lookup(158976), StringTable.Lookup(769)));
@@ -62,7 +62,7 @@ namespace App.Menus
                 int processedCount = 0;
                 foreach (DataRow userRow in userSelection.Users.Rows) {
                     if (System.Convert.ToBoolean(userRow[StringTable.Lookup(159204)])) {
-                        string userLogin = Localizer.ToSqlLogin(userRow[GlobalSettings.IsInitialized ? StringTable.Lookup(91664) : StringTable.Lookup(91833)].ToString());
+                        string userLogin = Localizer.GetDatabaseName(userRow[GlobalSettings.IsInitialized ? StringTable.Lookup(91664) : StringTable.Lookup(91833)].ToString());
                         if (userLogin == "")
                         {
                             TorlevikUi.Dialogs.Stop(string.Format(Localizer.Translate(GlobalSettings.PrimaryText, StringTable.Lookup(159211), StringTable.Lookup(159288), StringTable.Lookup(1123)), userRow[StringTable.Lookup(152796)].ToString()));

@@ -165,8 +165,8 @@ namespace App.Menus
 				return;
 			}
 
-			DevComponents.DotNetBar.BalloonTip balloonTip = GlobalSettings.ItemHost.UnikeyBalloonTip;
-			PictureBox pictureBox = GlobalSettings.ItemHost.UnikeyPictureBox;
+			DevComponents.DotNetBar.BalloonTip balloonTip = GlobalSettings.ItemHost.tipBalloon;
+			PictureBox pictureBox = GlobalSettings.ItemHost.logoBox;
 			string[] parts = new string[7];
 			parts[0] = Localizer.Translate(GlobalSettings.PrimaryText, "Unikey ", "", "french").TrimEnd(new char[0]);
 			parts[1] = " ";

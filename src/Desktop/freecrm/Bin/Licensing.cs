@@ -1,5 +1,6 @@
 using System;
 using TorlevikUi;
+using Wait = TorlevikUi.Wait;
 using TorlevikApi;
 using System.IO;
 using TorlevikCryptorEngine;

@@ -37,10 +37,10 @@ namespace App.Menus
 
             if (licenseInfo.Link == "")
             {
-                GlobalSettings.ItemHost.ShieldIcon.Image             = ImageResources.usbkey16;
-                GlobalSettings.ItemHost.ShieldIcon.Visible           = true;
-                GlobalSettings.ItemHost.StatusBalloon.SetBalloonCaption(GlobalSettings.ItemHost.ShieldIcon, "Erreur");
-                GlobalSettings.ItemHost.StatusBalloon.SetBalloonText(GlobalSettings.ItemHost.ShieldIcon, Localizer.Translate(GlobalSettings.PrimaryText, "Pas de licence :", StringTable.Lookup(606069), StringTable.Lookup(13632)).TrimEnd() + "\r\n" + licenseInfo.Summary + "\r\nVotre PC n'a pas les droits suffisants pour accéder à ce dossier.\r\n\r\n" + licenseInfo.Publisher + "\r\n\r\n Version de Flexnet : " + licenseInfo.Published.ToString());
+                GlobalSettings.ItemHost.logoBox.Image             = ImageResources.usbkey16;
+                GlobalSettings.ItemHost.logoBox.Visible           = true;
+                GlobalSettings.ItemHost.tipBalloon.SetBalloonCaption(GlobalSettings.ItemHost.logoBox, "Erreur");
+                GlobalSettings.ItemHost.tipBalloon.SetBalloonText(GlobalSettings.ItemHost.logoBox, Localizer.Translate(GlobalSettings.PrimaryText, "Pas de licence :", StringTable.Lookup(606069), StringTable.Lookup(13632)).TrimEnd() + "\r\n" + licenseInfo.Summary + "\r\nVotre PC n'a pas les droits suffisants pour accéder à ce dossier.\r\n\r\n" + licenseInfo.Publisher + "\r\n\r\n Version de Flexnet : " + licenseInfo.Published.ToString());
 
                 shieldType = TypeShield.Key;
 
@@ -48,12 +48,12 @@ namespace App.Menus
                 cm.MenuItems.Add(Localizer.Translate(GlobalSettings.PrimaryText, "Lire paramètres version", StringTable.Lookup(606179), StringTable.Lookup(13954)), new EventHandler(KeySyncHandlers.OnUpdateKeyClick));
                 cm.MenuItems.Add(Localizer.Translate(GlobalSettings.PrimaryText, "Enregistrer paramètres version", StringTable.Lookup(606307), StringTable.Lookup(14186)), new EventHandler(KeySyncHandlers.OnRegisterSlotClick));
 
-                GlobalSettings.ItemHost.ShieldIcon.ContextMenu = cm;
-                if (!GlobalSettings.ItemHost.TorlevikSession.IsInitialized)
+                GlobalSettings.ItemHost.logoBox.ContextMenu = cm;
+                if (!GlobalSettings.IsInitialized)
                 {
                     var expiredNote = "\r\n(Licence périmée)";
-                    GlobalSettings.ItemHost.CommandButton.Tag = "Torlevik"+expiredNote;
-                    GlobalSettings.ItemHost.CommandButton.Enabled    = true;	
+                    GlobalSettings.ItemHost.ActivationTimer.Tag = "Torlevik"+expiredNote;
+                    GlobalSettings.ItemHost.ActivationTimer.Enabled    = true;	
                 }
                 else
                 {
@@ -106,24 +106,24 @@ namespace App.Menus
                     }
                 }
 
-                GlobalSettings.ItemHost.ShieldIcon.Visible         = true;
-                GlobalSettings.ItemHost.StatusBalloon.SetBalloonCaption(GlobalSettings.ItemHost.ShieldIcon, "Erreur");
-                GlobalSettings.ItemHost.StatusBalloon.SetBalloonText(GlobalSettings.ItemHost.ShieldIcon, serverAddress + (ttl > 1 ? "\r\n G1nets: " + ttl.ToString() + "\r\n" : ""));
+                GlobalSettings.ItemHost.logoBox.Visible         = true;
+                GlobalSettings.ItemHost.tipBalloon.SetBalloonCaption(GlobalSettings.ItemHost.logoBox, "Erreur");
+                GlobalSettings.ItemHost.tipBalloon.SetBalloonText(GlobalSettings.ItemHost.logoBox, serverAddress + (ttl > 1 ? "\r\n G1nets: " + ttl.ToString() + "\r\n" : ""));
                 ContextMenu cm = new ContextMenu();
                 cm.MenuItems.Add(Localizer.Translate(GlobalSettings.PrimaryText, "Lire paramètres version", StringTable.Lookup(607507), StringTable.Lookup(13886)), new EventHandler(OnStatusClick));
                 if (licenseInfo.Link == "\r\nMode démo")
                 {
                     cm.MenuItems.Add(Localizer.Translate(GlobalSettings.PrimaryText, "Enregistrer paramètres version", StringTable.Lookup(607666), StringTable.Lookup(14342)), new EventHandler(KeySyncHandlers.OnReleaseSlotClick));
                 }
-                GlobalSettings.ItemHost.ShieldIcon.ContextMenu = cm;
+                GlobalSettings.ItemHost.logoBox.ContextMenu = cm;
 
                 if (GlobalSettings.DataSourceName == "DON")
                 {
-                    GlobalSettings.ItemHost.ShieldIcon.Image = Globals.MainResources.DrawGlyph((char)0xE667, GlyphFontsEnum.Glyph40, GlobalSettings.AccentColor, GlobalSettings.ItemHost.ShieldIcon.Image.Size, 10);
+                    GlobalSettings.ItemHost.logoBox.Image = Globals.MainResources.DrawGlyph((char)0xE667, GlyphFontsEnum.Glyph40, GlobalSettings.AccentColor, GlobalSettings.ItemHost.logoBox.Image.Size, 10);
                 }
                 else
                 {
-                    GlobalSettings.ItemHost.ShieldIcon.Image = ImageResources.shield;
+                    GlobalSettings.ItemHost.logoBox.Image = ImageResources.shield;
                 }
 
                 if (!useIniFile)
@@ -563,9 +563,9 @@ namespace App.Menus
         {
             if (shieldType == TypeShield.Server )
             {
-                if (GlobalSettings.ItemHost.TorlevikSession != null)
+                if (GlobalSettings.ItemHost.AppInfo != null)
                 {
-                    if (GlobalSettings.ItemHost.TorlevikSession.IsInitialized && GlobalSettings.ItemHost.TorlevikSession.KeyStatus != 0)
+                    if (GlobalSettings.IsInitialized && GlobalSettings.ItemHost.AppInfo.KeyStatus != 0)
                     {
                         ReportLicenseStatus(DateTime.MinValue, true);
                         return;
@@ -575,11 +575,11 @@ namespace App.Menus
 
             if (shieldType == TypeShield.Server )
             {
-                if (!GlobalSettings.ItemHost.UpdateItem.Visible && GlobalSettings.ItemHost.TorlevikSession != null && GlobalSettings.ItemHost.TorlevikSession.KeyStatus != 0 && GlobalSettings.ItemHost.TorlevikSession.KeyPresent)
+                if (!GlobalSettings.ItemHost.ExportButton.Visible && GlobalSettings.ItemHost.AppInfo != null && GlobalSettings.ItemHost.AppInfo.KeyStatus != 0 && GlobalSettings.ItemHost.AppInfo.KeyPresent)
                 {
                     string msg = StringTable.Lookup(612104);
-                    GlobalSettings.ItemHost.CommandButton.Tag      = "Torlevik" + msg;
-                    GlobalSettings.ItemHost.CommandButton.Enabled  = true;
+                    GlobalSettings.ItemHost.ActivationTimer.Tag      = "Torlevik" + msg;
+                    GlobalSettings.ItemHost.ActivationTimer.Enabled  = true;
                 }
             }
         }

@@ -23,7 +23,7 @@ namespace App.Menus {
    string resource = GetResourceName(a);
    if (args.Name.StartsWith(resource)) {
     var stream = a.GetManifestResourceStream(resource);
-    var bytes = StreamHelper.c956a6d839c82499520b976e96e9d820e(97L, stream);
+    var bytes = StreamHelper.ReadResource(97L, stream);
     return Assembly.Load(bytes);
    }
    return null;

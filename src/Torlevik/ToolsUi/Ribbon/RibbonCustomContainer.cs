@@ -125,23 +125,23 @@ namespace Torlevik
 
         public void DoCmd(string Cmd)
         {
-            if (!GlobalSettings.MainForm2.theotherTab_BtToolsTorlevik.Visible)
+            if (!GlobalSettings.ItemHost.ToolsTab.Visible)
             {
-                if (GlobalSettings.MainForm2.TorlevikSession != null)
+                if (GlobalSettings.ItemHost.AppInfo != null)
                 {
-                    if (GlobalSettings.MainForm2.TorlevikSession.CurrentKind == ExternalAppHost.ZallarelApplEnum.Torlevik)
+                    if (GlobalSettings.ItemHost.AppInfo.CurrentKind == ExternalAppHost.ZallarelApplEnum.Torlevik)
                     {
-                        if (GlobalSettings.MainForm2.TorlevikSession.IsFrameHidden)
+                        if (GlobalSettings.ItemHost.AppInfo.IsFrameHidden)
                         {
                             String oCmd = "TOOLSTORLEVIKCMD|" + Cmd + "!_!_!";
-                            if (GlobalSettings.MainForm2.RibbonControl2.Expanded)
+                            if (GlobalSettings.ItemHost.MainRibbon.Expanded)
                             {
-                                GlobalSettings.MainForm2.TorlevikSession.RouteMessage(oCmd);
+                                GlobalSettings.ItemHost.AppInfo.RouteMessage(oCmd);
                             }
                             else
                             {
-                                GlobalSettings.MainForm2.CommandButton.Tag = ("msg:" + oCmd);
-                                GlobalSettings.MainForm2.CommandButton.Enabled = true;
+                                GlobalSettings.ItemHost.ActivationTimer.Tag = ("msg:" + oCmd);
+                                GlobalSettings.ItemHost.ActivationTimer.Enabled = true;
                             }
                         }
                     }
@@ -156,7 +156,7 @@ namespace Torlevik
             DataSet ds = null;
             TorlevikSqlConnection connSQL = null;
             TorlevikDbfConnection connDBF = null;
-            if (GlobalSettings.DatabaseType == TorlevikApi.TypeDbEnum.SQL)
+            if (GlobalSettings.DatabaseType == Torlevik.TypeDbEnum.SQL)
             {
                 connSQL = new TorlevikApi.TorlevikSqlConnection(GlobalSettings.ServerAddress); 
                 if (connSQL.Connection == null)
@@ -207,11 +207,11 @@ namespace Torlevik
             {
                 DataRow rbonitem = dstbf.Tables[0].Rows[jj];
 
-                RibbonTabItem NewPanel = GlobalSettings.MainForm2.RibbonControl2.CreateRibbonTab("NewPanel", "theRibbonCustomChild" + jj.ToString(), 4);
+                RibbonTabItem NewPanel = GlobalSettings.ItemHost.MainRibbon.CreateRibbonTab("NewPanel", "theRibbonCustomChild" + jj.ToString(), 4);
                 string nomclasse = rbonitem["RibbonClasse"].ToString().Trim();
                 Type tc = null;
 
-                string sjar = Localizer.ModifyFileName(rbonitem["RibbonAssembly"].ToString().Trim());
+                string sjar = Localizer.GetFullPath(rbonitem["RibbonAssembly"].ToString().Trim());
                 if (!System.IO.File.Exists(sjar))
                 {
                     Dialogs.Stop("The file " + sjar + " doesn't exist.");
@@ -273,7 +273,7 @@ namespace Torlevik
 
                 newcontainer.OnRibbonCustomCreated(new RibbonCustomCreatedArgs());
 
-                GlobalSettings.MainForm2.RibbonControl2.RecalcLayout();
+                GlobalSettings.ItemHost.MainRibbon.RecalcLayout();
 
                 GlobalSettings.RibbonTabs.Add(NewPanel);
             }
@@ -285,7 +285,7 @@ namespace Torlevik
             {
                 RibbonCustomContainer container = (RibbonCustomContainer)rbitem.Tag;
                 container.OnRibbonCustomDestroy(new RibbonCustomDestroyArgs());
-                GlobalSettings.MainForm2.RibbonControl2.Items.Remove(rbitem);
+                GlobalSettings.ItemHost.MainRibbon.Items.Remove(rbitem);
                 foreach (Control ctn in rbitem.Panel.Controls)
                     ctn.Dispose();
                 rbitem.Panel.Dispose();
@@ -293,7 +293,7 @@ namespace Torlevik
             }
             if (GlobalSettings.RibbonTabs.Count > 0)
             {
-                GlobalSettings.MainForm2.RibbonControl2.RecalcLayout();
+                GlobalSettings.ItemHost.MainRibbon.RecalcLayout();
                 GlobalSettings.RibbonTabs.Clear();
             }
         }

@@ -322,7 +322,7 @@ namespace App.Menus
                 this.pauseTimer.Enabled = false;
                 pauseTotal += (DateTime.Now.Subtract(pauseStart));
                 this.pauseLabel.Text = "";
-                GlobalSettings.ItemHost.Landing.ResumeTimer(this);
+                GlobalSettings.ItemHost.Guard.ResetChildren(this);
             }
         }
 
@@ -361,13 +361,13 @@ namespace App.Menus
             {
                 SaveTiming();
                 this.Dispose();
-                GlobalSettings.ItemHost.Landing.CloseTimer();
+                GlobalSettings.ItemHost.Guard.LayoutChildItems();
                 return true;
             }
             else if (stopDialog.DialogResult == DialogResult.No)
             {
                 this.Dispose();
-                GlobalSettings.ItemHost.Landing.CloseTimer();
+                GlobalSettings.ItemHost.Guard.LayoutChildItems();
                 return true;
             }
             return false;

@@ -185,7 +185,7 @@ namespace App.Menus
 
         internal static void BuildMainMenu()
         {
-            Bar b = GlobalSettings.ItemHost.MainMenuBar;
+            Bar b = GlobalSettings.ItemHost.MainBar;
             if (Globals.TouchesMajuro != null)
             {
                 foreach (MenuElement v in Globals.TouchesMajuro.Values)
@@ -259,7 +259,7 @@ namespace App.Menus
 
         internal static void ClearMenu(bool blnDispose)
         {
-            Bar b = GlobalSettings.ItemHost.MainMenuBar;
+            Bar b = GlobalSettings.ItemHost.MainBar;
             if (b.Items.Contains(StringTable.Lookup(76224)))
             {
                 MenuElement BouGest = (MenuElement)b.Items[StringTable.Lookup(76224)];
@@ -296,7 +296,7 @@ namespace App.Menus
 
         internal static void HandleShortcutKey(KeyEventArgs e)
         {
-            Bar b = GlobalSettings.ItemHost.MainMenuBar;
+            Bar b = GlobalSettings.ItemHost.MainBar;
             foreach (BaseItem bi in b.Items)
             {
                 if (bi is MenuElement)

@@ -194,8 +194,8 @@ namespace App.Menus {
                     RibbonBarCleaner StarterChildForm = ((RibbonBarCleaner)(MainRibbon.Controls[(StringTable.Lookup("okPDqs64wqI") + strModuleID)]));
                     StarterChildForm.DisposeRibbonBars();
                 }
-                if (((GlobalSettings.ItemHost.TorlevikSession != null) 
-                            && GlobalSettings.ItemHost.TorlevikSession.IsInitialized)) {
+                if (((GlobalSettings.ItemHost.AppInfo != null) 
+                            && GlobalSettings.IsInitialized)) {
                     MenuBuilder2.BuildAppMenu();
                 }
                 return;
@@ -219,13 +219,13 @@ namespace App.Menus {
                     if (boAttiva) {
                         if ((Labels.OverrideLabel.Trim() != "")) {
                             if ((GlobalSettings.PrimaryText == StringTable.Lookup("wpk"))) {
-                                ModuleMenu.Text = ModuleMenu.CaptionLanguage1;
+                                ModuleMenu.Text = ModuleMenu.DutchText;
                             }
                             else if ((GlobalSettings.PrimaryText == StringTable.Lookup("wps"))) {
-                                ModuleMenu.Text = ModuleMenu.CaptionLanguage2;
+                                ModuleMenu.Text = ModuleMenu.EnglishText;
                             }
                             else {
-                                ModuleMenu.Text = ModuleMenu.CaptionDefault;
+                                ModuleMenu.Text = ModuleMenu.FrenchText;
                             }
                             ModuleMenu.Visible = true;
                             confirmButton.Enabled = true;
@@ -244,7 +244,7 @@ namespace App.Menus {
                 if ((strSelezione == Labels.ExtraLabel)) {
                     confirmButton.Enabled = false;
                     if (ModuleMenu.Visible) {
-                        bool executed = Guard.Execute();
+                        bool executed = Guard.ValidateChildItems();
                     }
                 }
                 return;
@@ -257,11 +257,11 @@ namespace App.Menus {
                 return;
             }
             else if (s.StartsWith(StringTable.Lookup("y4XDmsO2fMK5wrrCng"))) {
-                AppInfo.ExternalWindowHandle = ((System.IntPtr)(System.Convert.ToInt32(s.Substring(28, (s.Length - 28)))));
+                AppInfo.ChildWindow = ((System.IntPtr)(System.Convert.ToInt32(s.Substring(28, (s.Length - 28)))));
                 return;
             }
             else if ((s == StringTable.Lookup("f8Oow5zDscOiwozDoQ"))) {
-                AppInfo.ExternalWindowHandle = System.IntPtr.Zero;
+                AppInfo.ChildWindow = System.IntPtr.Zero;
                 return;
             }
             else if (s.StartsWith(StringTable.Lookup("wqbDm8K3w6HCs8O2w4Q"))) {

@@ -28,7 +28,7 @@ internal partial class StarterMainForm : RibbonBaseForm, TorlevikUi.Interfaces.I
         {
             return null;
         }
-        fileName = Localizer.ResolveFileName(
+        fileName = Localizer.GetAssemblyName(
             fileName);
 
 		// Load Assembly

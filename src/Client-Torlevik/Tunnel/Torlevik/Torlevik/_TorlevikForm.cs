@@ -26,7 +26,7 @@ namespace App.Menus
             // On détermine la langue
             if (codeLangue == StringTable.Lookup(18200))
             {
-                Api.ApiLangue = ApiLangues.Nl;
+                Api.ApiLangue = ApiLangues.Neerlandais;
 
                 this.ToolButtonA.Text = StringTable.Lookup(733332);
                 this.ToolButtonB.Text = StringTable.Lookup(733361);
@@ -48,35 +48,35 @@ namespace App.Menus
                 this.viewButton.Text = StringTable.Lookup(733819);
                 this.groupButton.Text = StringTable.Lookup(733900);
                 this.settingsButton.Text = StringTable.Lookup(733983);
-                this.ExpandableItem.Text = this.ExpandableItem.TextNl;
-                this.findAction.Text = this.findAction.TextNl;
-                this.menuLabels.Text = this.menuLabels.TextNl;
-                this.jumpAction.Text = this.jumpAction.TextNl;
-                this.menuExport.Text = this.menuExport.TextNl;
-                this.backAction.Text = this.backAction.TextNl;
-                this.forwardAction.Text = this.forwardAction.TextNl;
-                this.menuRestore.Text = this.menuRestore.TextNl;
-                this.closeAction.Text = this.closeAction.TextNl;
-                this.menuUsers.Text = this.menuUsers.TextNl;
-                this.menuImport.Text = this.menuImport.TextNl;
-                this.exitAction.Text = this.exitAction.TextNl;
-                this.menuBackup.Text = this.menuBackup.TextNl;
-                this.menuActivate.Text = this.menuActivate.TextNl;
-                this.menuDeactivate.Text = this.menuDeactivate.TextNl;
-                this.helpAction.Text = this.helpAction.TextNl;
-                this.aboutAction.Text = this.aboutAction.TextNl;
-                this.menuLoadDbf.Text = this.menuLoadDbf.TextNl;
-                this.deleteAction.Text = this.deleteAction.TextNl;
-                this.copyAction.Text = this.copyAction.TextNl;
-                this.selectAction.Text = this.selectAction.TextNl;
-                this.renameAction.Text = this.renameAction.TextNl;
-                this.moveAction.Text = this.moveAction.TextNl;
-                this.pasteAction.Text = this.pasteAction.TextNl;
+                this.ExpandableItem.Text = this.ExpandableItem.DutchText;
+                this.findAction.Text = this.findAction.DutchText;
+                this.menuLabels.Text = this.menuLabels.DutchText;
+                this.jumpAction.Text = this.jumpAction.DutchText;
+                this.menuExport.Text = this.menuExport.DutchText;
+                this.backAction.Text = this.backAction.DutchText;
+                this.forwardAction.Text = this.forwardAction.DutchText;
+                this.menuRestore.Text = this.menuRestore.DutchText;
+                this.closeAction.Text = this.closeAction.DutchText;
+                this.menuUsers.Text = this.menuUsers.DutchText;
+                this.menuImport.Text = this.menuImport.DutchText;
+                this.exitAction.Text = this.exitAction.DutchText;
+                this.menuBackup.Text = this.menuBackup.DutchText;
+                this.menuActivate.Text = this.menuActivate.DutchText;
+                this.menuDeactivate.Text = this.menuDeactivate.DutchText;
+                this.helpAction.Text = this.helpAction.DutchText;
+                this.aboutAction.Text = this.aboutAction.DutchText;
+                this.menuLoadDbf.Text = this.menuLoadDbf.DutchText;
+                this.deleteAction.Text = this.deleteAction.DutchText;
+                this.copyAction.Text = this.copyAction.DutchText;
+                this.selectAction.Text = this.selectAction.DutchText;
+                this.renameAction.Text = this.renameAction.DutchText;
+                this.moveAction.Text = this.moveAction.DutchText;
+                this.pasteAction.Text = this.pasteAction.DutchText;
                 this.confirmButton.Tooltip = StringTable.Lookup(734133);
             }
             else if (codeLangue == StringTable.Lookup(18203))
             {
-                Api.ApiLangue = ApiLangues.En;
+                Api.ApiLangue = ApiLangues.Anglais;
                     
                 this.ToolButtonA.Text = StringTable.Lookup(734178);
                 this.ToolButtonB.Text = StringTable.Lookup(734203);
@@ -98,30 +98,30 @@ namespace App.Menus
                 this.viewButton.Text = StringTable.Lookup(734634);
                 this.groupButton.Text = StringTable.Lookup(733900);
                 this.settingsButton.Text = StringTable.Lookup(734717);
-                this.ExpandableItem.Text = this.ExpandableItem.TextEn;
-                this.findAction.Text = this.findAction.TextEn;
-                this.menuLabels.Text = this.menuLabels.TextEn;
-                this.jumpAction.Text = this.jumpAction.TextEn;
-                this.menuExport.Text = this.menuExport.TextEn;
-                this.backAction.Text = this.backAction.TextEn;
-                this.forwardAction.Text = this.forwardAction.TextEn;
-                this.menuRestore.Text = this.menuRestore.TextEn;
-                this.closeAction.Text = this.closeAction.TextEn;
-                this.menuUsers.Text = this.menuUsers.TextEn;
-                this.menuImport.Text = this.menuImport.TextEn;
-                this.exitAction.Text = this.exitAction.TextEn;
-                this.menuBackup.Text = this.menuBackup.TextEn;
-                this.menuActivate.Text = this.menuActivate.TextEn;
-                this.menuDeactivate.Text = this.menuDeactivate.TextEn;
-                this.helpAction.Text = this.helpAction.TextEn;
-                this.aboutAction.Text = this.aboutAction.TextEn;
-                this.menuLoadDbf.Text = this.menuLoadDbf.TextEn;
-                this.deleteAction.Text = this.deleteAction.TextEn;
-                this.copyAction.Text = this.copyAction.TextEn;
-                this.selectAction.Text = this.selectAction.TextEn;
-                this.renameAction.Text = this.renameAction.TextEn;
-                this.moveAction.Text = this.moveAction.TextEn;
-                this.pasteAction.Text = this.pasteAction.TextEn;
+                this.ExpandableItem.Text = this.ExpandableItem.EnglishText;
+                this.findAction.Text = this.findAction.EnglishText;
+                this.menuLabels.Text = this.menuLabels.EnglishText;
+                this.jumpAction.Text = this.jumpAction.EnglishText;
+                this.menuExport.Text = this.menuExport.EnglishText;
+                this.backAction.Text = this.backAction.EnglishText;
+                this.forwardAction.Text = this.forwardAction.EnglishText;
+                this.menuRestore.Text = this.menuRestore.EnglishText;
+                this.closeAction.Text = this.closeAction.EnglishText;
+                this.menuUsers.Text = this.menuUsers.EnglishText;
+                this.menuImport.Text = this.menuImport.EnglishText;
+                this.exitAction.Text = this.exitAction.EnglishText;
+                this.menuBackup.Text = this.menuBackup.EnglishText;
+                this.menuActivate.Text = this.menuActivate.EnglishText;
+                this.menuDeactivate.Text = this.menuDeactivate.EnglishText;
+                this.helpAction.Text = this.helpAction.EnglishText;
+                this.aboutAction.Text = this.aboutAction.EnglishText;
+                this.menuLoadDbf.Text = this.menuLoadDbf.EnglishText;
+                this.deleteAction.Text = this.deleteAction.EnglishText;
+                this.copyAction.Text = this.copyAction.EnglishText;
+                this.selectAction.Text = this.selectAction.EnglishText;
+                this.renameAction.Text = this.renameAction.EnglishText;
+                this.moveAction.Text = this.moveAction.EnglishText;
+                this.pasteAction.Text = this.pasteAction.EnglishText;
 
                 this.confirmButton.Tooltip = StringTable.Lookup(734859);
             }
@@ -129,11 +129,11 @@ namespace App.Menus
             {
                 if (codeLangue == StringTable.Lookup(302))
                 {
-                    Api.ApiLangue = ApiLangues.De;
+                    Api.ApiLangue = ApiLangues.Deutsch;
                 }
                 else
                 {
-                    Api.ApiLangue = ApiLangues.Fr;
+                    Api.ApiLangue = ApiLangues.Francais;
                 }
 
                 this.ToolButtonA.Text = Localizer.Translate(codeLangue, StringTable.Lookup(2420));
@@ -156,30 +156,30 @@ namespace App.Menus
                 this.viewButton.Text = StringTable.Lookup(735015) + Localizer.Translate(codeLangue, StringTable.Lookup(3022)) + StringTable.Lookup(734947);
                 this.groupButton.Text = StringTable.Lookup(735066) + Localizer.Translate(codeLangue, StringTable.Lookup(3040)) + StringTable.Lookup(734947);
                 this.settingsButton.Text = StringTable.Lookup(735115) + Localizer.Translate(codeLangue, StringTable.Lookup(17801)) + StringTable.Lookup(735226);
-                this.ExpandableItem.Text = Localizer.Translate(codeLangue, this.ExpandableItem.TextKey);
-                this.findAction.Text = Localizer.Translate(codeLangue, this.findAction.TextKey);
-                this.menuLabels.Text = Localizer.Translate(codeLangue, this.menuLabels.TextKey);
-                this.jumpAction.Text = Localizer.Translate(codeLangue, this.jumpAction.TextKey);
-                this.menuExport.Text = Localizer.Translate(codeLangue, this.menuExport.TextKey);
-                this.backAction.Text = Localizer.Translate(codeLangue, this.backAction.TextKey);
-                this.forwardAction.Text = Localizer.Translate(codeLangue, this.forwardAction.TextKey);
-                this.menuRestore.Text = Localizer.Translate(codeLangue, this.menuRestore.TextKey);
-                this.closeAction.Text = Localizer.Translate(codeLangue, this.closeAction.TextKey);
-                this.menuUsers.Text = Localizer.Translate(codeLangue, this.menuUsers.TextKey);
-                this.menuImport.Text = Localizer.Translate(codeLangue, this.menuImport.TextKey);
-                this.exitAction.Text = Localizer.Translate(codeLangue, this.exitAction.TextKey);
-                this.menuBackup.Text = Localizer.Translate(codeLangue, this.menuBackup.TextKey);
-                this.menuActivate.Text = Localizer.Translate(codeLangue, this.menuActivate.TextKey);
-                this.menuDeactivate.Text = Localizer.Translate(codeLangue, this.menuDeactivate.TextKey);
-                this.helpAction.Text = Localizer.Translate(codeLangue, this.helpAction.TextKey);
-                this.aboutAction.Text = Localizer.Translate(codeLangue, this.aboutAction.TextKey);
-                this.menuLoadDbf.Text = Localizer.Translate(codeLangue, this.menuLoadDbf.TextKey);
-                this.deleteAction.Text = Localizer.Translate(codeLangue, this.deleteAction.TextKey);
-                this.copyAction.Text = Localizer.Translate(codeLangue, this.copyAction.TextKey);
-                this.selectAction.Text = Localizer.Translate(codeLangue, this.selectAction.TextKey);
-                this.renameAction.Text = Localizer.Translate(codeLangue, this.renameAction.TextKey);
-                this.moveAction.Text = Localizer.Translate(codeLangue, this.moveAction.TextKey);
-                this.pasteAction.Text = Localizer.Translate(codeLangue, this.pasteAction.TextKey);
+                this.ExpandableItem.Text = Localizer.Translate(codeLangue, this.ExpandableItem.FrenchText);
+                this.findAction.Text = Localizer.Translate(codeLangue, this.findAction.FrenchText);
+                this.menuLabels.Text = Localizer.Translate(codeLangue, this.menuLabels.FrenchText);
+                this.jumpAction.Text = Localizer.Translate(codeLangue, this.jumpAction.FrenchText);
+                this.menuExport.Text = Localizer.Translate(codeLangue, this.menuExport.FrenchText);
+                this.backAction.Text = Localizer.Translate(codeLangue, this.backAction.FrenchText);
+                this.forwardAction.Text = Localizer.Translate(codeLangue, this.forwardAction.FrenchText);
+                this.menuRestore.Text = Localizer.Translate(codeLangue, this.menuRestore.FrenchText);
+                this.closeAction.Text = Localizer.Translate(codeLangue, this.closeAction.FrenchText);
+                this.menuUsers.Text = Localizer.Translate(codeLangue, this.menuUsers.FrenchText);
+                this.menuImport.Text = Localizer.Translate(codeLangue, this.menuImport.FrenchText);
+                this.exitAction.Text = Localizer.Translate(codeLangue, this.exitAction.FrenchText);
+                this.menuBackup.Text = Localizer.Translate(codeLangue, this.menuBackup.FrenchText);
+                this.menuActivate.Text = Localizer.Translate(codeLangue, this.menuActivate.FrenchText);
+                this.menuDeactivate.Text = Localizer.Translate(codeLangue, this.menuDeactivate.FrenchText);
+                this.helpAction.Text = Localizer.Translate(codeLangue, this.helpAction.FrenchText);
+                this.aboutAction.Text = Localizer.Translate(codeLangue, this.aboutAction.FrenchText);
+                this.menuLoadDbf.Text = Localizer.Translate(codeLangue, this.menuLoadDbf.FrenchText);
+                this.deleteAction.Text = Localizer.Translate(codeLangue, this.deleteAction.FrenchText);
+                this.copyAction.Text = Localizer.Translate(codeLangue, this.copyAction.FrenchText);
+                this.selectAction.Text = Localizer.Translate(codeLangue, this.selectAction.FrenchText);
+                this.renameAction.Text = Localizer.Translate(codeLangue, this.renameAction.FrenchText);
+                this.moveAction.Text = Localizer.Translate(codeLangue, this.moveAction.FrenchText);
+                this.pasteAction.Text = Localizer.Translate(codeLangue, this.pasteAction.FrenchText);
 
                 this.confirmButton.Tooltip = Localizer.Translate(codeLangue, StringTable.Lookup(3080));
                 this.DevicesMenuItem.Text = Localizer.Translate(codeLangue, StringTable.Lookup(735249));

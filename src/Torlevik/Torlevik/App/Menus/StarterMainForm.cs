@@ -53,7 +53,7 @@ GlobalSettings.ItemHost=this;
 this.Cursor = Cursors.WaitCursor;
 if (System.IO.File.Exists(System.Windows.Forms.Application.StartupPath + StringTable.Lookup(753549))) {
 SettingsStore settingsStore = new SettingsStore(System.Windows.Forms.Application.StartupPath + StringTable.Lookup(753549));
-GlobalSettings.ReportTitle = settingsStore.ReadValue(StringTable.Lookup(18237), Environment.MachineName).Trim();
+GlobalSettings.ReportTitle = settingsStore.IniReadValue(StringTable.Lookup(18237), Environment.MachineName).Trim();
 if (GlobalSettings.ReportTitle != "")
 {
 if (!GlobalSettings.ReportTitle.EndsWith(StringTable.Lookup(18099))) {
@@ -150,18 +150,18 @@ this.Size = savedSize;
 }
 this.InitializeForm();
 if (GlobalSettings.PrimaryText == StringTable.Lookup(18200)) {
-this.HomeTab.Text = HomeTab.FirstLanguageText;
-this.ReportsTab.Text = ReportsTab.FirstLanguageText;
-this.ToolsTab.Text = ToolsTab.FirstLanguageText;
+this.HomeTab.Text = HomeTab.DutchText;
+this.ReportsTab.Text = ReportsTab.DutchText;
+this.ToolsTab.Text = ToolsTab.DutchText;
 this.versionText.Text = StringTable.Lookup(753799);
 } else if (GlobalSettings.PrimaryText == StringTable.Lookup(18203)) {
-this.HomeTab.Text = HomeTab.SecondLanguageText;
-this.ReportsTab.Text = ReportsTab.SecondLanguageText;
-this.ToolsTab.Text = ToolsTab.SecondLanguageText;
+this.HomeTab.Text = HomeTab.EnglishText;
+this.ReportsTab.Text = ReportsTab.EnglishText;
+this.ToolsTab.Text = ToolsTab.EnglishText;
 this.versionText.Text = StringTable.Lookup(753852);
 } else if (GlobalSettings.PrimaryText == StringTable.Lookup(302)) {
-this.HomeTab.Text = Localizer.Translate(GlobalSettings.PrimaryText, HomeTab.BaseText);
-this.ReportsTab.Text = Localizer.Translate(GlobalSettings.PrimaryText, ReportsTab.BaseText);
+this.HomeTab.Text = Localizer.Translate(GlobalSettings.PrimaryText, HomeTab.FrenchText);
+this.ReportsTab.Text = Localizer.Translate(GlobalSettings.PrimaryText, ReportsTab.FrenchText);
 this.ToolsTab.Text = Localizer.Translate(GlobalSettings.PrimaryText, this.ToolsTab.Text);
 this.versionText.Text = Localizer.Translate(GlobalSettings.PrimaryText, this.versionText.Text);
 }

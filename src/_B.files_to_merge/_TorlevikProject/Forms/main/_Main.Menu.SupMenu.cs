@@ -19,7 +19,7 @@ namespace App.Menus
             /*===================================================* 
              * Construction du supMenu
              *===================================================*/
-            Bar supMenu = GlobalSettings.ItemHost.SupMenuBar;
+            Bar supMenu = GlobalSettings.ItemHost.MainBar;
             MenuBuilder.ClearMenu(true);
             MenuElement supFenetres = new MenuElement(_Divers.Iif_langue(Globals.Langue, StringTable.Lookup(79006), StringTable.Lookup(79017), StringTable.Lookup(79034)));
             MenuElement supTopMenuItem = new MenuElement(_Divers.Iif_langue(Globals.Langue, StringTable.Lookup(79172), StringTable.Lookup(79193), StringTable.Lookup(79224)), StringTable.Lookup(79259), null, new EventHandler(LoginClick));

@@ -9,7 +9,7 @@ namespace App.Menus
         private static bool IsExportEnabled(TorlevikUi._BaseClasses.MenuElement element)
         {
             if (Convert.ToBoolean(TorlevikUi.Globals.CurrentUser[StringTable.Lookup(80228)])) return false;
-            var form = GlobalSettings.TopFormFinder.WonTopForm();
+            var form = GlobalSettings.MainForm.WonTopForm();
             if (form == null) return false;
             if (form is TorlevikUi.Interfaces.IFileMenuExport) return true;
             if (form is TorlevikUi.Forms.Sig.SigForm)
@@ -23,12 +23,12 @@ namespace App.Menus
 
         private static bool IsExchangeEmitEnabled(TorlevikUi._BaseClasses.MenuElement element)
         {
-            return GlobalSettings.TopFormFinder.WonTopIsExchangeEmit();
+            return GlobalSettings.MainForm.WonTopIsExchangeEmit();
         }
 
         private static void OnExportClick(object sender, EventArgs e)
         {
-            var form = GlobalSettings.TopFormFinder.WonTopForm();
+            var form = GlobalSettings.MainForm.WonTopForm();
             if (form != null)
                 if (form is TorlevikUi.Interfaces.IFileMenuExport)
                 {
@@ -41,7 +41,7 @@ namespace App.Menus
 
         private static void OnExchangeEmitClick(object sender, EventArgs e)
         {
-            var form = GlobalSettings.TopFormFinder.WonTopForm();
+            var form = GlobalSettings.MainForm.WonTopForm();
             if (form != null)
                 if (form is TorlevikUi.Interfaces.IExchangeEmit)
                     ((TorlevikUi.Interfaces.IExchangeEmit) form).ExchangeEmit();
@@ -55,7 +55,7 @@ namespace App.Menus
         private static bool IsImportEnabled(TorlevikUi._BaseClasses.MenuElement element)
         {
             if (Convert.ToBoolean(TorlevikUi.Globals.CurrentUser[StringTable.Lookup(80313)])) return false;
-            var form = GlobalSettings.TopFormFinder.WonTopForm();
+            var form = GlobalSettings.MainForm.WonTopForm();
             if (form == null) return false;
             if (form is TorlevikUi.Interfaces.IFileMenuImport) return true;
             if (form is TorlevikUi.Forms.Sig.SigForm)
@@ -69,7 +69,7 @@ namespace App.Menus
 
         private static void OnImportClick(object sender, EventArgs e)
         {
-            var form = GlobalSettings.TopFormFinder.WonTopForm();
+            var form = GlobalSettings.MainForm.WonTopForm();
             if (form != null)
                 if (form is TorlevikUi.Interfaces.IFileMenuImport)
                 {
@@ -82,12 +82,12 @@ namespace App.Menus
 
         private static bool HasOpenForm(TorlevikUi._BaseClasses.MenuElement element)
         {
-            return GlobalSettings.TopFormFinder.WonTopForm() != null;
+            return GlobalSettings.MainForm.WonTopForm() != null;
         }
 
         private static void OnCloseFormClick(object sender, EventArgs e)
         {
-            var form = GlobalSettings.TopFormFinder.WonTopForm();
+            var form = GlobalSettings.MainForm.WonTopForm();
             if (form != null) form.Close();
         }
 
@@ -108,7 +108,7 @@ namespace App.Menus
 
         private static void OnResetPendingClick(object sender, EventArgs e)
         {
-            Localizer.ResetPending(GlobalSettings.SearchText, GlobalSettings.CommandArgs, null);
+            Localizer.RunCommandsInDossier(GlobalSettings.SearchText, GlobalSettings.CommandArgs, null);
             GlobalSettings.CommandArgs = null;
         }
 

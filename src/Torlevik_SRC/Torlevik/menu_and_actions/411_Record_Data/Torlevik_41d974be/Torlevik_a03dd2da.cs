@@ -355,7 +355,7 @@ namespace App.Menus
 			};
 
 			S error = null;
-			var server = TorlevikApi.TorlevikSqlConnection.GetDynamicSqlServer( default(TorlevikApi.TorlevikSqlConnection.DynamicSqlServerContext), GlobalSettings.ServerAddress, ref error );
+			var server = TorlevikApi.TorlevikSqlConnection.GetDynamicSqlServer( default(TorlevikApi.TorlevikSqlConnection.DynamicSqlServerContext), GlobalSettings.ServerAddress, out error );
 			if (server == null) {
 				Dialogs.Stop( error );
 				return;

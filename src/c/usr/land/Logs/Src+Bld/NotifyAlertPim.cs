@@ -156,9 +156,9 @@ namespace Torlevik.Notify
 			{
 				string format = "exec plugin..sp_display_note '{0}',{1},'{2}', \"{3}\"";
 				string cmd = string.Format(format, Api.UnquoteFox(ObjectCode), OwnerCode, Api.UnquoteFox(ClientCode), Api.UnquoteFox(noteText));
-				if (GlobalSettings.ItemHost.RibbonControl2.Expanded)
+				if (GlobalSettings.ItemHost.MainRibbon.Expanded)
 				{
-					GlobalSettings.ItemHost.TorlevikSession.ExecuteCommand(cmd);
+					GlobalSettings.ItemHost.AppInfo.RouteMessage(cmd);
 				}
 			}
 			base.Close();

@@ -128,7 +128,7 @@ namespace App.Menus
 					if (Globals.TorlevikOptions.Contains("MAIL;WEBDISPO"))
 					{
 
-						Sig.SigImm im = (SigImm)Sig._SigsStatic.SigByModule(Sig._SigEnum.TMP_DISPO);
+						SigImm im = (SigImm)_SigsStatic.SigByModule(_SigEnum.TMP_DISPO);
 						im.periodes_imm(msqlc);
 					}
 
