@@ -20,6 +20,11 @@ namespace App.Menus
 
         private static Mutex programMutex;
 
+        private static FileStream programLock;
+
+        [System.Runtime.InteropServices.DllImport("libc")]
+        private static extern int flock(IntPtr fd, int operation);
+
         internal static readonly IDictionary<string, object[]> GlobalsParamsObjects = new Dictionary<string, object[]>();
 
         #endregion
@@ -34,6 +39,13 @@ namespace App.Menus
         {
             bool createdNew;
             Mutex mutex = new Mutex(true, "Local\\Torlevik.Starter." + Environment.UserName, out createdNew);
+            if (createdNew && Environment.OSVersion.Platform == PlatformID.Unix)
+            {
+                // Mono's named mutexes do not reach other processes: there the desktop's lock file holds the place
+                programLock = new FileStream(Path.Combine(Path.GetTempPath(), "Torlevik.Starter." + Environment.UserName + "."
+                    + Environment.GetEnvironmentVariable("DISPLAY") + ".lock"), FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
+                createdNew = flock(programLock.SafeFileHandle.DangerousGetHandle(), 6) == 0; // LOCK_EX | LOCK_NB
+            }
             if (!createdNew)
             {
                 mutex.Close();
