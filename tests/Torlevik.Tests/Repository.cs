@@ -1,6 +1,9 @@
 using System;
 using System.IO;
 
+// The program keeps its state in statics (GlobalSettings, Globals): the tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Torlevik.Tests
 {
     // Where the checkout is: the folder above the test binaries that holds src/Torlevik.csproj.
