@@ -74,6 +74,7 @@ namespace App.Menus
             {
                 if (Globals.IsSqlAzure)
                 {
+                    MenuBuilder.BuildLicenceFileMenu();
                     return true;
                 }
 
