@@ -6,13 +6,20 @@ namespace App.Menus
 {
     /// <summary>
     /// The program's pictures and default ribbon layouts. The artwork is not shipped: each picture is a blank,
-    /// transparent placeholder of its size (made once, then shared: the splash screen draws its year into splash_new), and each default ribbon layout is empty.
+    /// transparent placeholder of its size (made once, then shared: the splash screen draws its year into splash_new), and each default ribbon layout is the embedded XML file of its module and language.
     /// </summary>
     internal static class ImageResources
     {
-        private const string EmptyRibbon = "<Ribbon />";
 
         private static readonly Dictionary<string, Bitmap> images = new Dictionary<string, Bitmap>();
+
+        // The default ribbon layout of a module in a language: the embedded Resources/Ribbons/<name>.xml
+        private static string Ribbon([CallerMemberName] string name = "")
+        {
+            using (System.IO.Stream stream = typeof(ImageResources).Assembly.GetManifestResourceStream("Torlevik." + name + ".xml"))
+            using (System.IO.StreamReader reader = new System.IO.StreamReader(stream))
+                return reader.ReadToEnd();
+        }
 
         private static Bitmap Blank(int width, int height, [CallerMemberName] string name = "")
         {
@@ -140,17 +147,17 @@ namespace App.Menus
         internal static Bitmap wrem32 { get { return Blank(32, 32); } }
         internal static Bitmap yprest16 { get { return Blank(16, 16); } }
 
-        internal static string RibbonCptaD { get { return EmptyRibbon; } }
-        internal static string RibbonCptaE { get { return EmptyRibbon; } }
-        internal static string RibbonCptaF { get { return EmptyRibbon; } }
-        internal static string RibbonCptaN { get { return EmptyRibbon; } }
-        internal static string RibbonCrmD { get { return EmptyRibbon; } }
-        internal static string RibbonCrmE { get { return EmptyRibbon; } }
-        internal static string RibbonCrmF { get { return EmptyRibbon; } }
-        internal static string RibbonCrmN { get { return EmptyRibbon; } }
-        internal static string RibbonGescomD { get { return EmptyRibbon; } }
-        internal static string RibbonGescomE { get { return EmptyRibbon; } }
-        internal static string RibbonGescomF { get { return EmptyRibbon; } }
-        internal static string RibbonGescomN { get { return EmptyRibbon; } }
+        internal static string RibbonCptaD { get { return Ribbon(); } }
+        internal static string RibbonCptaE { get { return Ribbon(); } }
+        internal static string RibbonCptaF { get { return Ribbon(); } }
+        internal static string RibbonCptaN { get { return Ribbon(); } }
+        internal static string RibbonCrmD { get { return Ribbon(); } }
+        internal static string RibbonCrmE { get { return Ribbon(); } }
+        internal static string RibbonCrmF { get { return Ribbon(); } }
+        internal static string RibbonCrmN { get { return Ribbon(); } }
+        internal static string RibbonGescomD { get { return Ribbon(); } }
+        internal static string RibbonGescomE { get { return Ribbon(); } }
+        internal static string RibbonGescomF { get { return Ribbon(); } }
+        internal static string RibbonGescomN { get { return Ribbon(); } }
     }
 }
