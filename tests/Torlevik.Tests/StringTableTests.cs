@@ -19,7 +19,7 @@ namespace Torlevik.Tests
             Assert.Contains("no such key", error.Message);
         }
 
-        [Fact(Skip = "the string table is still being filled (issues 9 to 11)")]
+        [Fact]
         public void EveryKeyUsedByTheBuiltFilesIsInTheTable()
         {
             string root = Repository.Root;
