@@ -51,7 +51,7 @@ namespace App.Menus
 				Graphics graphics2 = Graphics.FromImage(bitmap);
 				var screenOrigin = ((Control)GlobalSettings.ItemHost).PointToScreen(new Point(0, 0));
 				var offset = screenOrigin.X;
-				graphics2.CopyFromScreen(GlobalSettings.ItemHost.ContentPanel.Location.X + offset, GlobalSettings.ItemHost.ContentPanel.Location.Y + offset - 2, 0, 0, clientSize);
+				graphics2.CopyFromScreen(GlobalSettings.ItemHost.ContentPanel.Location.X + offset, GlobalSettings.ItemHost.ContentPanel.Location.Y + screenOrigin.Y - 2, 0, 0, clientSize);
 				GlobalSettings.ItemHost.ContentPanel.BackgroundImage = bitmap;
 				TransparentBackdropForm.backdropCaptured = true;
 				graphics.Dispose();

@@ -148,7 +148,7 @@ namespace App.Menus
             // 
             // DatabaseCombo
             // 
-            this.DatabaseCombo.DisplayMember = "TUKENOM";
+            this.DatabaseCombo.DisplayMember = "TUnom";
             this.DatabaseCombo.DrawMode = System.Windows.Forms.DrawMode.OwnerDrawFixed;
             this.DatabaseCombo.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.DatabaseCombo.FormattingEnabled = true;
@@ -276,8 +276,8 @@ namespace App.Menus
                 return;
             }
             Api.TrimEndDataTable(myData2.Tables[0]);
-            this.DatabaseCombo.DisplayMember = "TUKENOM";
-            this.DatabaseCombo.ValueMember = "TUKENOM";
+            this.DatabaseCombo.DisplayMember = "TUnom";
+            this.DatabaseCombo.ValueMember = "TUnom";
             this.DatabaseCombo.DataSource = myData2.Tables[0];
         }
 
@@ -290,7 +290,7 @@ namespace App.Menus
                 _Divers.FocusError(this.DatabaseCombo);
                 return;
             }
-            if (this.FilePathBox.Text == "" || !File.Exists(this.FilePathBox.Text) || Api.JustExt(this.FilePathBox.Text).ToUpper() != ".KML") {
+            if (this.FilePathBox.Text == "" || !File.Exists(this.FilePathBox.Text) || Api.JustExt(this.FilePathBox.Text).ToUpper() != "KML") {
                 _Divers.FocusError(this.FilePathBox);
                 return;
             }

@@ -6,11 +6,13 @@ using TorlevikIni;
 namespace TorlevikApi
 {
     /// <summary>
-    /// An open connection to the SQL Server database of a dossier folder, built from the connection settings
-    /// kept in that folder: the dossier ini file (string 19365) holds the server (key 19404), the login
-    /// (key 189216) and the database (the key of line 120484); the parameters ini file (string 18206) says
-    /// whether Windows authentication is used (key 18565 = string 18558). Without a login, the dossier's login
-    /// is string 115761 + database; the password of a login is derived from it as SchemaUpgrader sets it.
+    /// An open connection to the SQL Server database of a folder (the multi-dossier root or a dossier), built from
+    /// the connection settings kept in that folder: the ini file (string 19365) holds, in section 18237, the server
+    /// (the key of SchemaUpgrader's line 120459, the key ConnectionSettingsForm writes), the database (key 19404, as
+    /// SchemaUpgrader and GetDatabaseName use it; for the root, the key of line 120484) and the login (key 189216,
+    /// written by ConnectionSettingsForm); the parameters ini file (string 18206) says whether Windows
+    /// authentication is used (key 18565 = string 18558). Without a login, the login is the database's name, as
+    /// SchemaUpgrader creates it; its password is derived from it as SchemaUpgrader sets it.
     /// </summary>
     public class TorlevikSqlConnection : IDisposable
     {
@@ -69,7 +71,7 @@ namespace TorlevikApi
         {
             errors = "";
             IniFile ini = UserIni(folder);
-            string server = ini.IniReadValue(Section, StringTable.Lookup(19404)).Trim();
+            string server = Server(ini);
             if (server == "")
             {
                 errors = "No SQL Server in " + ini.Path;
@@ -90,19 +92,24 @@ namespace TorlevikApi
             return new IniFile(Api.AddBS(folder) + StringTable.Lookup(19365).TrimStart('\\', '/'));
         }
 
+        /// <summary>The server: the key of SchemaUpgrader's line "key = " + server (120459).</summary>
+        static string Server(IniFile ini)
+        {
+            string line = StringTable.Lookup(120459);
+            return ini.IniReadValue(Section, line.Substring(0, line.IndexOf('=')).Trim()).Trim();
+        }
+
         static string Login(IniFile ini)
         {
             string login = ini.IniReadValue(Section, StringTable.Lookup(189216)).Trim();
             if (login == "")
-                login = StringTable.Lookup(115761) + Database(ini);
+                login = Database(ini);
             return login;
         }
 
         static string Database(IniFile ini)
         {
-            string line = StringTable.Lookup(120484);
-            int equal = line.IndexOf('=');
-            return ini.IniReadValue(Section, (equal < 0 ? line : line.Substring(0, equal)).Trim()).Trim();
+            return ini.IniReadValue(Section, StringTable.Lookup(19404)).Trim();
         }
 
         static string BuildConnectionString(string folder, out string error)
@@ -115,7 +122,7 @@ namespace TorlevikApi
                 return null;
             }
             SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder();
-            builder.DataSource = ini.IniReadValue(Section, StringTable.Lookup(19404)).Trim();
+            builder.DataSource = Server(ini);
             builder.InitialCatalog = Database(ini);
             IniFile parameters = new IniFile(Api.AddBS(folder) + StringTable.Lookup(18206).TrimStart('\\', '/'));
             if (parameters.IniReadValue(Section, StringTable.Lookup(18565)).Trim().ToUpper() == StringTable.Lookup(18558).ToUpper())

@@ -88,7 +88,7 @@ namespace App.Menus
                     new IniFile(GlobalSettings.Theme + StringTable.Lookup(19365));
 
                 serverTextBox.Text =
-                    userIniFile.IniReadValue(StringTable.Lookup(18237), StringTable.Lookup(19404)).Trim();
+                    userIniFile.IniReadValue(StringTable.Lookup(18237), StringTable.Lookup(120459).Split('=')[0].Trim()).Trim();
                 databaseTextBox.Enabled = false;
                 databaseTextBox.Text = StringTable.Lookup(189146);
 
@@ -212,7 +212,7 @@ namespace App.Menus
             }
             else
             {
-                userIniFile.IniWriteValue(StringTable.Lookup(18237), StringTable.Lookup(19404), StringTable.Lookup(18317) + serverTextBox.Text.Trim());
+                userIniFile.IniWriteValue(StringTable.Lookup(18237), StringTable.Lookup(120459).Split('=')[0].Trim(), StringTable.Lookup(18317) + serverTextBox.Text.Trim());
                 userIniFile.IniWriteValue(StringTable.Lookup(18237), StringTable.Lookup(189216), StringTable.Lookup(18317) + loginTextBox.Text.Trim());
                 
                 parametersIniFile.IniWriteValue(StringTable.Lookup(18237), StringTable.Lookup(18254), StringTable.Lookup(18317) + (languageComboBox.SelectedValue == null ? StringTable.Lookup(299) : languageComboBox.SelectedValue.ToString()));

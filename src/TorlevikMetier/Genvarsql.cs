@@ -47,7 +47,7 @@ namespace App.Menus
             System.Text.StringBuilder cmd = new System.Text.StringBuilder();
 
             if ( TorlevikUi.Globals.TorlevikAppl != TorlevikUi.TorlevikAppl.Caisse )
-                cmd.Append( "select ConvertProforma From _Dossier" );
+                cmd.Append( "select (select ConvertProforma From _Dossier) as ConvertProforma" );
             else
                 cmd.Append( "select 1 as ConvertProforma" );
 

@@ -23,7 +23,7 @@ namespace TorlevikUi
     public static partial class Globals
     {
         // Language, user and edition
-        public static ApiLangues Langue;
+        public static UserLanguage Langue;
         public static DataRow CurrentUser;
         public static string UserId = "";
         public static string TorlevikNomUtil = "";

@@ -318,6 +318,7 @@ namespace DevComponents.DotNetBar
     {
         public ExplorerBar()
         {
+            SetStyle(ControlStyles.SupportsTransparentBackColor, true);
             Strip.LayoutStyle = ToolStripLayoutStyle.VerticalStackWithOverflow;
             BackStyle = new ElementStyle();
         }

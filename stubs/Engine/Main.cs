@@ -4,8 +4,9 @@
 // fills Globals; Login reads the user and calls the host's callbacks so that menus and ribbons get built.
 // CheckLicence always refuses: the licence check stays in force.
 //
-// The dossier database read here: table PARAMS (PTYPE, PKEY, PVALUE), PTYPE 'P' = Globals.Params,
-// 'I' = Globals.ParamIdentif, 'POS' = Globals.ParamPos; table UTILISA (IDUTILIS, ...) = the users (Globals.CurrentUser).
+// The dossier database read here: table PARAMETRES (PTYPE, PKEY, PVALUE), PTYPE 'P' = Globals.Params,
+// 'I' = Globals.ParamIdentif, 'POS' = Globals.ParamPos (not PARAMS: the starter's schema batch keeps Params (Cle,
+// Valeur) in the same database); table UTILISA (IDUTILIS, ...) = the users (Globals.CurrentUser).
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -34,7 +35,7 @@ namespace TorlevikUi
         public Main(object owner, string sessionPassword, string language, string startupFolder, string style,
             bool animations, int left, string localFolder, int maxUsers, int flags)
         {
-            Language = language;
+            ChangeLangue(language);
             Style = style;
             Globals.Main = this;
         }
@@ -58,7 +59,7 @@ namespace TorlevikUi
             {
                 if (connection.Connection == null)
                     throw new InvalidOperationException(connection.LastError);
-                DataSet data = Api.Zselect(connection, "SELECT PTYPE, PKEY, PVALUE FROM PARAMS; SELECT @@SPID");
+                DataSet data = Api.Zselect(connection, "SELECT PTYPE, PKEY, PVALUE FROM PARAMETRES; SELECT @@SPID");
                 if (data == null)
                     throw new InvalidOperationException(Api.LastError);
                 Globals.Params = new Dictionary<string, string>();
@@ -106,7 +107,9 @@ namespace TorlevikUi
                 Host.MajuroUpdateGlobals(false);
                 Host.MajuroCreateMenu(false);
                 Host.MajuroCreateRibbons();
-                Host.FillMenuYears();
+                // the exercises submenu belongs to the accounting menu, which only a user with that right has
+                if (Convert.ToBoolean(Globals.CurrentUser["Compta"]))
+                    Host.FillMenuYears();
             }
             return true;
         }
@@ -176,7 +179,14 @@ namespace TorlevikUi
         public bool IsIsabelInstalled() { return false; }
         public bool IsExternalAccountingSupportedByMajuro() { return false; }
 
-        public void ChangeLangue(string language) { Language = language; }
+        /// <summary>The engine's language (Globals.Langue) follows the host's language code.</summary>
+        public void ChangeLangue(string language)
+        {
+            Language = language;
+            Globals.Langue = language == App.Menus.StringTable.Lookup(18200) ? ApiLangues.Neerlandais
+                : language == App.Menus.StringTable.Lookup(18203) ? ApiLangues.Anglais
+                : language == App.Menus.StringTable.Lookup(302) ? ApiLangues.Deutsch : ApiLangues.Francais;
+        }
         public void ChangeStyle(string style, bool refreshList) { Style = style; }
         public void MomentFixedClear() { Globals.MomentFixed = DateTime.MinValue; }
         public void MomentFixedSet(DateTime moment) { Globals.MomentFixed = moment; }

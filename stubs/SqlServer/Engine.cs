@@ -373,7 +373,10 @@ namespace SqlServerStandIn
                 case "INSERT":
                 case "UPDATE":
                 case "DELETE":
-                    Dml(t);
+                    if (t[1].Is("STATISTICS"))
+                        Done(-1, false); // UPDATE STATISTICS: SQLite keeps none to refresh
+                    else
+                        Dml(t);
                     break;
                 case "TRUNCATE":
                     Exec("DELETE FROM " + Tr(t.Skip(2).ToList()));
@@ -469,7 +472,7 @@ namespace SqlServerStandIn
                 else if (item[0].Kind == Tk.Str || (u != "CASE" && item.Where((x, k) => x.Is("+") && (item[k - 1].Kind == Tk.Str || (k + 1 < item.Count && item[k + 1].Kind == Tk.Str))).Any()))
                     h = "varchar";
                 Token last = item[item.Count - 1];
-                r.Add(last.Is(")") || last.Kind == Tk.Str || last.Kind == Tk.Num || last.Kind == Tk.Var ? "?" + h : h);
+                r.Add(last.Is(")") && !(item.Count == 3 && item[0].Is("(") && item[1].Kind == Tk.Word) || last.Kind == Tk.Str || last.Kind == Tk.Num || last.Kind == Tk.Var ? "?" + h : h);
             }
             return r;
         }

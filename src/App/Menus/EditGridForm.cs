@@ -36,7 +36,7 @@ namespace App.Menus
                 return;
             }
 
-            DataSet dataSet = Api.Zselect(connection, "SELECT Fcode,Fdesignation AS Fdesignation,Fidentifiant AS Fidentifiant" + (GlobalSettings.IsInitialized ? ",Fmail" : "") + ",Ftelephone,Fsite,FmajFermee,FmajOuverte FROM Tfournis ORDER BY Fdesignation");
+            DataSet dataSet = Api.Zselect(connection, "SELECT Fcode,Fdesignation AS Fdesignation,Fidentifiant AS Fidentifiant" + (GlobalSettings.IsInitialized ? ",Fmail" : "") + ",Ftelephone,Fsite,FmajFermee,FmajOuverte,Fmarche FROM Tfournis ORDER BY Fdesignation");
 
             if (dataSet == null) return;
 
@@ -168,12 +168,12 @@ namespace App.Menus
             {
                 if (row.RowState == DataRowState.Modified)
                 {
-                    using (SqlCommand command = new SqlCommand("UPDATE Tfournis SET Fdesignation = @Fdesignation, FmajOuverte = @FmajOuverte, FmajFermee = @FmajFermee WHERE Fcode = @Fcode", connection.Connection))
+                    using (SqlCommand command = new SqlCommand("UPDATE Tfournis SET Fsite = @Fsite, Fmail = @Fmail, Fmarche = @Fmarche WHERE Fcode = @Fcode", connection.Connection))
                     {
                         command.Parameters.Add("@Fcode", SqlDbType.Char, 10).Value = row["Fcode"];
-                        command.Parameters.Add("@Fdesignation", SqlDbType.VarChar, 200).Value = Api.Iif(row["Fsite"] == null, "", row["Fsite"].ToString());
-                        command.Parameters.Add("@FmajOuverte", SqlDbType.Bit).Value = GlobalSettings.MaxItems >= 720 && Convert.ToBoolean(row["Fmail"]);
-                        command.Parameters.Add("@FmajFermee", SqlDbType.Bit).Value = GlobalSettings.MaxItems >= 720 && Convert.ToBoolean(row["Fmarche"]);
+                        command.Parameters.Add("@Fsite", SqlDbType.VarChar, 200).Value = Api.Iif(row["Fsite"] == null, "", row["Fsite"].ToString());
+                        command.Parameters.Add("@Fmail", SqlDbType.Bit).Value = GlobalSettings.MaxItems >= 720 && Convert.ToBoolean(row["Fmail"]);
+                        command.Parameters.Add("@Fmarche", SqlDbType.Bit).Value = GlobalSettings.MaxItems >= 720 && Convert.ToBoolean(row["Fmarche"]);
 
                         try
                         {

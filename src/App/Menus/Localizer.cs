@@ -153,9 +153,14 @@ namespace App.Menus
 
         #region Central multi-dossier settings
 
-        /// <summary>The code of the reference dossier, kept in the central database (read as UpdateDatabaseLocation reads it).</summary>
+        /// <summary>
+        /// The code of the reference dossier, kept in the central database (read as UpdateDatabaseLocation reads it);
+        /// "" while the settings name no central database yet (before CreateNewDatabase).
+        /// </summary>
         internal static string LoadSearchText()
         {
+            if (GetDatabaseName(TorlevikApi.Api.JustPath(GlobalSettings.ExportFolder), true) == "")
+                return "";
             DataSet data = TorlevikApi.Api.Zselect(TorlevikApi.Api.JustPath(GlobalSettings.ExportFolder), StringTable.Lookup(160372));
             if (data == null || data.Tables[0].Rows.Count == 0)
                 return "";
@@ -164,11 +169,14 @@ namespace App.Menus
 
         /// <summary>
         /// Reads the central database's licence row and version into GlobalSettings: Footer (edition), SortOrder
-        /// (licence options), Header (the central database) and MaxItems (the version times 100).
+        /// (licence options), Header (the central database) and MaxItems (the version times 100); nothing while the
+        /// settings name no central database yet (before CreateNewDatabase).
         /// </summary>
         internal static void ApplyStoredSettings()
         {
             GlobalSettings.Header = GetDatabaseName(GlobalSettings.Theme);
+            if (GlobalSettings.Header == "")
+                return;
             DataSet licence = TorlevikApi.Api.Zselect(GlobalSettings.Theme, StringTable.Lookup(722169));
             if (licence != null && licence.Tables[0].Rows.Count != 0)
             {

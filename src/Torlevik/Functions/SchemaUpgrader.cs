@@ -708,8 +708,10 @@ namespace App.Menus
                             TorlevikUi.Progress.ProgressCreate(5 * ds2.Tables[0].Rows.Count);
 
                             if (modules.Tables[0].Select(StringTable.Lookup(110076)).Length == 2)
+                            {
                                 cmd.CommandText = StringTable.Lookup(110175);
-                            TorlevikApi.Api.SqlExec(cmd);
+                                TorlevikApi.Api.SqlExec(cmd);
+                            }
                             cmd.Parameters.Clear();
                             TorlevikApi.Api.TimeOutSqlCommands *= 100;
 

@@ -61,7 +61,7 @@ namespace App.Menus
             if (table == null)
                 return;
             StringBuilder sb = new StringBuilder();
-            sb.Append(_Divers.Iif_langue(Globals.RepData, StringTable.Lookup(616690), StringTable.Lookup(616769), StringTable.Lookup(616866)));
+            sb.Append(_Divers.Iif_langue(Globals.Langue, StringTable.Lookup(616690), StringTable.Lookup(616769), StringTable.Lookup(616866)));
             foreach (DataRow row in table.Rows)
                 sb.AppendFormat(StringTable.Lookup(616975), row[StringTable.Lookup(205031)], row[StringTable.Lookup(157594)]);
             int res = Dialogs.Answer3Buttons(sb.ToString(), "", Api.Iif_langue(Globals.Langue, 2), _Divers.Iif_langue(Globals.Langue, StringTable.Lookup(48314), StringTable.Lookup(617006), StringTable.Lookup(12369)), Api.Iif_langue(Globals.Langue, 3), false, xFunctions.xLookUpString(StringTable.Lookup(617029), StringTable.Lookup(54289), StringTable.Lookup(617050), StringTable.Lookup(54289)).TrimEnd() == "", false);

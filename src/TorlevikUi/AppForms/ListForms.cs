@@ -83,7 +83,8 @@ namespace App.Menus
         }
     }
 
-    /// <summary>The dossiers of the central database (the query given); the one chosen is selectedName.</summary>
+    /// <summary>The dossiers of the central database (the query given); the one chosen is selectedName, as read (a padded
+    /// char value, as SelectDatabase compares it with the rows).</summary>
     internal class UserListForm : SelectionListForm
     {
         public string selectedName = "";
@@ -97,7 +98,7 @@ namespace App.Menus
         protected override void OnChosen(DataRow row)
         {
             DataColumnCollection columns = row.Table.Columns;
-            selectedName = Convert.ToString(row[columns.Contains(StringTable.Lookup(20582)) ? columns.IndexOf(StringTable.Lookup(20582)) : 0]).Trim();
+            selectedName = Convert.ToString(row[columns.Contains(StringTable.Lookup(20582)) ? columns.IndexOf(StringTable.Lookup(20582)) : 0]);
             foreach (DataColumn column in columns)
             {
                 if (column.ColumnName.IndexOf("version", StringComparison.OrdinalIgnoreCase) >= 0)

@@ -165,7 +165,7 @@ namespace Torlevik
                     return;
                 }
                 ds = Api.Zselect(connSQL,
-                    "SELECT USPC_ACTIVER_TLSMCT,USPC_LST_TLSMCT FROM SQLUspc Where USPC_ID_USER = @iduser", 
+                    "SELECT PREFERENC FROM UTILISA WHERE IDUTILIS = @iduser", 
                     new TorlevikSqlParam("@iduser", GlobalSettings.LastMessage, SqlDbType.Char));
                 connSQL.Connection.Close();
             }
@@ -178,7 +178,7 @@ namespace Torlevik
                     return;
                 }
                 ds = Api.Zselect(connDBF,
-                    "SELECT USPC_ACTIVER_TLSMCT,USPC_LST_TLSMCT FROM DBFUspc Where USPC_ID_USER = @iduser",
+                    "SELECT PREFERENC FROM ?PREFIX?UTILISA WHERE IDUTILIS = @iduser",
                     new TorlevikDbParam(GlobalSettings.LastMessage, OleDbType.Char,10));
                 connDBF.Connection.Close();
                 connDBF.Connection.Dispose();
@@ -186,7 +186,7 @@ namespace Torlevik
             }
             if (ds == null) return;
             if (ds.Tables[0].Rows.Count == 0) return;
-            string formuldata = ds.Tables[0].Rows[0]["USPC_LST_TLSMCT"].ToString().Trim();
+            string formuldata = ds.Tables[0].Rows[0]["PREFERENC"].ToString().Trim();
             if (formuldata == "") return;
 
             StringReader sr = new StringReader(formuldata);
@@ -208,10 +208,10 @@ namespace Torlevik
                 DataRow rbonitem = dstbf.Tables[0].Rows[jj];
 
                 RibbonTabItem NewPanel = GlobalSettings.ItemHost.MainRibbon.CreateRibbonTab("NewPanel", "theRibbonCustomChild" + jj.ToString(), 4);
-                string nomclasse = rbonitem["RibbonClasse"].ToString().Trim();
+                string nomclasse = rbonitem["NAMESPACE"].ToString().Trim();
                 Type tc = null;
 
-                string sjar = Localizer.GetFullPath(rbonitem["RibbonAssembly"].ToString().Trim());
+                string sjar = Localizer.GetFullPath(rbonitem["ASSEMBLY"].ToString().Trim());
                 if (!System.IO.File.Exists(sjar))
                 {
                     Dialogs.Stop("The file " + sjar + " doesn't exist.");

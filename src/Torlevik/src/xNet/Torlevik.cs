@@ -180,7 +180,7 @@ namespace App.Menus
 							MenuElement deliveriesInvoicingItem = new MenuElement(Localizer.Translate(GlobalSettings.PrimaryText, StringTable.Lookup(33405), StringTable.Lookup(33446), StringTable.Lookup(33489)), "", null, new EventHandler(OnDeliveriesInvoicing));
 							deliveriesInvoicingItem.Enabled = ! Convert.ToBoolean( Globals.CurrentUser[ StringTable.Lookup(33534) ] );
 							deliveriesInvoicingItem.Tag = StringTable.Lookup(31718);
-							deliveriesInvoicingItem.Enabled = Convert.ToBoolean( Globals.CurrentUser[ StringTable.Lookup(32841) ] );
+							deliveriesInvoicingItem.Enabled &= Convert.ToBoolean( Globals.CurrentUser[ StringTable.Lookup(32841) ] );
 							mainMenu.SubItems.AddRange(new BaseItem[]{ordersDeliveryAltItem,deliveriesInvoicingItem});
 						}
 					}

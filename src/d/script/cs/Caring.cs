@@ -297,7 +297,7 @@ namespace App.Menus {
                 if ((strTime != "")) {
                     bool parsed = int.TryParse(strTime, out intTime);
                 }
-                Torlevik.Notify.NotifyAlertInfo cNotify = new Torlevik.Notify.NotifyAlertInfo(strMsg, strTitle, intTime);
+                Torlevik.Notify.NotifyAlertInfo cNotify = new Torlevik.Notify.NotifyAlertInfo(strTitle, strMsg, intTime);
                 cNotify.Show();
                 return;
             }

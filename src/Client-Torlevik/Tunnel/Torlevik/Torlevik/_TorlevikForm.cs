@@ -143,7 +143,7 @@ namespace App.Menus
                 this.versionLabel.Text = Localizer.Translate(codeLangue, StringTable.Lookup(2630));
                 this.exitButton.Text = Localizer.Translate(codeLangue, StringTable.Lookup(2696));
                 this.LanguageButton.Text = Localizer.Translate(codeLangue, StringTable.Lookup(2776));
-                this.helpButton.Text = Api.Iif(this.MainRibbon.Expanded, Localizer.Translate(codeLangue, StringTable.Lookup(2000)), Localizer.Translate(codeLangue, StringTable.Lookup(2000)));
+                this.helpButton.Text = Api.Iif(this.MainRibbon.Expanded, Localizer.Translate(codeLangue, StringTable.Lookup(2000)), Localizer.Translate(codeLangue, StringTable.Lookup(2040)));
                 this.ConnectButton.Text = Localizer.Translate(codeLangue, StringTable.Lookup(2800));
                 this.DisconnectButton.Text = Localizer.Translate(codeLangue, StringTable.Lookup(2800));
                 this.printButton.Text = Localizer.Translate(codeLangue, StringTable.Lookup(13319));

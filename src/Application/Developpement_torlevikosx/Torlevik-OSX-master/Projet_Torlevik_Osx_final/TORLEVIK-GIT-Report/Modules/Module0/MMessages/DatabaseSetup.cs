@@ -270,7 +270,7 @@ namespace App.Menus
 				using (SqlCommand sc = new SqlCommand("", msqlcMain.Connection))
 				{
 					sc.CommandText = "SELECT * FROM rqt_select";
-					sc.CommandText += sc.CommandText.Replace("rqt_select", "rqt_parametres_requete");
+					sc.CommandText += ";" + sc.CommandText.Replace("rqt_select", "rqt_parametres_requete");
 					sc.CommandText += "";
 					DataSet ds = Api.Zselect(msqlcMain.Connection, sc);
 					if (ds == null)
@@ -297,7 +297,7 @@ namespace App.Menus
 							return false;
 						}
 
-					sc.CommandText = "EXEC dbNotice @user=?";
+					sc.CommandText = "EXEC dbNotice @user=@user";
 					sc.Parameters.AddWithValue("user", GlobalSettings.LeftMargin.ToString()).SqlDbType=SqlDbType.Char;
 						if (!Api.SqlExec(sc))
 						{

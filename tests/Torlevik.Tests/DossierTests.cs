@@ -1,0 +1,185 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using App.Menus;
+using TorlevikUi;
+using TorlevikUi._Dialogs;
+using Xunit;
+
+namespace Torlevik.Tests
+{
+    public class DossierTests : IClassFixture<SqlServerFixture>
+    {
+        readonly SqlServerFixture sql;
+
+        public DossierTests(SqlServerFixture sql)
+        {
+            this.sql = sql;
+        }
+
+        [Fact]
+        public void OpeningADossierFillsTheGlobalsFromItsDatabaseAndTheLicenceCheckRefuses()
+        {
+            using (Dossier dossier = Dossier.Create(sql, "DOS1"))
+            using (StarterMainForm form = Dossier.MainWindow())
+            {
+                dossier.OpenIn(form);
+
+                Assert.Equal(dossier.Folder, Globals.RepData);
+                Assert.Equal(dossier.Database, Globals.DatabaseName);
+                Assert.Equal("Dossier de test", Globals.Params["NOMSOCIETE"]);
+                Assert.Equal("BE", Globals.Params["PAYS"]);
+                Assert.Equal(dossier.Folder, GlobalSettings.ServerAddress);
+                Assert.Equal("Dossier de test" + StringTable.Lookup(760950), form.StatusLabel.Text);
+                // the dossier's schema batch and the regeneration of its objects ran without an SQL error
+                Assert.DoesNotContain(dossier.Shown, s => s.StartsWith(typeof(DialogSqlError).Name));
+                Assert.Equal(1, TorlevikApi.Api.Zselect(dossier.Folder, "SELECT * FROM _Params WHERE Cle = 'GEN'").Tables[0].Rows.Count);
+                // the dossier's licence checksum is not verified, and the engine's licence check refused: the user
+                // was told, the voucher entry was cancelled, the menus stay off and nobody logged in
+                Assert.Contains(StringTable.Lookup(763265), dossier.Shown);
+                Assert.Contains(_Divers.Iif_langue(GlobalSettings.PrimaryText, StringTable.Lookup(763999), StringTable.Lookup(764052), StringTable.Lookup(764109)), dossier.Shown);
+                Assert.Contains(dossier.Shown, s => s.StartsWith(typeof(VoucherEntryForm).Name));
+                Assert.Null(Globals.CurrentUser);
+            }
+        }
+    }
+
+    // A dossier database on the SQL Server stand-in, with its folder (TorlevikConnect.ini, TorlevikDossier.ini) and
+    // the program's folder (Torlevik.ini naming the dossier), as the starter's in-process mode finds them.
+    sealed class Dossier : IDisposable
+    {
+        // The engine's tables that the starter reads: its parameters (PARAMETRES; the users, UTILISA, come later), the
+        // cash safe and the accounting set-up (the object regeneration reads them); and its procedure sp_LaunchExit.
+        const string Schema = @"CREATE TABLE _Safe (id_Safe int, DateClotureMensuel datetime)
+CREATE TABLE _Cpta (TypeCpta int, RefCpta varchar(10), CoterieCfg int)
+CREATE TABLE PARAMETRES (PTYPE varchar(5), PKEY varchar(30), PVALUE text)
+INSERT INTO PARAMETRES VALUES ('P', 'TITRE', 'Torlevik - Dossier de test')
+INSERT INTO PARAMETRES VALUES ('P', 'NOMSOCIETE', 'Dossier de test')
+INSERT INTO PARAMETRES VALUES ('P', 'PAYS', 'BE')
+INSERT INTO PARAMETRES VALUES ('P', 'PathIMAGELOGO', '')
+INSERT INTO PARAMETRES VALUES ('P', 'JRNFILTRE', '')
+INSERT INTO PARAMETRES VALUES ('P', 'SITE', '')
+INSERT INTO PARAMETRES VALUES ('P', 'REAPPRO', '')
+INSERT INTO PARAMETRES VALUES ('P', 'destinationDir', '{0}')
+INSERT INTO PARAMETRES VALUES ('P', 'SQLTIMEOUT', '60')
+INSERT INTO PARAMETRES VALUES ('I', 'IDENTIF', '')";
+
+        internal string App, Folder, Database;
+        internal List<string> Shown;
+        internal static List<string> Cancel = new List<string> { typeof(VoucherEntryForm).Name };
+        SqlServerFixture sql;
+        Timer answers;
+
+        internal static Dossier Create(SqlServerFixture sql, string code, string tables = "")
+        {
+            Dossier d = new Dossier { sql = sql, App = sql.Theme, Database = "Torlevik" + code };
+            d.Folder = Path.Combine(sql.Folder, code) + "/";
+            Directory.CreateDirectory(d.Folder);
+            // the settings ParamandlesUser and SchemaUpgrader write: server, database
+            File.WriteAllText(d.Folder + StringTable.Lookup(19365), "[Torlevik]\r\n" + StringTable.Lookup(120459) + sql.Server + "\r\n" + StringTable.Lookup(19404) + " = " + d.Database + "\r\n");
+            File.WriteAllText(d.Folder + StringTable.Lookup(90777), "[Torlevik]\r\n");
+            File.WriteAllText(d.App + StringTable.Lookup(18206), "[Torlevik]\r\n" + StringTable.Lookup(19318) + " = " + d.Folder + "\r\n");
+            d.Run("master", "CREATE DATABASE " + d.Database);
+            d.Run(d.Database, string.Format(Schema, d.Folder) + tables);
+            d.Run(d.Database, "CREATE PROCEDURE sp_LaunchExit AS SELECT 1 AS Launched");
+            d.Shown = new List<string>();
+            d.answers = AnswerDialogs(d.Shown);
+            return d;
+        }
+
+        // The main window in the in-process ("Ws.app") mode, which the constructor takes from a marker file beside
+        // the program (Application.StartupPath is the test runner's folder here).
+        internal static StarterMainForm MainWindow()
+        {
+            GlobalSettings.IsInitialized = true;
+            return new StarterMainForm(new string[0], null);
+        }
+
+        // The user opens a dossier (no document named): the starter opens the one its Torlevik.ini names, as far as
+        // the engine's licence check; the program's folder is this one, without multi-dossier administration.
+        internal void OpenIn(StarterMainForm form)
+        {
+            GlobalSettings.UserName = App + StringTable.Lookup(753611);
+            GlobalSettings.Theme = App;
+            GlobalSettings.ExportFolder = null;
+            GlobalSettings.ReportTitle = "";
+            DocumentOpener.Open(form);
+            WaitFor(() => !form.MainBar.Enabled);
+        }
+
+        internal void Run(string database, string statements)
+        {
+            using (SqlConnection c = new SqlConnection("Data Source=" + sql.Server + ";Initial Catalog=" + database + ";User ID=sa;Password=secret"))
+            using (SqlCommand command = new SqlCommand(statements, c))
+            {
+                c.Open();
+                command.ExecuteNonQuery();
+            }
+        }
+
+        // Answers every modal window that opens from now on, as a user going ahead does (OK, Yes, the first button;
+        // the forms Cancel names are cancelled), and lists what each said: a message box's text, else the window's
+        // class, title and texts.
+        static Timer AnswerDialogs(List<string> shown)
+        {
+            Timer timer = new Timer { Interval = 100 };
+            timer.Tick += delegate
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+                if (dialog == null)
+                    return;
+                FieldInfo message = dialog.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+                Button[] buttons = All(dialog).OfType<Button>().Where(b => b.Enabled).ToArray();
+                if (message != null)
+                    shown.Add((string)message.GetValue(dialog));
+                else
+                    shown.Add(dialog.GetType().Name + ": " + dialog.Text + " | " + string.Join(" | ", All(dialog).Select(Says).Where(t => t != null)));
+                if (Cancel.Contains(dialog.GetType().Name))
+                    dialog.DialogResult = DialogResult.Cancel;
+                else if (buttons.Length == 0)
+                    dialog.Close();
+                else
+                    ((dialog.AcceptButton as Button) ?? buttons.FirstOrDefault(b => b.DialogResult == DialogResult.OK || b.DialogResult == DialogResult.Yes) ?? buttons.First()).PerformClick();
+            };
+            timer.Start();
+            return timer;
+        }
+
+        static string Says(Control control)
+        {
+            if (control is DataGridView)
+                return string.Join(" | ", ((DataGridView)control).Rows.Cast<DataGridViewRow>().Select(r => string.Join(", ", r.Cells.Cast<DataGridViewCell>().Select(c => c.Value))));
+            return control is Label || control is TextBox ? control.Text : null;
+        }
+
+        static IEnumerable<Control> All(Control parent)
+        {
+            foreach (Control child in parent.Controls)
+            {
+                yield return child;
+                foreach (Control grandChild in All(child))
+                    yield return grandChild;
+            }
+        }
+
+        internal static void WaitFor(Func<bool> done, int seconds = 60)
+        {
+            DateTime end = DateTime.Now.AddSeconds(seconds);
+            while (!done() && DateTime.Now < end)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(10);
+            }
+        }
+
+        public void Dispose()
+        {
+            answers.Dispose();
+            Run("master", "DROP DATABASE " + Database);
+        }
+    }
+}
