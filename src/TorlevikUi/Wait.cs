@@ -14,16 +14,7 @@ namespace TorlevikUi.Wait
         {
             if (window == null || window.IsDisposed)
             {
-                window = new Form
-                {
-                    FormBorderStyle = FormBorderStyle.FixedSingle,
-                    ControlBox = false,
-                    ShowInTaskbar = false,
-                    TopMost = true,
-                    StartPosition = FormStartPosition.CenterScreen,
-                    ClientSize = new Size(360, 70),
-                    Text = "Torlevik"
-                };
+                window = SmallWindow(70);
                 label = new Label { Dock = DockStyle.Fill, TextAlign = ContentAlignment.MiddleCenter };
                 window.Controls.Add(label);
                 window.Show();
@@ -31,6 +22,21 @@ namespace TorlevikUi.Wait
             label.Text = message;
             window.Refresh();
             Application.DoEvents();
+        }
+
+        // The small, always-on-top window of the wait and progress displays
+        internal static Form SmallWindow(int height)
+        {
+            return new Form
+            {
+                FormBorderStyle = FormBorderStyle.FixedSingle,
+                ControlBox = false,
+                ShowInTaskbar = false,
+                TopMost = true,
+                StartPosition = FormStartPosition.CenterScreen,
+                ClientSize = new Size(360, height),
+                Text = "Torlevik"
+            };
         }
 
         public static void WaitClear()
@@ -53,16 +59,7 @@ namespace TorlevikUi
         public static void ProgressCreate(int steps)
         {
             ProgressDestroy();
-            window = new Form
-            {
-                FormBorderStyle = FormBorderStyle.FixedSingle,
-                ControlBox = false,
-                ShowInTaskbar = false,
-                TopMost = true,
-                StartPosition = FormStartPosition.CenterScreen,
-                ClientSize = new Size(360, 40),
-                Text = "Torlevik"
-            };
+            window = Wait.WaitStatic.SmallWindow(40);
             bar = new ProgressBar { Dock = DockStyle.Fill, Maximum = Math.Max(1, steps) };
             window.Controls.Add(bar);
             window.Show();
