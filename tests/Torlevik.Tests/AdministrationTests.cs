@@ -77,7 +77,11 @@ namespace Torlevik.Tests
                 Assert.Equal("SOURCE", server.Central("SELECT RTRIM(Valeur) FROM Params WHERE Cle = 'DOSSIERREF'"));
                 Assert.Contains("SOURCE", server.Shown.Last()); // the message that names the new reference dossier
 
-                SetField(form, "IsConnected", true); // the licence check of the multi-dossier mode, passed
+                // clone and derive stay off until the licence check of the multi-dossier mode passes; the test begins behind it
+                server.Run(form, "UpdateMenuState");
+                Assert.False(((DevComponents.DotNetBar.BaseItem)Field(form, "helpAction")).Enabled);
+                Assert.False(((DevComponents.DotNetBar.BaseItem)Field(form, "menuUsers")).Enabled);
+                SetField(form, "IsConnected", true);
                 server.Run(form, "OnSendReport", Pick("SOURCE"), Fill(("codeBox", "COPY"), ("valueBox", "CUST"), ("confirmBox", "COPY")), Yes, Ok);
                 Assert.Equal("1", server.Central("SELECT COUNT(*) FROM Dossiers WHERE Id = 'COPY'"));
                 Assert.True(File.Exists(server.Root + "Data/COPY/TorlevikConnect.ini"));
