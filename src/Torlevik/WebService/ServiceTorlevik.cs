@@ -58,121 +58,31 @@ namespace Torlevik.eu.torlevik.webservice
 
 namespace App.Menus
 {
-    // The completion arguments of the service's asynchronous calls, which the generated delegates of
-    // MaskedDrawingPanel.cs and Surrogate.cs name from App.Menus.
+    // The completion arguments of the service's asynchronous calls, which the delegates of MaskedDrawingPanel.cs and
+    // Surrogate.cs name from App.Menus (only as types: no call of the proxy completes asynchronously).
 
-    [GeneratedCode("System.Web.Services", "4.0.30319.1")]
-    [DebuggerStepThrough]
-    [DesignerCategory("code")]
     public class TestLicenceCompletedEventArgs : AsyncCompletedEventArgs
     {
-        private readonly object[] results;
-
-        internal TestLicenceCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState)
-            : base(exception, cancelled, userState)
-        {
-            this.results = results;
-        }
-
-        public string Result
-        {
-            get
-            {
-                RaiseExceptionIfNecessary();
-                return (string)results[0];
-            }
-        }
+        internal TestLicenceCompletedEventArgs(System.Exception exception, bool cancelled, object userState) : base(exception, cancelled, userState) { }
     }
 
-    [GeneratedCode("System.Web.Services", "4.0.30319.1")]
-    [DebuggerStepThrough]
-    [DesignerCategory("code")]
     public class GetCertifCompletedEventArgs : AsyncCompletedEventArgs
     {
-        private readonly object[] results;
-
-        internal GetCertifCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState)
-            : base(exception, cancelled, userState)
-        {
-            this.results = results;
-        }
-
-        public string Result
-        {
-            get
-            {
-                RaiseExceptionIfNecessary();
-                return (string)results[0];
-            }
-        }
+        internal GetCertifCompletedEventArgs(System.Exception exception, bool cancelled, object userState) : base(exception, cancelled, userState) { }
     }
 
-    [GeneratedCode("System.Web.Services", "4.0.30319.1")]
-    [DebuggerStepThrough]
-    [DesignerCategory("code")]
     public class UpdateUnikeyCompletedEventArgs : AsyncCompletedEventArgs
     {
-        private readonly object[] results;
-
-        internal UpdateUnikeyCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState)
-            : base(exception, cancelled, userState)
-        {
-            this.results = results;
-        }
-
-        public string Result
-        {
-            get
-            {
-                RaiseExceptionIfNecessary();
-                return (string)results[0];
-            }
-        }
+        internal UpdateUnikeyCompletedEventArgs(System.Exception exception, bool cancelled, object userState) : base(exception, cancelled, userState) { }
     }
 
-    [GeneratedCode("System.Web.Services", "4.0.30319.1")]
-    [DebuggerStepThrough]
-    [DesignerCategory("code")]
     public class LogUpdateCompletedEventArgs : AsyncCompletedEventArgs
     {
-        private readonly object[] results;
-
-        internal LogUpdateCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState)
-            : base(exception, cancelled, userState)
-        {
-            this.results = results;
-        }
-
-        public string Result
-        {
-            get
-            {
-                RaiseExceptionIfNecessary();
-                return (string)results[0];
-            }
-        }
+        internal LogUpdateCompletedEventArgs(System.Exception exception, bool cancelled, object userState) : base(exception, cancelled, userState) { }
     }
 
-    [GeneratedCode("System.Web.Services", "4.0.30319.1")]
-    [DebuggerStepThrough]
-    [DesignerCategory("code")]
     public class LogBugCompletedEventArgs : AsyncCompletedEventArgs
     {
-        private readonly object[] results;
-
-        internal LogBugCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState)
-            : base(exception, cancelled, userState)
-        {
-            this.results = results;
-        }
-
-        public string Result
-        {
-            get
-            {
-                RaiseExceptionIfNecessary();
-                return (string)results[0];
-            }
-        }
+        internal LogBugCompletedEventArgs(System.Exception exception, bool cancelled, object userState) : base(exception, cancelled, userState) { }
     }
 }
