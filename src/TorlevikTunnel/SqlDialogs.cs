@@ -18,8 +18,15 @@ namespace TorlevikTunnel.SqlDialogs
 
         public SqlConnection Connection;
 
-        public AskSqlLoginAsAdmin() : this(Globals.SqlServer)
+        public AskSqlLoginAsAdmin() : this(Globals.SqlServer != "" ? Globals.SqlServer : ServerBesideProgram())
         {
+        }
+
+        /// <summary>The server of the connection settings beside the program (the file the settings form and the central database's creation write), else "".</summary>
+        static string ServerBesideProgram()
+        {
+            string errors;
+            return TorlevikApi.TorlevikSqlConnection.GetDynamicSqlServer(TorlevikApi.TorlevikSqlConnection.DynamicSqlServerContext.SA, Application.StartupPath, out errors) ?? "";
         }
 
         public AskSqlLoginAsAdmin(string server)

@@ -163,7 +163,7 @@ namespace TorlevikUi
         {
             using (PromptForm form = new PromptForm(prompt, Caption))
             {
-                DateTimePicker picker = new DateTimePicker { Format = DateTimePickerFormat.Custom, CustomFormat = "g" };
+                DateTimePicker picker = new DateTimePicker { Format = DateTimePickerFormat.Custom, CustomFormat = CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern + " " + CultureInfo.CurrentCulture.DateTimeFormat.ShortTimePattern };
                 form.AddInput(picker, 0);
                 form.AddOkCancel(Globals.Langue.ToString());
                 return form.ShowDialog(Globals.iw) == DialogResult.OK ? picker.Value : DateTime.MinValue;
@@ -325,43 +325,35 @@ namespace TorlevikUi._Dialogs
     /// <summary>The small modal dialog behind the prompts: a message, input controls and a row of buttons.</summary>
     internal class PromptForm : Form
     {
-        readonly FlowLayoutPanel inputs = new FlowLayoutPanel();
-        readonly FlowLayoutPanel buttons = new FlowLayoutPanel();
+        readonly Label label;
+        readonly List<Control> inputs = new List<Control>();
+        readonly List<Button> buttons = new List<Button>();
         internal int Answer;
 
         internal PromptForm(string message, string title)
         {
             Text = string.IsNullOrEmpty(title) ? "Torlevik" : title;
             FormBorderStyle = FormBorderStyle.FixedDialog;
-            StartPosition = FormStartPosition.CenterParent;
+            StartPosition = FormStartPosition.CenterScreen;
             MinimizeBox = false;
             MaximizeBox = false;
             ShowInTaskbar = false;
-            AutoSize = true;
-            AutoSizeMode = AutoSizeMode.GrowAndShrink;
-            Padding = new Padding(10);
-            FlowLayoutPanel layout = new FlowLayoutPanel { FlowDirection = FlowDirection.TopDown, AutoSize = true, Dock = DockStyle.Fill };
-            Label label = new Label { Text = message, AutoSize = true, MaximumSize = new Size(460, 0), Margin = new Padding(3, 3, 3, 10) };
-            inputs.FlowDirection = FlowDirection.TopDown;
-            inputs.AutoSize = true;
-            buttons.AutoSize = true;
-            buttons.FlowDirection = FlowDirection.LeftToRight;
-            layout.Controls.Add(label);
-            layout.Controls.Add(inputs);
-            layout.Controls.Add(buttons);
-            Controls.Add(layout);
+            label = new Label { Text = message };
+            Controls.Add(label);
         }
 
         internal void AddInput(Control control, int width)
         {
             control.Width = width > 0 ? width : 300;
-            inputs.Controls.Add(control);
+            inputs.Add(control);
+            Controls.Add(control);
         }
 
         internal Button AddButton(string text, DialogResult result)
         {
             Button button = new Button { Text = text, DialogResult = result, AutoSize = true, MinimumSize = new Size(80, 0) };
-            buttons.Controls.Add(button);
+            buttons.Add(button);
+            Controls.Add(button);
             return button;
         }
 
@@ -369,6 +361,32 @@ namespace TorlevikUi._Dialogs
         {
             AcceptButton = AddButton("OK", DialogResult.OK);
             CancelButton = AddButton(_Divers.Iif_langue(lang, "Cancel", "Annuleren", "Annuler"), DialogResult.Cancel);
+        }
+
+        /// <summary>Lays out top-down (Mono's nested auto-sized panels lose controls): the wrapped message, the inputs, the buttons centred in a row.</summary>
+        protected override void OnLoad(EventArgs e)
+        {
+            label.Bounds = new Rectangle(new Point(12, 12), TextRenderer.MeasureText(label.Text, label.Font, new Size(460, 0), TextFormatFlags.WordBreak));
+            int width = label.Width;
+            int y = label.Bottom + 12;
+            foreach (Control input in inputs)
+            {
+                input.Location = new Point(12, y);
+                y += input.Height + 6;
+                width = Math.Max(width, input.Width);
+            }
+            int row = -6;
+            foreach (Button button in buttons)
+                row += button.Width + 6;
+            width = Math.Max(width, row);
+            int x = 12 + (width - row) / 2;
+            foreach (Button button in buttons)
+            {
+                button.Location = new Point(x, y + 4);
+                x += button.Width + 6;
+            }
+            ClientSize = new Size(width + 24, y + 4 + buttons[0].Height + 12);
+            base.OnLoad(e);
         }
     }
 
