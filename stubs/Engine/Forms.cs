@@ -150,16 +150,32 @@ namespace TorlevikUi.Forms.Accounting.AccountingIsaGo
 
 namespace TorlevikUi.Forms.Gescom.GescomDialogs
 {
-    /// <summary>Asks an item, a depot and a serie; a plain window here, closed without an answer.</summary>
+    /// <summary>Asks an item, a depot and a serie.</summary>
     public class GescomToolsAskItemDepot : EngineForm
     {
         public string RetArt = "";
         public string RetDepot = "";
         public string RetSerie = "";
 
+        // The item, the depot (when asked) and the series, taken on OK.
         public GescomToolsAskItemDepot(string message, bool withDepot)
         {
             Controls[0].Text = message;
+            Controls[0].Dock = System.Windows.Forms.DockStyle.Top;
+            System.Windows.Forms.TextBox article = new System.Windows.Forms.TextBox { Top = 40, Left = 10 };
+            System.Windows.Forms.TextBox depot = new System.Windows.Forms.TextBox { Top = 70, Left = 10, Enabled = withDepot };
+            System.Windows.Forms.TextBox serie = new System.Windows.Forms.TextBox { Top = 100, Left = 10 };
+            System.Windows.Forms.Button ok = new System.Windows.Forms.Button { Text = "OK", DialogResult = System.Windows.Forms.DialogResult.OK, Top = 130, Left = 10 };
+            System.Windows.Forms.Button cancel = new System.Windows.Forms.Button { Text = "Annuler", DialogResult = System.Windows.Forms.DialogResult.Cancel, Top = 130, Left = 100 };
+            ok.Click += delegate
+            {
+                RetArt = article.Text;
+                RetDepot = depot.Text;
+                RetSerie = serie.Text;
+            };
+            Controls.AddRange(new System.Windows.Forms.Control[] { article, depot, serie, ok, cancel });
+            AcceptButton = ok;
+            CancelButton = cancel;
         }
     }
 }

@@ -6,7 +6,8 @@
 //
 // The dossier database read here: table PARAMETRES (PTYPE, PKEY, PVALUE), PTYPE 'P' = Globals.Params,
 // 'I' = Globals.ParamIdentif, 'POS' = Globals.ParamPos (not PARAMS: the starter's schema batch keeps Params (Cle,
-// Valeur) in the same database); table UTILISA (IDUTILIS, ...) = the users (Globals.CurrentUser).
+// Valeur) in the same database); table UTILISA (IDUTILIS, ...) = the users (Globals.CurrentUser); the columns of the
+// document tables PiedsV/LignesV and PiedsA/LignesA = the billing definitions Globals.EngineBillingV/A.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -59,7 +60,8 @@ namespace TorlevikUi
             {
                 if (connection.Connection == null)
                     throw new InvalidOperationException(connection.LastError);
-                DataSet data = Api.Zselect(connection, "SELECT PTYPE, PKEY, PVALUE FROM PARAMETRES; SELECT @@SPID");
+                DataSet data = Api.Zselect(connection, "SELECT PTYPE, PKEY, PVALUE FROM PARAMETRES; SELECT @@SPID; "
+                    + "SELECT TABLE_NAME, COLUMN_NAME FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME IN ('PiedsV', 'LignesV', 'PiedsA', 'LignesA') ORDER BY TABLE_NAME, ORDINAL_POSITION");
                 if (data == null)
                     throw new InvalidOperationException(Api.LastError);
                 Globals.Params = new Dictionary<string, string>();
@@ -74,6 +76,8 @@ namespace TorlevikUi
                 Globals.CurrentSpId = Convert.ToInt32(data.Tables[1].Rows[0][0]);
                 Globals.SqlServer = connection.Connection.DataSource;
                 Globals.DatabaseName = connection.Connection.Database;
+                Globals.EngineBillingV = BillingEngine(data.Tables[2], "V");
+                Globals.EngineBillingA = BillingEngine(data.Tables[2], "A");
             }
             Globals.MainDir = Api.AddBS(appDir);
             Globals.RepData = dossierDir;
@@ -82,6 +86,27 @@ namespace TorlevikUi
             Globals.CurrentSessionId = Guid.NewGuid().ToString("N");
             Globals.CurrentUser = null;
             return true;
+        }
+
+        /// <summary>The description of the sales (V) or purchase (A) document tables, Pieds and Lignes: their columns
+        /// (upper-case names, the database's collation) and the statement that inserts a document header.</summary>
+        static Globals.BillingEngine BillingEngine(DataTable columns, string type)
+        {
+            Globals.BillingEngine engine = new Globals.BillingEngine();
+            List<string> pieds = new List<string>();
+            foreach (DataRow row in columns.Rows)
+            {
+                string table = row[0].ToString(), column = row[1].ToString();
+                if (table == "Lignes" + type)
+                    engine.FieldListLignes[column.ToUpperInvariant()] = new Globals.EngineField { Collation = "DATABASE_DEFAULT" };
+                else if (table == "Pieds" + type)
+                {
+                    engine.FieldListPieds[column.ToUpperInvariant()] = new Globals.EngineField { Collation = "DATABASE_DEFAULT" };
+                    pieds.Add(column);
+                }
+            }
+            engine.ReqSqlInsertPieds = "INSERT INTO Pieds" + type + " (" + string.Join(", ", pieds) + ") VALUES (@" + string.Join(", @", pieds) + ")";
+            return engine;
         }
 
         /// <summary>Logs a user of the dossier in (the one the host names, else the one asked for) and builds the host's menus.</summary>

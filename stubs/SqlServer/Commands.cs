@@ -367,12 +367,14 @@ namespace SqlServerStandIn
                     Exec("UPDATE " + master + ".__logins SET dbname = " + Sql.Lit(ArgS(args, 1, "@defdb")) + " WHERE name = " + Sql.Lit(ArgS(args, 0, "@loginame")));
                     break;
                 case "sp_adduser":
+                case "sp_grantdbaccess":
                     {
                         string login = ArgS(args, 0, "@loginame"), user = ArgS(args, 1, "@name_in_db");
                         Exec("INSERT OR REPLACE INTO main.__users VALUES (" + Sql.Lit(user == "" ? login : user) + ", " + Sql.Lit(login) + ")");
                         break;
                     }
                 case "sp_revokedbaccess":
+                case "sp_dropuser":
                     Exec("DELETE FROM main.__users WHERE name = " + Sql.Lit(ArgS(args, 0, "@name_in_db")));
                     break;
                 case "sp_addrolemember":

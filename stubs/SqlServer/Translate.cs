@@ -329,12 +329,15 @@ namespace SqlServerStandIn
             {
                 string d = DbRef(db);
                 string all = "SELECT name COLLATE TSQL AS name, rowid AS id, rowid AS object_id, CASE type WHEN 'view' THEN 'V' ELSE 'U' END COLLATE TSQL AS xtype, "
-                    + "CASE type WHEN 'view' THEN 'V' ELSE 'U' END COLLATE TSQL AS type, 1 AS uid, 1 AS schema_id FROM " + d + ".sqlite_master WHERE type IN ('table', 'view') "
+                    + "CASE type WHEN 'view' THEN 'V' ELSE 'U' END COLLATE TSQL AS type, 1 AS uid, 1 AS schema_id, 0 AS parent_obj FROM " + d + ".sqlite_master WHERE type IN ('table', 'view') "
                     + "AND name NOT LIKE '!_!_%' ESCAPE '!' AND name NOT LIKE 'sqlite!_%' ESCAPE '!' "
-                    + "UNION ALL SELECT name, 1000000 + rowid, 1000000 + rowid, 'P', 'P', 1, 1 FROM " + d + ".__procs";
+                    + "UNION ALL SELECT name, 1000000 + rowid, 1000000 + rowid, 'P', 'P', 1, 1, 0 FROM " + d + ".__procs";
                 string filter = o == "TABLES" ? "U" : o == "VIEWS" ? "V" : o == "PROCEDURES" ? "P" : null;
                 return filter == null ? "(" + all + ")" : "(SELECT * FROM (" + all + ") WHERE type = '" + filter + "')";
             }
+            if (s != "SYS" && o == "SYSINDEXES")
+                return "(SELECT i.name COLLATE TSQL AS name, t.rowid AS id, i.rowid AS indid FROM " + DbRef(db) + ".sqlite_master i JOIN " + DbRef(db)
+                    + ".sqlite_master t ON t.type = 'table' AND t.name = i.tbl_name WHERE i.type = 'index' AND i.name NOT LIKE 'sqlite!_%' ESCAPE '!')";
             if (s == "SYS" && o == "TRIGGERS" || s != "SYS" && o == "SYSCOMMENTS" || s == "SYS" && o == "SQL_MODULES")
                 return "(SELECT '' AS name, 0 AS id, 0 AS object_id, 0 AS parent_id, 0 AS colid, '' AS text, '' AS definition WHERE 0)"; // no triggers here
             if (s == "SYS" && (o == "SERVER_PRINCIPALS" || o == "SQL_LOGINS" || o == "SYSLOGINS") || s != "SYS" && o == "SYSLOGINS")

@@ -86,6 +86,14 @@ INSERT INTO LignesA VALUES (1, '2026-01-06', 1, 60.5, 60.5)";
                 Assert.Contains(dossier.Shown, s => s.StartsWith("RowTextForm") && s.Contains("VEN\t2"));
                 Click(extra, "ShowSqlDataView");
                 Assert.Contains(dossier.Shown, s => s.Contains("NOMSOCIETE, NOMSOCIETE, P, P, Dossier de test"));
+                // the customisation report: nothing, then the user's own index and setting, sent to the prompt editor
+                Click(extra, "OnGenerateReportClick");
+                Assert.Equal(_Divers.Iif_langue(Globals.Langue, StringTable.Lookup(720990), StringTable.Lookup(721069), StringTable.Lookup(721142)), dossier.Shown.Last());
+                dossier.Run(dossier.Database, "CREATE INDEX USR_Libelle ON Ecritures (Libelle) INSERT INTO _Params (Cle, Valeur) VALUES ('USR_TEST', '1')");
+                Click(extra, "OnGenerateReportClick");
+                Assert.StartsWith(typeof(OptionsDialog).Name, dossier.Shown.Last());
+                Form editor = Application.OpenForms.Cast<Form>().Single(f => f.Text.StartsWith("ShowExternalForm(") && f.Text.Contains(StringTable.Lookup(54406)));
+                editor.Close();
                 Assert.DoesNotContain(dossier.Shown, s => s.StartsWith(typeof(TorlevikUi._Dialogs.DialogSqlError).Name));
             }
         }
@@ -123,6 +131,10 @@ INSERT INTO LignesA VALUES (1, '2026-01-06', 1, 60.5, 60.5)";
                 Assert.Contains(dossier.Shown, s => s.StartsWith("RowTextForm") && s.Contains("9\tLines without document"));
                 Assert.Equal(0, Count("PiedsV WHERE Id = 2"));
                 Assert.Equal(0, Count("LignesV WHERE Id NOT IN (SELECT Id FROM PiedsV)"));
+                // the restructuring of the sales lines, refused once done (done, it restarts the program: not run here)
+                dossier.Run(dossier.Database, "CREATE INDEX IX_LignesV ON LignesV (Id) CREATE TABLE LignesV_New (Id int)");
+                Click(extra, "PostBillingLines", StringTable.Lookup(31718));
+                Assert.Contains(_Divers.Iif_langue(Globals.Langue, StringTable.Lookup(622413), StringTable.Lookup(622468), StringTable.Lookup(622515)), dossier.Shown);
                 Assert.DoesNotContain(dossier.Shown, s => s.StartsWith(typeof(TorlevikUi._Dialogs.DialogSqlError).Name));
             }
         }
@@ -134,7 +146,9 @@ INSERT INTO LignesA VALUES (1, '2026-01-06', 1, 60.5, 60.5)";
             using (StarterMainForm form = Dossier.MainWindow())
             {
                 MenuElement extra = OpenAndLogIn(dossier, form, "ADMIN");
-                // over the period the dialog proposes (every date): the lines' amounts and the documents' totals
+                // over the period the dialog proposes (every date): the lines' amounts, then with the documents' totals
+                Click(extra, "UpdateLinesByDateRange");
+                Assert.Equal(101m, Convert.ToDecimal(TorlevikApi.Api.Zselect(Globals.RepData, "SELECT Montant FROM LignesV WHERE Id = 1").Tables[0].Rows[0][0]));
                 Click(extra, "HandleUpdateRange");
                 Assert.Equal(101m, Convert.ToDecimal(TorlevikApi.Api.Zselect(Globals.RepData, "SELECT Total FROM PiedsV WHERE Id = 1").Tables[0].Rows[0][0]));
                 Click(extra, "HandleDeleteRange");
@@ -178,6 +192,7 @@ INSERT INTO LignesA VALUES (1, '2026-01-06', 1, 60.5, 60.5)";
                 Click(extra, "SendVersionsInfo");
                 Assert.Contains(dossier.Shown, s => s.Contains("TorlevikUi"));
                 Assert.Equal(1, Count("_Params WHERE Cle = 'VERSIONS'"));
+                Assert.DoesNotContain(dossier.Shown, s => s.StartsWith(typeof(TorlevikUi._Dialogs.DialogSqlError).Name));
             }
         }
 
@@ -195,9 +210,104 @@ INSERT INTO LignesA VALUES (1, '2026-01-06', 1, 60.5, 60.5)";
                 foreach (string screen in new[] { "ShowReportingForm(", "ModifyLayoutReport(", "ShowExternalForm(", "ShowRis(" })
                     Assert.Contains(open, t => t.StartsWith(screen));
                 Assert.Equal(3, open.Count(t => t.StartsWith("ShowExternalForm(")));
+                // the tunnel definition lists the dossier's tiles but the tunnels' (cancelled here: it sends a file)
+                dossier.Run(dossier.Database, @"CREATE TABLE Tuiles (TUnom varchar(60)) INSERT INTO Tuiles VALUES ('NORTH') INSERT INTO Tuiles VALUES ('\\tntld2\tunnels\ext')");
+                string[] tiles = null;
+                Answer(dossier, extra, "ShowModalDialog", "ServerConfigForm", config =>
+                {
+                    ComboBox combo = All(config).OfType<ComboBox>().First();
+                    tiles = combo.Items.Cast<object>().Select(combo.GetItemText).ToArray();
+                    config.DialogResult = DialogResult.Cancel;
+                });
+                Assert.Equal(new[] { "NORTH" }, tiles);
                 // the record lists' layouts, reset on Yes
                 Click(extra, "OnResetSigsClick");
                 Assert.Contains(Api.Iif_langue(Globals.Langue, 14), dossier.Shown);
+            }
+        }
+
+        [Fact]
+        public void TheStockCommandsRecomputeAnItemsStockFromItsMovements()
+        {
+            using (Dossier dossier = Dossier.Create(sql, "EXTRA9", @"
+CREATE TABLE Mouvements (Article varchar(20), Depot varchar(10), Serie varchar(20), Quantite decimal(18,3))
+CREATE TABLE Stock (Article varchar(20), Depot varchar(10), Quantite decimal(18,3))
+CREATE TABLE Series (Article varchar(20), Serie varchar(20), Quantite decimal(18,3))
+INSERT INTO Mouvements VALUES ('A1', 'D1', 'S1', 5) INSERT INTO Mouvements VALUES ('A1', 'D1', 'S2', -2) INSERT INTO Mouvements VALUES ('A1', 'D2', 'S1', 7)
+INSERT INTO Stock VALUES ('A1', 'D1', 0) INSERT INTO Series VALUES ('A1', 'S1', 0)"))
+            using (StarterMainForm form = Dossier.MainWindow())
+            {
+                MenuElement extra = OpenAndLogIn(dossier, form, "ADMIN");
+                // the item, the depot and the series entered, then OK
+                Enter(dossier, extra, "UpdateStockByDepot", "A1", "D1", "S1");
+                Assert.Equal(3m, Convert.ToDecimal(TorlevikApi.Api.Zselect(Globals.RepData, "SELECT Quantite FROM Stock").Tables[0].Rows[0][0]));
+                Enter(dossier, extra, "UpdateStockBySerie", "A1", "", "S1");
+                Assert.Equal(12m, Convert.ToDecimal(TorlevikApi.Api.Zselect(Globals.RepData, "SELECT Quantite FROM Series").Tables[0].Rows[0][0]));
+                Assert.Equal(2, dossier.Shown.Count(s => s == Api.Iif_langue(Globals.Langue, 14)));
+            }
+        }
+
+        [Fact]
+        public void TheAccessCommandGivesTheDossiersLoginAnotherDatabase()
+        {
+            using (Dossier dossier = Dossier.Create(sql, "EXTRA10"))
+            using (StarterMainForm form = Dossier.MainWindow())
+            {
+                dossier.Run("master", "CREATE DATABASE TorlevikEXTRA10B");
+                MenuElement extra = OpenAndLogIn(dossier, form, "ADMIN");
+                // as administrator (sa), the first other dossier's database proposed, OK
+                Click(extra, "GrantDatabaseAccess");
+                Assert.DoesNotContain(dossier.Shown, s => s.StartsWith(typeof(TorlevikUi._Dialogs.DialogSqlError).Name));
+                string done = dossier.Shown.Last();
+                string said = string.Format(_Divers.Iif_langue(Globals.Langue, StringTable.Lookup(619838), StringTable.Lookup(619961), StringTable.Lookup(620088)), dossier.Database, "|");
+                Assert.StartsWith(said.Substring(0, said.IndexOf('|')), done);
+                string granted = done.Substring(done.LastIndexOf(' ') + 1).TrimEnd('.');
+                Assert.Equal(dossier.Database, TorlevikApi.Api.Zselect(Globals.RepData, "SELECT login FROM " + granted + ".dbo.__users WHERE name = '" + dossier.Database + "'").Tables[0].Rows[0][0].ToString());
+                dossier.Run("master", "DROP DATABASE TorlevikEXTRA10B");
+            }
+        }
+
+        // Clicks a command whose dialog asks an item, a depot and a series: they are entered, then OK.
+        static void Enter(Dossier dossier, MenuElement extra, string name, params string[] entries)
+        {
+            Answer(dossier, extra, name, "GescomToolsAskItemDepot", ask =>
+            {
+                TextBox[] boxes = All(ask).OfType<TextBox>().ToArray();
+                for (int i = 0; i < entries.Length; i++)
+                    boxes[i].Text = entries[i];
+                ((Button)ask.AcceptButton).PerformClick();
+            });
+        }
+
+        // Clicks a command and answers its dialog (by its class) as given; the dossier's answers wait meanwhile, then
+        // answer the rest.
+        static void Answer(Dossier dossier, MenuElement extra, string name, string dialog, Action<Form> answer)
+        {
+            Timer answers = (Timer)typeof(Dossier).GetField("answers", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(dossier);
+            answers.Enabled = false;
+            using (Timer mine = new Timer { Interval = 10, Enabled = true })
+            {
+                mine.Tick += delegate
+                {
+                    Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == dialog && f.Visible);
+                    if (form == null)
+                        return;
+                    answers.Enabled = true;
+                    mine.Enabled = false;
+                    answer(form);
+                };
+                Click(extra, name);
+            }
+            answers.Enabled = true;
+        }
+
+        static IEnumerable<Control> All(Control parent)
+        {
+            foreach (Control child in parent.Controls)
+            {
+                yield return child;
+                foreach (Control grandChild in All(child))
+                    yield return grandChild;
             }
         }
 
@@ -208,7 +318,7 @@ INSERT INTO LignesA VALUES (1, '2026-01-06', 1, 60.5, 60.5)";
 
         // Opens the dossier, then the user logs in (the engine takes the name the host gives: PleaseLoginAuto); the
         // Extra menu that the program built, if any.
-        static MenuElement OpenAndLogIn(Dossier dossier, StarterMainForm form, string user)
+        internal static MenuElement OpenAndLogIn(Dossier dossier, StarterMainForm form, string user)
         {
             dossier.OpenIn(form);
             dossier.Run(dossier.Database, Data);
@@ -219,12 +329,12 @@ INSERT INTO LignesA VALUES (1, '2026-01-06', 1, 60.5, 60.5)";
 
         // The user clicks the Extra menu's command (its Name is its handler's; the Tag tells a command's variants);
         // what it showed is in dossier.Shown.
-        static void Click(MenuElement extra, string name, object tag = null)
+        internal static void Click(MenuElement extra, string name, object tag = null)
         {
             Leaves(extra).First(i => i.Name == name && (tag == null || tag.Equals(i.Tag))).RaiseClick();
         }
 
-        static IEnumerable<BaseItem> Leaves(BaseItem item)
+        internal static IEnumerable<BaseItem> Leaves(BaseItem item)
         {
             if (item.SubItems.Count == 0 && item.Name != "")
                 yield return item;
