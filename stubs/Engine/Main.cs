@@ -1,8 +1,10 @@
 // Stand-in for TorlevikUi.Main, the entry object of the Torlevik ERP engine (TorlevikUi.dll, not available: a whole
 // application the starter hosts). Business commands open a plain window naming the command and its arguments
-// (EngineWindow). What the starter reads back is done for real: OpenFromMajuro opens the dossier's database and
-// fills Globals; Login reads the user and calls the host's callbacks so that menus and ribbons get built.
-// CheckLicence always refuses: the licence check stays in force.
+// (EngineWindow). What the starter reads back is done for real: OpenFromMajuro opens the dossier's database, fills
+// Globals (the engine's version, 870: the newest that the starter tests; SQL Azure when the server's
+// SERVERPROPERTY('EngineEdition') is 5) and reports the end of the opening (100) through the starter's worker; Login
+// reads the user, takes the user's language (Langue: ENG, NED, else French) and calls the host's callbacks so that
+// menus, ribbons and the user's widgets get built. CheckLicence always refuses: the licence check stays in force.
 //
 // The dossier database read here: table PARAMETRES (PTYPE, PKEY, PVALUE), PTYPE 'P' = Globals.Params,
 // 'I' = Globals.ParamIdentif, 'POS' = Globals.ParamPos (not PARAMS: the starter's schema batch keeps Params (Cle,
@@ -60,7 +62,7 @@ namespace TorlevikUi
             {
                 if (connection.Connection == null)
                     throw new InvalidOperationException(connection.LastError);
-                DataSet data = Api.Zselect(connection, "SELECT PTYPE, PKEY, PVALUE FROM PARAMETRES; SELECT @@SPID; "
+                DataSet data = Api.Zselect(connection, "SELECT PTYPE, PKEY, PVALUE FROM PARAMETRES; SELECT @@SPID, SERVERPROPERTY('EngineEdition'); "
                     + "SELECT TABLE_NAME, COLUMN_NAME FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME IN ('PiedsV', 'LignesV', 'PiedsA', 'LignesA') ORDER BY TABLE_NAME, ORDINAL_POSITION");
                 if (data == null)
                     throw new InvalidOperationException(Api.LastError);
@@ -74,6 +76,7 @@ namespace TorlevikUi
                     target[row[1].ToString().Trim()] = row[2].ToString().TrimEnd();
                 }
                 Globals.CurrentSpId = Convert.ToInt32(data.Tables[1].Rows[0][0]);
+                Globals.IsSqlAzure = Convert.ToInt32(data.Tables[1].Rows[0][1]) == 5;
                 Globals.SqlServer = connection.Connection.DataSource;
                 Globals.DatabaseName = connection.Connection.Database;
                 Globals.EngineBillingV = BillingEngine(data.Tables[2], "V");
@@ -85,6 +88,8 @@ namespace TorlevikUi
             Globals.IsMajuro = true;
             Globals.CurrentSessionId = Guid.NewGuid().ToString("N");
             Globals.CurrentUser = null;
+            Globals.TorlevikVersion = 870;
+            worker.ReportProgress(100);
             return true;
         }
 
@@ -127,11 +132,15 @@ namespace TorlevikUi
             Globals.CurrentUser = data.Tables[0].Rows[0];
             Globals.UserId = user;
             Globals.TorlevikNomUtil = user;
+            string langue = Globals.CurrentUser["Langue"].ToString().Trim();
+            Globals.Langue = langue == App.Menus.StringTable.Lookup(625382) ? ApiLangues.Neerlandais
+                : langue == App.Menus.StringTable.Lookup(625353) ? ApiLangues.Anglais : ApiLangues.Francais;
             if (Host != null)
             {
                 Host.MajuroUpdateGlobals(false);
                 Host.MajuroCreateMenu(false);
                 Host.MajuroCreateRibbons();
+                Host.MajuroCreateWidgets();
                 // the exercises submenu belongs to the accounting menu, which only a user with that right has
                 if (Convert.ToBoolean(Globals.CurrentUser["Compta"]))
                     Host.FillMenuYears();

@@ -23,6 +23,8 @@ namespace SqlServerStandIn
         internal static void Register(SqliteConnection c)
         {
             c.CreateFunction<object>("getdate", a => DateTime.Now.ToString(Fmt, Inv));
+            // a plain SQL Server (EngineEdition 3: Enterprise/Developer), not SQL Azure (5)
+            c.CreateFunction<object>("serverproperty", a => string.Equals(S(a[0]), "EngineEdition", StringComparison.OrdinalIgnoreCase) ? (object)3L : null);
             c.CreateFunction<object>("newid", a => Guid.NewGuid().ToString().ToUpperInvariant());
             c.CreateFunction<object>("tsql_len", a => Null(a[0]) ? null : (object)(long)S(a[0]).TrimEnd(' ').Length);
             c.CreateFunction<object>("tsql_left", a => Null(a[0]) ? null : new string(S(a[0]).Take((int)Math.Max(0, L(a[1]))).ToArray()));

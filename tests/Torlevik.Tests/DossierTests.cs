@@ -27,6 +27,8 @@ namespace Torlevik.Tests
             using (Dossier dossier = Dossier.Create(sql, "DOS1"))
             using (StarterMainForm form = Dossier.MainWindow())
             {
+                form.Show();
+                Globals.IsSqlAzure = true;
                 dossier.OpenIn(form);
 
                 Assert.Equal(dossier.Folder, Globals.RepData);
@@ -44,6 +46,14 @@ namespace Torlevik.Tests
                 Assert.Contains(_Divers.Iif_langue(GlobalSettings.PrimaryText, StringTable.Lookup(763999), StringTable.Lookup(764052), StringTable.Lookup(764109)), dossier.Shown);
                 Assert.Contains(dossier.Shown, s => s.StartsWith(typeof(VoucherEntryForm).Name));
                 Assert.Null(Globals.CurrentUser);
+                // the engine reported the end of the opening (the spinner stops) and took its server for a plain SQL
+                // Server; on SQL Azure, the licence shield offers the licence-file commands
+                Assert.False(form.StatusAnimation.Visible);
+                Assert.False(Globals.IsSqlAzure);
+                Globals.IsSqlAzure = true;
+                LicenseGuard.CheckConnection(false);
+                Globals.IsSqlAzure = false;
+                Assert.Equal(3, form.logoBox.ContextMenu.MenuItems.Count);
             }
         }
     }

@@ -17,7 +17,7 @@ namespace Torlevik.Tests
     {
         // The users (UTILISA, read by the engine at login) are the Users rows that the dossier's schema batch
         // creates (ADMIN, every right), with a cashier who lacks the Extra right; a few accounting entries.
-        const string Data = @"CREATE VIEW UTILISA AS SELECT Usr AS IDUTILIS, Usr AS Id, Nom AS NOMUTIL, '' AS IDENTMED, 0 AS ORDRE, 0 AS COMPTABLE, 0 AS IS_EXTERNE, '' AS PREFERENC, * FROM Users
+        const string Data = @"CREATE VIEW UTILISA AS SELECT Usr AS IDUTILIS, Usr AS Id, Nom AS NOMUTIL, '' AS IDENTMED, 0 AS ORDRE, 0 AS COMPTABLE, 0 AS IS_EXTERNE, '' AS PREFERENC, '' AS widgets, 0 AS actioninprogress, * FROM Users
 INSERT INTO Users (Usr, Nom, Langue, Extras) VALUES ('CAISSE', 'Caisse', 'FRA', 0)
 INSERT INTO Ecritures (Journal, Numero, DateDoc, Compte, Libelle, Debit, Credit) VALUES ('VEN', 1, '2026-01-05', 'C0001', 'Dupont', 121, 0)
 INSERT INTO Ecritures (Journal, Numero, DateDoc, Compte, Libelle, Debit, Credit) VALUES ('ACH', 2, '2026-01-06', 'F0001', 'Martin', 0, 60.5)

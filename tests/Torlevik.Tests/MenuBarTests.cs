@@ -1,9 +1,14 @@
+using System.Collections.Generic;
+using System.Data;
+using System.Drawing;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using App.Menus;
 using DevComponents.DotNetBar;
 using TorlevikUi;
+using TorlevikUi.Widgets;
 using Xunit;
 
 namespace Torlevik.Tests
@@ -30,7 +35,7 @@ namespace Torlevik.Tests
                     dossier.OpenIn(form);
                     // The engine's users are the Users rows of the dossier's schema batch (ADMIN: every right), with the
                     // flags that the login reads: ADMIN works in sales (COMPTABLE), not in accounting (ORDRE).
-                    dossier.Run(dossier.Database, "CREATE VIEW UTILISA AS SELECT Usr AS IDUTILIS, Usr AS Id, '' AS IDENTMED, 0 AS ORDRE, 1 AS COMPTABLE, * FROM Users");
+                    dossier.Run(dossier.Database, "CREATE VIEW UTILISA AS SELECT Usr AS IDUTILIS, Usr AS Id, '' AS IDENTMED, 0 AS ORDRE, 1 AS COMPTABLE, '' AS widgets, 0 AS actioninprogress, * FROM Users");
                     GlobalSettings.CurrentRole = "ADMIN";
                     Assert.True(GlobalSettings.MainForm.Login(LoginModeEnum.ConnectFromRibbon));
 
@@ -41,6 +46,8 @@ namespace Torlevik.Tests
                     Assert.Equal(new[] { "Ventes", "Achats", "Caisse", "Inventaire", "Calculatrice" },
                         form.HomeTab.Panel.Controls.OfType<RibbonBar>().SelectMany(bar => bar.Items.Cast<BaseItem>()).Select(item => item.Text));
                     Assert.True(form.HomeTab.Enabled);
+                    // the engine's version (870) shows the entries of newer engines: the statistics report
+                    Assert.Contains(Leaves(form.MainBar.Items), item => item.Text == StringTable.Lookup(28904));
                 }
             }
             finally
@@ -48,5 +55,40 @@ namespace Torlevik.Tests
                 Thread.CurrentThread.CurrentUICulture = saved;
             }
         }
+
+        [Fact]
+        public void ADutchUserGetsDutchMenusAndTheWidgetsOfHisRow()
+        {
+            DataTable widgets = new DataTable("cu_widgets");
+            widgets.Columns.Add("file");
+            widgets.Columns.Add("location", typeof(Point));
+            widgets.Columns.Add("class");
+            widgets.Columns.Add("size", typeof(Size));
+            widgets.Rows.Add(typeof(NoteWidget).Assembly.Location, new Point(40, 30), typeof(NoteWidget).FullName, Size.Empty);
+            StringWriter xml = new StringWriter();
+            widgets.WriteXml(xml, XmlWriteMode.WriteSchema);
+            using (Dossier dossier = Dossier.Create(sql, "MENUS2"))
+            using (StarterMainForm form = Dossier.MainWindow())
+            {
+                dossier.OpenIn(form);
+                dossier.Run(dossier.Database, "SELECT Usr AS IDUTILIS, Usr AS Id, '' AS IDENTMED, 0 AS ORDRE, 1 AS COMPTABLE, '' AS widgets, 0 AS actioninprogress, * INTO UTILISA FROM Users\r\n"
+                    + "UPDATE UTILISA SET Langue = 'NED', widgets = '" + xml + "'");
+                GlobalSettings.CurrentRole = "ADMIN";
+                Assert.True(GlobalSettings.MainForm.Login(LoginModeEnum.ConnectFromRibbon));
+
+                Assert.Equal(StringTable.Lookup(79017), form.MainBar.Items[0].Text);
+                Assert.Equal(new Point(40, 30), form.ContentPanel.Controls.OfType<WidgetContainer>().Single(c => c.Controls[0] is NoteWidget).Location);
+            }
+        }
+
+        static IEnumerable<BaseItem> Leaves(SubItemsCollection items)
+        {
+            return items.Cast<BaseItem>().SelectMany(item => item.SubItems.Count == 0 ? new[] { item } : Leaves(item.SubItems));
+        }
+    }
+
+    // A widget that a plug-in DLL provides (this one).
+    public class NoteWidget : WidgetBaseControl
+    {
     }
 }
