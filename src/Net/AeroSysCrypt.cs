@@ -295,7 +295,7 @@ namespace App.Menus
                 return;
             }
             if (this.FilePathBox.Text.ToUpper().Contains("TORLEVIK")) {
-                Dialogs.Stop(_Divers.Iif_langue(Globals.Langue, "Les fichiers du dossier Torlevik ne peuvent se déclarer.", "You can't declare a file in Torlevik folder.", "Torlevik mappasta alatti fájlok nem deklarálhatóak."));
+                Dialogs.Stop(_Divers.Iif_langue(Globals.Langue, "You can't declare a file in Torlevik folder.", "Torlevik mappasta alatti fájlok nem deklarálhatóak.", "Les fichiers du dossier Torlevik ne peuvent se déclarer."));
                 _Divers.FocusError(this.FilePathBox);
                 return;
             }

@@ -20,9 +20,9 @@ namespace App.Menus
                     Localizer.Translate
                     (GlobalSettings.PrimaryText,
                     StringTable.Lookup
-                    (733500),
-                    StringTable.Lookup
                     (734339),
+                    StringTable.Lookup
+                    (733500),
                     StringTable.Lookup
                     (2000));
             }
@@ -32,9 +32,9 @@ namespace App.Menus
                     Localizer.Translate
                     (GlobalSettings.PrimaryText,
                     StringTable.Lookup
-                    (733517),
-                    StringTable.Lookup
                     (742546),
+                    StringTable.Lookup
+                    (733517),
                     StringTable.Lookup
                     (2040));
             }
@@ -199,9 +199,9 @@ namespace App.Menus
                     Localizer.Translate
                     (GlobalSettings.PrimaryText,
                     StringTable.Lookup
-                    (733500),
-                    StringTable.Lookup
                     (734339),
+                    StringTable.Lookup
+                    (733500),
                     StringTable.Lookup
                     (2000));
             }
@@ -211,9 +211,9 @@ namespace App.Menus
                     Localizer.Translate
                     (GlobalSettings.PrimaryText,
                     StringTable.Lookup
-                    (733517),
-                    StringTable.Lookup
                     (742546),
+                    StringTable.Lookup
+                    (733517),
                     StringTable.Lookup
                     (2040));
             }

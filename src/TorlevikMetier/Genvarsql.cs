@@ -18,7 +18,7 @@ namespace App.Menus
                 }
 
             if ( silent )
-                TorlevikUi.Wait.WaitStatic.WaitWindow( Localizer.Translate( GlobalSettings.PrimaryText, "Modifie la structure de votre dossier Torlevik", "Modifies the structure of your Torlevik dossier", "Modifikation der Struktur Ihres Torlevik Dossiers" ) );
+                TorlevikUi.Wait.WaitStatic.WaitWindow( Localizer.Translate( GlobalSettings.PrimaryText, "Modifies the structure of your Torlevik dossier", "Modifikation der Struktur Ihres Torlevik Dossiers", "Modifie la structure de votre dossier Torlevik" ) );
 
             DataSet ds = new DataSet();
 

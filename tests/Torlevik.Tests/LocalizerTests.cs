@@ -4,6 +4,7 @@ using System.Threading;
 using System.Windows.Forms;
 using App.Menus;
 using Torlevik.Notify;
+using TorlevikApi;
 using TorlevikUi;
 using Xunit;
 
@@ -32,6 +33,28 @@ namespace Torlevik.Tests
             finally
             {
                 GlobalSettings.PrimaryText = saved;
+            }
+        }
+
+        [Fact]
+        public void ThePimReminderShowsItsButtonsInTheUsersLanguage()
+        {
+            // AF.cs opens NotifyAlertPim for a due PIM reminder; its buttons and snooze choices go through Iif_langue.
+            UserLanguage saved = Globals.Langue;
+            try
+            {
+                foreach (var lang in new[] { Tuple.Create(ApiLangues.Francais, "Report Ecouter Effacer 1 heure"), Tuple.Create(ApiLangues.Anglais, "Update Listen Delete 1 hour") })
+                {
+                    Globals.Langue = lang.Item1;
+                    NotifyAlertPim alert = new NotifyAlertPim("Title", "Body", "", "", "", "", 2);
+                    alert.Show();
+                    alert.Close();
+                    Assert.Equal(lang.Item2, string.Join(" ", alert.repeatButton.Text, alert.openButton.Text, alert.dismissButton.Text, alert.repeatButton.SubItems[4].Text));
+                }
+            }
+            finally
+            {
+                Globals.Langue = saved;
             }
         }
 

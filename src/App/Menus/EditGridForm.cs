@@ -46,7 +46,7 @@ namespace App.Menus
 
             InitializeComponent();
 
-            Text = Localizer.Translate(GlobalSettings.PrimaryText, "Liste des fournisseurs-just", "List suppliers-just", "Just");
+            Text = Localizer.Translate(GlobalSettings.PrimaryText, "List suppliers-just", "Just", "Liste des fournisseurs-just");
 
             try
             {
@@ -68,12 +68,12 @@ namespace App.Menus
             dataGridView1.Columns["FmajFermee"].ReadOnly = true;
             dataGridView1.Columns["Ftelephone"].ReadOnly = true;
 
-            dataGridView1.Columns["Fdesignation"].HeaderText = Localizer.Translate(language, "Désignation", "Designation", "Designação");
-            dataGridView1.Columns["FmajFermee"].HeaderText = Localizer.Translate(language, "Détails fermées", "Details closed", "Details closed");
+            dataGridView1.Columns["Fdesignation"].HeaderText = Localizer.Translate(language, "Designation", "Designação", "Désignation");
+            dataGridView1.Columns["FmajFermee"].HeaderText = Localizer.Translate(language, "Details closed", "Details closed", "Détails fermées");
             dataGridView1.Columns["FmajFermee"].Width = 200;
             if (dataGridView1.Columns.Contains("Fidentifiant"))
             {
-                dataGridView1.Columns["Fidentifiant"].HeaderText = Localizer.Translate(language, "Identifiant", "Identifier", "Identificador");
+                dataGridView1.Columns["Fidentifiant"].HeaderText = Localizer.Translate(language, "Identifier", "Identificador", "Identifiant");
                 dataGridView1.Columns["Fidentifiant"].Width = 200;
                 dataGridView1.Columns["Fidentifiant"].ReadOnly = true;
             }
@@ -82,7 +82,7 @@ namespace App.Menus
 
             if (showOpenDetails)
             {
-                dataGridView1.Columns["FmajOuverte"].HeaderText = Localizer.Translate(language, "Détails ouverts", "Details open", "Details open");
+                dataGridView1.Columns["FmajOuverte"].HeaderText = Localizer.Translate(language, "Details open", "Details open", "Détails ouverts");
                 dataGridView1.Columns["FmajOuverte"].ReadOnly = true;
             }
             else
@@ -90,10 +90,10 @@ namespace App.Menus
                 dataGridView1.Columns["FmajOuverte"].Visible = false;
             }
 
-            dataGridView1.Columns["Fmail"].HeaderText = Localizer.Translate(language, "Courriel", "E-mail", "E-mail");
+            dataGridView1.Columns["Fmail"].HeaderText = Localizer.Translate(language, "E-mail", "E-mail", "Courriel");
             dataGridView1.Columns["Fmail"].Visible = GlobalSettings.MaxItems >= 720;
 
-            dataGridView1.Columns["Fmarche"].HeaderText = Localizer.Translate(language, "Marché", "Market", "Grande público");
+            dataGridView1.Columns["Fmarche"].HeaderText = Localizer.Translate(language, "Market", "Grande público", "Marché");
             dataGridView1.Columns["Fmarche"].Visible = GlobalSettings.MaxItems >= 720;
 
             dataGridView1.ColumnHeadersDefaultCellStyle.Alignment = DataGridViewContentAlignment.BottomCenter;

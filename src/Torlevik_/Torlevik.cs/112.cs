@@ -25,7 +25,7 @@ namespace App.Menus
 			
 			this.IconPictureBox.Image = _Divers.GetSystemImageQuestion();
 			TorlevikUi._Divers.ChangeForeColor(MessagePanel);
-			MessagePanel.Text = _Divers.Iif_langue(Globals.Langue, "Torlevik", "Torlevik", "Torlevik - InsightFlow");
+			MessagePanel.Text = _Divers.Iif_langue(Globals.Langue, "Torlevik", "Torlevik - InsightFlow", "Torlevik");
 			this.DateTextBox.Text = System.DateTime.Now.ToString("yyMMdd-HHmmss", DateTimeFormatInfo.InvariantInfo);
 			this.DirectoryTextBox.Text = Globals.Params["destinationDir"];
 			this.DismissButton.Text = TorlevikApi.Api.Iif_langue(GlobalSettings.PrimaryText, 1);

@@ -16,11 +16,11 @@ namespace App.Menus
 			  = TorlevikApi.Api.Answer
 			  (
 				  Localizer.Translate(GlobalSettings.PrimaryText,
-					"Unikey Salles", // SAFEHASHLANGENG1
+					"Unikey Rooms", // SAFEHASHLANGENG1
 					"Les informations de la salle courante vont être mises à jour vers la base serveur."// SAFEHASHLANGENG2
 					+ "\r\n\r\n"
 					+ "Etes-vous sûr de vouloir continuer ?", // SAFEHASHLANGENG3
-					"Unikey Rooms" // SAFEHASHLANGENG4
+					"Unikey Salles" // SAFEHASHLANGENG4
 				  ),
 				  "Annuler" // SAFEHASHLANGENG5
 			  );
@@ -168,7 +168,7 @@ namespace App.Menus
 			DevComponents.DotNetBar.BalloonTip balloonTip = GlobalSettings.ItemHost.tipBalloon;
 			PictureBox pictureBox = GlobalSettings.ItemHost.logoBox;
 			string[] parts = new string[7];
-			parts[0] = Localizer.Translate(GlobalSettings.PrimaryText, "Unikey ", "", "french").TrimEnd(new char[0]);
+			parts[0] = Localizer.Translate(GlobalSettings.PrimaryText, "french", "", "Unikey ").TrimEnd(new char[0]);
 			parts[1] = " ";
 			parts[2] = text7;
 			parts[3] = " Société : ";
@@ -177,7 +177,7 @@ namespace App.Menus
 			parts[6] = now.ToString();
 			balloonTip.SetBalloonText(pictureBox, string.Concat(parts));
 
-			TorlevikUi.Dialogs.Stop(TorlevikApi.Api.Iif_langue(GlobalSettings.PrimaryText, "Application des accès mise à jour avec succès.", "Unikey met succes bijgewerkt.", "Unikey updated successfully.")); // SAFEHASHLANGENG
+			TorlevikUi.Dialogs.Stop(TorlevikApi.Api.Iif_langue(GlobalSettings.PrimaryText, "Unikey updated successfully.", "Unikey met succes bijgewerkt.", "Application des accès mise à jour avec succès.")); // SAFEHASHLANGENG
 		}
 
 		internal static void OnRegisterSlotClick(object sender, EventArgs e)

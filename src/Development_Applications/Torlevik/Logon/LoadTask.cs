@@ -40,13 +40,13 @@ namespace App.Menus
                 GlobalSettings.ItemHost.logoBox.Image             = ImageResources.usbkey16;
                 GlobalSettings.ItemHost.logoBox.Visible           = true;
                 GlobalSettings.ItemHost.tipBalloon.SetBalloonCaption(GlobalSettings.ItemHost.logoBox, "Erreur");
-                GlobalSettings.ItemHost.tipBalloon.SetBalloonText(GlobalSettings.ItemHost.logoBox, Localizer.Translate(GlobalSettings.PrimaryText, "Pas de licence :", StringTable.Lookup(606069), StringTable.Lookup(13632)).TrimEnd() + "\r\n" + licenseInfo.Summary + "\r\nVotre PC n'a pas les droits suffisants pour accéder à ce dossier.\r\n\r\n" + licenseInfo.Publisher + "\r\n\r\n Version de Flexnet : " + licenseInfo.Published.ToString());
+                GlobalSettings.ItemHost.tipBalloon.SetBalloonText(GlobalSettings.ItemHost.logoBox, Localizer.Translate(GlobalSettings.PrimaryText, StringTable.Lookup(606069), StringTable.Lookup(13632), "Pas de licence :").TrimEnd() + "\r\n" + licenseInfo.Summary + "\r\nVotre PC n'a pas les droits suffisants pour accéder à ce dossier.\r\n\r\n" + licenseInfo.Publisher + "\r\n\r\n Version de Flexnet : " + licenseInfo.Published.ToString());
 
                 shieldType = TypeShield.Key;
 
                 ContextMenu cm = new ContextMenu();
-                cm.MenuItems.Add(Localizer.Translate(GlobalSettings.PrimaryText, "Lire paramètres version", StringTable.Lookup(606179), StringTable.Lookup(13954)), new EventHandler(KeySyncHandlers.OnUpdateKeyClick));
-                cm.MenuItems.Add(Localizer.Translate(GlobalSettings.PrimaryText, "Enregistrer paramètres version", StringTable.Lookup(606307), StringTable.Lookup(14186)), new EventHandler(KeySyncHandlers.OnRegisterSlotClick));
+                cm.MenuItems.Add(Localizer.Translate(GlobalSettings.PrimaryText, StringTable.Lookup(606179), StringTable.Lookup(13954), "Lire paramètres version"), new EventHandler(KeySyncHandlers.OnUpdateKeyClick));
+                cm.MenuItems.Add(Localizer.Translate(GlobalSettings.PrimaryText, StringTable.Lookup(606307), StringTable.Lookup(14186), "Enregistrer paramètres version"), new EventHandler(KeySyncHandlers.OnRegisterSlotClick));
 
                 GlobalSettings.ItemHost.logoBox.ContextMenu = cm;
                 if (!GlobalSettings.IsInitialized)
@@ -64,7 +64,7 @@ namespace App.Menus
                     {
                         if ( Convert.ToInt32(data.Tables[0].Rows[0]["Column1"] ) > 1)
                         {
-                            Dialogs.Stop("Votre licence est périmée, vous devez contacter : " + _Divers.Iif_langue(Globals.Langue, "Prinerio Technology", "Prinerio Technology", "Prinerio Technology") + ".\r\n\r\n" + _Divers.Iif_langue(Globals.Langue, "Des messages ont été déposés dans la boite aux lettres", "Some messages are waiting in your Inbox", "Des messages ont été déposés dans la boite aux lettres") + StringTable.Lookup(18317) + _Divers.Iif_langue(Globals.Langue, StringTable.Lookup(606988), StringTable.Lookup(607089), StringTable.Lookup(607208)).ToLower());
+                            Dialogs.Stop("Votre licence est périmée, vous devez contacter : " + _Divers.Iif_langue(Globals.Langue, "Prinerio Technology", "Prinerio Technology", "Prinerio Technology") + ".\r\n\r\n" + _Divers.Iif_langue(Globals.Langue, "Some messages are waiting in your Inbox", "Des messages ont été déposés dans la boite aux lettres", "Des messages ont été déposés dans la boite aux lettres") + StringTable.Lookup(18317) + _Divers.Iif_langue(Globals.Langue, StringTable.Lookup(606988), StringTable.Lookup(607089), StringTable.Lookup(607208)).ToLower());
                             return false;
                         }
                     }
@@ -111,10 +111,10 @@ namespace App.Menus
                 GlobalSettings.ItemHost.tipBalloon.SetBalloonCaption(GlobalSettings.ItemHost.logoBox, "Erreur");
                 GlobalSettings.ItemHost.tipBalloon.SetBalloonText(GlobalSettings.ItemHost.logoBox, serverAddress + (ttl > 1 ? "\r\n G1nets: " + ttl.ToString() + "\r\n" : ""));
                 ContextMenu cm = new ContextMenu();
-                cm.MenuItems.Add(Localizer.Translate(GlobalSettings.PrimaryText, "Lire paramètres version", StringTable.Lookup(607507), StringTable.Lookup(13886)), new EventHandler(OnStatusClick));
+                cm.MenuItems.Add(Localizer.Translate(GlobalSettings.PrimaryText, StringTable.Lookup(607507), StringTable.Lookup(13886), "Lire paramètres version"), new EventHandler(OnStatusClick));
                 if (licenseInfo.Link == "\r\nMode démo")
                 {
-                    cm.MenuItems.Add(Localizer.Translate(GlobalSettings.PrimaryText, "Enregistrer paramètres version", StringTable.Lookup(607666), StringTable.Lookup(14342)), new EventHandler(KeySyncHandlers.OnReleaseSlotClick));
+                    cm.MenuItems.Add(Localizer.Translate(GlobalSettings.PrimaryText, StringTable.Lookup(607666), StringTable.Lookup(14342), "Enregistrer paramètres version"), new EventHandler(KeySyncHandlers.OnReleaseSlotClick));
                 }
                 GlobalSettings.ItemHost.logoBox.ContextMenu = cm;
 

@@ -75,7 +75,7 @@ internal partial class StarterMainForm : RibbonBaseForm, TorlevikUi.Interfaces.I
 				return null;
 				}
 			widgetType = TorlevikUi.Dialogs.AskList(
-				_Divers.Iif_langue(Globals.Langue, "Choisissez un type de widget", "Choose WidgetType", "WählenSie ein"),
+				_Divers.Iif_langue(Globals.Langue, "Choose WidgetType", "WählenSie ein", "Choisissez un type de widget"),
 				"", GlobalSettings.PrimaryText, widgetTypes.Rows[0]["awidgettype"].ToString(), null,
 				widgetTypes, false, false, true);
 		}

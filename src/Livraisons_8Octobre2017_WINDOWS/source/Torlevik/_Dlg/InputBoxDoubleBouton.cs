@@ -38,9 +38,9 @@ namespace App.Menus
 			_PictureBox1.Image = TorlevikUi._Divers.GetSystemImageQuestion(); ;
 
             TorlevikUi._Divers.ChangeForeColor(_Label1);
-            _Label1.Text = TorlevikUi._Divers.Iif_langue(TorlevikUi.Globals.Langue, "Votre profil", "Your profile", "Su perfil");
-            _Label4.Text = TorlevikUi._Divers.Iif_langue(TorlevikUi.Globals.Langue, "Désignation de votre profil :", "Profile designation:", "Designacion de su perfil:").Replace(":", "") + " *";
-            _Label2.Text = TorlevikUi._Divers.Iif_langue(TorlevikUi.Globals.Langue, "Description :", "Description :", "Descripcion:").Replace(StringTable.Lookup(85047), StringTable.Lookup(85054)).Replace(StringTable.Lookup(85061), StringTable.Lookup(18105));
+            _Label1.Text = TorlevikUi._Divers.Iif_langue(TorlevikUi.Globals.Langue, "Your profile", "Su perfil", "Votre profil");
+            _Label4.Text = TorlevikUi._Divers.Iif_langue(TorlevikUi.Globals.Langue, "Profile designation:", "Designacion de su perfil:", "Désignation de votre profil :").Replace(":", "") + " *";
+            _Label2.Text = TorlevikUi._Divers.Iif_langue(TorlevikUi.Globals.Langue, "Description :", "Descripcion:", "Description :").Replace(StringTable.Lookup(85047), StringTable.Lookup(85054)).Replace(StringTable.Lookup(85061), StringTable.Lookup(18105));
 			
 		}
 

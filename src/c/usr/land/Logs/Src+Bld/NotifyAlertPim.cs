@@ -42,26 +42,26 @@ namespace Torlevik.Notify
 			InitializeComponent();
 			titleLabel.Text = title;
 			bodyLabel.Text = body;
-			repeatButton.Text = _Divers.Iif_langue(Globals.Langue, "Report", "Mettre  jour", "Update");
-			openButton.Text = _Divers.Iif_langue(Globals.Langue, "Ecouter", "Listen", "Hr");
-			dismissButton.Text = _Divers.Iif_langue(Globals.Langue, "Effacer", "Delete", "Slett");
+			repeatButton.Text = _Divers.Iif_langue(Globals.Langue, "Update", "Mettre  jour", "Report");
+			openButton.Text = _Divers.Iif_langue(Globals.Langue, "Listen", "Hr", "Ecouter");
+			dismissButton.Text = _Divers.Iif_langue(Globals.Langue, "Delete", "Slett", "Effacer");
 			string[] array = new string[]
 			{
 				_Divers.Iif_langue(Globals.Langue, "5 minutes", "5 minutes", "5 minutes"),
 				_Divers.Iif_langue(Globals.Langue, "10 minutes", "10 minutes", "10 minutes"),
 				_Divers.Iif_langue(Globals.Langue, "15 minutes", "15 minutes", "15 minutes"),
 				_Divers.Iif_langue(Globals.Langue, "30 minutes", "30 minutes", "30 minutes"),
-				_Divers.Iif_langue(Globals.Langue, "1 heure", "1 hour", "1 tim"),
-				_Divers.Iif_langue(Globals.Langue, "2 heures", "2 hours", "2 tim"),
-				_Divers.Iif_langue(Globals.Langue, "4 heures", "4 hours", "4 tim"),
-				_Divers.Iif_langue(Globals.Langue, "8 heures", "8 hours", "8 tim"),
-				_Divers.Iif_langue(Globals.Langue, "12 heures", "12 hours", "12 tim"),
-				_Divers.Iif_langue(Globals.Langue, "1 jour", "1 day", "1 dag"),
-				_Divers.Iif_langue(Globals.Langue, "2 jours", "2 days", "2 dager"),
-				_Divers.Iif_langue(Globals.Langue, "3 jours", "3 days", "3 dager"),
-				_Divers.Iif_langue(Globals.Langue, "4 jours", "4 days", "4 dager"),
+				_Divers.Iif_langue(Globals.Langue, "1 hour", "1 tim", "1 heure"),
+				_Divers.Iif_langue(Globals.Langue, "2 hours", "2 tim", "2 heures"),
+				_Divers.Iif_langue(Globals.Langue, "4 hours", "4 tim", "4 heures"),
+				_Divers.Iif_langue(Globals.Langue, "8 hours", "8 tim", "8 heures"),
+				_Divers.Iif_langue(Globals.Langue, "12 hours", "12 tim", "12 heures"),
+				_Divers.Iif_langue(Globals.Langue, "1 day", "1 dag", "1 jour"),
+				_Divers.Iif_langue(Globals.Langue, "2 days", "2 dager", "2 jours"),
+				_Divers.Iif_langue(Globals.Langue, "3 days", "3 dager", "3 jours"),
+				_Divers.Iif_langue(Globals.Langue, "4 days", "4 dager", "4 jours"),
 				_Divers.Iif_langue(Globals.Langue, "1 week", "1 week", "1 week"),
-				_Divers.Iif_langue(Globals.Langue, "2 week", "2 week", "2 weeks")
+				_Divers.Iif_langue(Globals.Langue, "2 weeks", "2 week", "2 week")
 			};
 			TimeSpan[] array2 = new TimeSpan[]
 			{

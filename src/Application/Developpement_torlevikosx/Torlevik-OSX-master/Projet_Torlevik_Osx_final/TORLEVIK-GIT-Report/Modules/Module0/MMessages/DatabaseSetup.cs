@@ -19,7 +19,7 @@ namespace App.Menus
 	{
 		internal static bool LoadInitialData()
 		{
-			WaitStatic.WaitWindow(_Divers.Iif_langue(Globals.Langue, "Importation du nouveau calendrier...", "Import the new calendar...", "Neue Kalenderimport..."));
+			WaitStatic.WaitWindow(_Divers.Iif_langue(Globals.Langue, "Import the new calendar...", "Neue Kalenderimport...", "Importation du nouveau calendrier..."));
 			using (TorlevikSqlConnection msqlc = new TorlevikSqlConnection(Globals.RepData, true))
 			{
 				if (msqlc.Connection == null)
@@ -259,7 +259,7 @@ namespace App.Menus
 		{
 
 
-			WaitStatic.WaitWindow(_Divers.Iif_langue(Globals.Langue, "Importation de la Requete...", "Request Import ...", "Anfrage Import ..."));
+			WaitStatic.WaitWindow(_Divers.Iif_langue(Globals.Langue, "Request Import ...", "Anfrage Import ...", "Importation de la Requete..."));
 			using (TorlevikSqlConnection msqlcMain = new TorlevikSqlConnection(GlobalSettings.ServerAddress, true))
 			{
 				if (msqlcMain.Connection == null)
