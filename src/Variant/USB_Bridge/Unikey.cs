@@ -168,7 +168,7 @@ namespace App.Menus
 			DevComponents.DotNetBar.BalloonTip balloonTip = GlobalSettings.ItemHost.tipBalloon;
 			PictureBox pictureBox = GlobalSettings.ItemHost.logoBox;
 			string[] parts = new string[7];
-			parts[0] = Localizer.Translate(GlobalSettings.PrimaryText, "french", "", "Unikey ").TrimEnd(new char[0]);
+			parts[0] = Localizer.Translate(GlobalSettings.PrimaryText, "Unikey ", "", "french").TrimEnd(new char[0]);
 			parts[1] = " ";
 			parts[2] = text7;
 			parts[3] = " Société : ";
