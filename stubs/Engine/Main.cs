@@ -7,7 +7,8 @@
 // The dossier database read here: table PARAMETRES (PTYPE, PKEY, PVALUE), PTYPE 'P' = Globals.Params,
 // 'I' = Globals.ParamIdentif, 'POS' = Globals.ParamPos (not PARAMS: the starter's schema batch keeps Params (Cle,
 // Valeur) in the same database); table UTILISA (IDUTILIS, ...) = the users (Globals.CurrentUser); the columns of the
-// document tables PiedsV/LignesV and PiedsA/LignesA = the billing definitions Globals.EngineBillingV/A.
+// document tables PiedsV/LignesV and PiedsA/LignesA = the billing definitions Globals.EngineBillingV/A; table RAPPELS =
+// the users' reminders (PimTimerTick). Dossier.sql beside this file makes such a database.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -220,7 +221,16 @@ namespace TorlevikUi
         public void PosDisplayTimerInit() { }
         public void RegisterSigs(string signatures) { }
         public void OnMainExec(ICustomizers.ExecAction action) { }
-        public void PimTimerTick(string folder, Form host, string user) { }
+
+        /// <summary>The PIM tick: the user's reminders now due (table RAPPELS of the dossier) go to the host's alerts.</summary>
+        public void PimTimerTick(string folder, Form host, string user)
+        {
+            DataSet data = Api.Zselect(folder, "SELECT Id, MYIDENT, REPONDANT_IDENT, CR_ASK_AT, DOCNAME, INFOS_DQ, PIMID FROM RAPPELS WHERE MYIDENT = @user AND CR_ASK_AT <= GETDATE()",
+                new TorlevikSqlParam("@user", user, SqlDbType.Char));
+            if (data != null && Host != null)
+                Host.CrmPimAlerts(data.Tables[0]);
+        }
+
         public string GetReqSqlUpdateSequenc(string table) { return ""; }
 
         public void UpdateParamPos(string key, string value)

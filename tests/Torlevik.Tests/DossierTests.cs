@@ -31,10 +31,10 @@ namespace Torlevik.Tests
 
                 Assert.Equal(dossier.Folder, Globals.RepData);
                 Assert.Equal(dossier.Database, Globals.DatabaseName);
-                Assert.Equal("Dossier de test", Globals.Params["NOMSOCIETE"]);
+                Assert.Equal("Exemple SA", Globals.Params["NOMSOCIETE"]);
                 Assert.Equal("BE", Globals.Params["PAYS"]);
                 Assert.Equal(dossier.Folder, GlobalSettings.ServerAddress);
-                Assert.Equal("Dossier de test" + StringTable.Lookup(760950), form.StatusLabel.Text);
+                Assert.Equal("Exemple SA" + StringTable.Lookup(760950), form.StatusLabel.Text);
                 // the dossier's schema batch and the regeneration of its objects ran without an SQL error
                 Assert.DoesNotContain(dossier.Shown, s => s.StartsWith(typeof(DialogSqlError).Name));
                 Assert.Equal(1, TorlevikApi.Api.Zselect(dossier.Folder, "SELECT * FROM _Params WHERE Cle = 'GEN'").Tables[0].Rows.Count);
@@ -46,27 +46,31 @@ namespace Torlevik.Tests
                 Assert.Null(Globals.CurrentUser);
             }
         }
+
+        [Fact]
+        public void ThePimTickOfTheHostedProgramShowsTheUsersDueReminder()
+        {
+            using (Dossier dossier = Dossier.Create(sql, "DOS2"))
+            using (StarterMainForm form = Dossier.MainWindow())
+            {
+                dossier.OpenIn(form);
+                GlobalSettings.CurrentRole = "ADMIN";
+                Assert.True(GlobalSettings.MainForm.Login(LoginModeEnum.ConnectFromRibbon));
+                // the hosted program's <TL_PIM>: the engine hands the user's due reminders to the host, which shows each
+                form.ProcessTorlevikMessage(StringTable.Lookup("y4XCosOuVw"));
+                Torlevik.Notify.NotifyAlertPim alert = Application.OpenForms.OfType<Torlevik.Notify.NotifyAlertPim>().Single();
+                Assert.Equal(new[] { "1", "ADMIN", "C0001" }, new[] { alert.ObjectCode, alert.OwnerCode, alert.ClientCode }.Select(s => s.Trim()));
+                alert.Close();
+            }
+        }
     }
 
     // A dossier database on the SQL Server stand-in, with its folder (TorlevikConnect.ini, TorlevikDossier.ini) and
     // the program's folder (Torlevik.ini naming the dossier), as the starter's in-process mode finds them.
     sealed class Dossier : IDisposable
     {
-        // The engine's tables that the starter reads: its parameters (PARAMETRES; the users, UTILISA, come later), the
-        // cash safe and the accounting set-up (the object regeneration reads them); and its procedure sp_LaunchExit.
-        const string Schema = @"CREATE TABLE _Safe (id_Safe int, DateClotureMensuel datetime)
-CREATE TABLE _Cpta (TypeCpta int, RefCpta varchar(10), CoterieCfg int)
-CREATE TABLE PARAMETRES (PTYPE varchar(5), PKEY varchar(30), PVALUE text)
-INSERT INTO PARAMETRES VALUES ('P', 'TITRE', 'Torlevik - Dossier de test')
-INSERT INTO PARAMETRES VALUES ('P', 'NOMSOCIETE', 'Dossier de test')
-INSERT INTO PARAMETRES VALUES ('P', 'PAYS', 'BE')
-INSERT INTO PARAMETRES VALUES ('P', 'PathIMAGELOGO', '')
-INSERT INTO PARAMETRES VALUES ('P', 'JRNFILTRE', '')
-INSERT INTO PARAMETRES VALUES ('P', 'SITE', '')
-INSERT INTO PARAMETRES VALUES ('P', 'REAPPRO', '')
-INSERT INTO PARAMETRES VALUES ('P', 'destinationDir', '{0}')
-INSERT INTO PARAMETRES VALUES ('P', 'SQLTIMEOUT', '60')
-INSERT INTO PARAMETRES VALUES ('I', 'IDENTIF', '')";
+        // The dossier database as the engine makes it: the script start.sh loads too.
+        static readonly string Schema = File.ReadAllText(Path.Combine(Repository.Root, "stubs", "Engine", "Dossier.sql"));
 
         internal string App, Folder, Database;
         internal List<string> Shown;
@@ -84,8 +88,8 @@ INSERT INTO PARAMETRES VALUES ('I', 'IDENTIF', '')";
             File.WriteAllText(d.Folder + StringTable.Lookup(90777), "[Torlevik]\r\n");
             File.WriteAllText(d.App + StringTable.Lookup(18206), "[Torlevik]\r\n" + StringTable.Lookup(19318) + " = " + d.Folder + "\r\n");
             d.Run("master", "CREATE DATABASE " + d.Database);
-            d.Run(d.Database, string.Format(Schema, d.Folder) + tables);
-            d.Run(d.Database, "CREATE PROCEDURE sp_LaunchExit AS SELECT 1 AS Launched");
+            // its backups kept in its folder, as start.sh sets for the sample dossier
+            d.Run(d.Database, Schema + "\r\nUPDATE PARAMETRES SET PVALUE = '" + d.Folder + "' WHERE PKEY = 'destinationDir'\r\n" + tables);
             d.Shown = new List<string>();
             d.answers = AnswerDialogs(d.Shown);
             return d;

@@ -15,29 +15,20 @@ namespace Torlevik.Tests
 {
     public class ExtraMenuTests : IClassFixture<SqlServerFixture>
     {
-        // The users (UTILISA, read by the engine at login) are the Users rows that the dossier's schema batch
-        // creates (ADMIN, every right), with a cashier who lacks the Extra right; a few accounting entries.
-        const string Data = @"CREATE VIEW UTILISA AS SELECT Usr AS IDUTILIS, Usr AS Id, Nom AS NOMUTIL, '' AS IDENTMED, 0 AS ORDRE, 0 AS COMPTABLE, 0 AS IS_EXTERNE, '' AS PREFERENC, * FROM Users
-INSERT INTO Users (Usr, Nom, Langue, Extras) VALUES ('CAISSE', 'Caisse', 'FRA', 0)
-INSERT INTO Ecritures (Journal, Numero, DateDoc, Compte, Libelle, Debit, Credit) VALUES ('VEN', 1, '2026-01-05', 'C0001', 'Dupont', 121, 0)
-INSERT INTO Ecritures (Journal, Numero, DateDoc, Compte, Libelle, Debit, Credit) VALUES ('ACH', 2, '2026-01-06', 'F0001', 'Martin', 0, 60.5)
+        // Beside the dossier's administrator (ADMIN, every right) and entries, a cashier who lacks the Extra right and
+        // two faulty entries.
+        const string Data = @"INSERT INTO UTILISA (IDUTILIS, Id, cu, NOMUTIL, Langue, Extras) VALUES ('CAISSE', 'CAISSE', 'CAISSE', 'Caisse', 'FRA', 0)
 INSERT INTO Ecritures (Journal, Numero, DateDoc, Compte, Libelle, Debit, Credit) VALUES ('', 3, '2026-01-07', 'C0002', 'Durand', 10, 0)
 INSERT INTO Ecritures (Journal, Numero, DateDoc, Compte, Libelle, Debit, Credit) VALUES ('VEN', 4, '2026-01-08', 'C0003', 'Leroy', NULL, 5)";
 
-        // The engine's document tables (headers, lines) of sales and purchases, with a few documents: one old
-        // enough to purge, one whose amounts are missing, a line without its document.
+        // Beside the dossier's documents: one old enough to purge, one whose amounts are missing, a line without its
+        // document.
         internal const string Documents = @"
-CREATE TABLE PiedsV (Id int, DateDoc datetime, Journal char(10), Type int, Total decimal(18,2))
-CREATE TABLE LignesV (Id int, DateDoc datetime, Qte decimal(18,3), PrixUnit decimal(18,4), Montant decimal(18,2))
-CREATE TABLE PiedsA (Id int, DateDoc datetime, Journal char(10), Type int, Total decimal(18,2))
-CREATE TABLE LignesA (Id int, DateDoc datetime, Qte decimal(18,3), PrixUnit decimal(18,4), Montant decimal(18,2))
 INSERT INTO PiedsV VALUES (1, '2026-01-05', 'VEN', 1, NULL)
 INSERT INTO LignesV VALUES (1, '2026-01-05', 2, 50.5, NULL)
 INSERT INTO PiedsV VALUES (2, '2010-03-01', 'VEN', 1, 10)
 INSERT INTO LignesV VALUES (2, '2010-03-01', 1, 10, 10)
-INSERT INTO LignesV VALUES (9, '2026-01-06', 1, 5, 5)
-INSERT INTO PiedsA VALUES (1, '2026-01-06', 'ACH', 1, 60.5)
-INSERT INTO LignesA VALUES (1, '2026-01-06', 1, 60.5, 60.5)";
+INSERT INTO LignesV VALUES (9, '2026-01-06', 1, 5, 5)";
 
         readonly SqlServerFixture sql;
 
@@ -85,7 +76,7 @@ INSERT INTO LignesA VALUES (1, '2026-01-06', 1, 60.5, 60.5)";
                 Click(extra, "ShowReportDialog");
                 Assert.Contains(dossier.Shown, s => s.StartsWith("RowTextForm") && s.Contains("VEN\t2"));
                 Click(extra, "ShowSqlDataView");
-                Assert.Contains(dossier.Shown, s => s.Contains("NOMSOCIETE, NOMSOCIETE, P, P, Dossier de test"));
+                Assert.Contains(dossier.Shown, s => s.Contains("NOMSOCIETE, NOMSOCIETE, P, P, Exemple SA"));
                 // the customisation report: nothing, then the user's own index and setting, sent to the prompt editor
                 Click(extra, "OnGenerateReportClick");
                 Assert.Equal(_Divers.Iif_langue(Globals.Langue, StringTable.Lookup(720990), StringTable.Lookup(721069), StringTable.Lookup(721142)), dossier.Shown.Last());

@@ -28,9 +28,7 @@ namespace Torlevik.Tests
                 using (StarterMainForm form = Dossier.MainWindow())
                 {
                     dossier.OpenIn(form);
-                    // The engine's users are the Users rows of the dossier's schema batch (ADMIN: every right), with the
-                    // flags that the login reads: ADMIN works in sales (COMPTABLE), not in accounting (ORDRE).
-                    dossier.Run(dossier.Database, "CREATE VIEW UTILISA AS SELECT Usr AS IDUTILIS, Usr AS Id, '' AS IDENTMED, 0 AS ORDRE, 1 AS COMPTABLE, * FROM Users");
+                    // the dossier's administrator (every right) works in sales (COMPTABLE), not in accounting (ORDRE)
                     GlobalSettings.CurrentRole = "ADMIN";
                     Assert.True(GlobalSettings.MainForm.Login(LoginModeEnum.ConnectFromRibbon));
 
