@@ -38,9 +38,24 @@ case $server in
     *) port=1433 ;;
 esac
 
+# First run: the sample dossier DEMO (README): its folder with its three ini files, and its database TorlevikDEMO made
+# from the engine's script stubs/Engine/Dossier.sql by the stand-in as it starts, its backups kept in its folder.
+dossier=$run/DEMO
+script=()
+if [ ! -d "$dossier" ]; then
+    mkdir -p "$dossier"
+    printf '[Torlevik]\r\nDossier = %s/\r\n' "$dossier" > "$dossier/multidossier.ini"
+    printf '[Torlevik]\r\nSqlServer = %s\r\nDatabase = TorlevikDEMO\r\n' "$server" > "$dossier/TorlevikConnect.ini"
+    printf '[Torlevik]\r\n' > "$dossier/TorlevikDossier.ini"
+    { printf 'CREATE DATABASE TorlevikDEMO\nGO\nUSE TorlevikDEMO\nGO\n'; cat stubs/Engine/Dossier.sql
+      printf "UPDATE PARAMETRES SET PVALUE = '%s/' WHERE PKEY = 'destinationDir'\n" "$dossier"; } > "$run/DEMO.sql"
+    script=("$run/DEMO.sql")
+fi
+echo "Sample dossier: $dossier/"
+
 pids=()
 trap 'kill "${pids[@]}" 2>/dev/null || true' EXIT
-dotnet stubs/SqlServer/bin/Debug/net10.0/SqlServerStandIn.dll "$port" "$run/sql" > "$run/sqlserver.log" 2>&1 &
+dotnet stubs/SqlServer/bin/Debug/net10.0/SqlServerStandIn.dll "$port" "$run/sql" "${script[@]}" > "$run/sqlserver.log" 2>&1 &
 pids+=($!)
 # the licence servers: the socket one at the program's default address (localhost/9100), the SOAP one at the URL
 # of App.config (http://127.0.0.1:18731/)

@@ -1,6 +1,7 @@
 // Stand-in for Microsoft SQL Server: listens on 127.0.0.1:<port> and speaks TDS 7.4 to System.Data.SqlClient
 // (prelogin without encryption, LOGIN7, SQL batches, RPC sp_executesql, transaction manager requests), keeping each
-// database in a SQLite file of the data folder. Usage: dotnet SqlServerStandIn.dll <port> <dataFolder>
+// database in a SQLite file of the data folder. Usage: dotnet SqlServerStandIn.dll <port> <dataFolder> [<script.sql>]: a
+// script given is run first, as a batch sent to master (start.sh creates the sample dossier's database so).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -19,13 +20,20 @@ namespace SqlServerStandIn
         {
             if (args.Length < 2)
             {
-                Console.Error.WriteLine("usage: SqlServerStandIn <port> <dataFolder>");
+                Console.Error.WriteLine("usage: SqlServerStandIn <port> <dataFolder> [<script.sql>]");
                 Environment.Exit(2);
             }
             Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
             DataFolder = Path.GetFullPath(args[1]);
             Directory.CreateDirectory(DataFolder);
             Engine.EnsureDatabase("master");
+            if (args.Length > 2)
+            {
+                TdsSession script = new TdsSession(null) { W = new TdsWriter(Stream.Null, 4096) };
+                script.Engine = new Engine(script);
+                script.Engine.Open("master", "sa");
+                script.Engine.ExecuteBatch(File.ReadAllText(args[2]), null, false);
+            }
             TcpListener listener = new TcpListener(IPAddress.Loopback, int.Parse(args[0]));
             listener.Start();
             Console.WriteLine("SQL Server stand-in listening on 127.0.0.1:" + args[0] + ", data in " + DataFolder);
@@ -53,7 +61,7 @@ namespace SqlServerStandIn
         internal TdsSession(TcpClient client)
         {
             this.client = client;
-            stream = client.GetStream();
+            stream = client == null ? Stream.Null : client.GetStream();
         }
 
         internal void Run()
