@@ -307,6 +307,8 @@ xyz.Checked = true;
 GlobalSettings.AccentColor = colors.BaseColor;
 }
 }
+// the loops above made each theme current in turn: the chosen one again
+StyleManager.MetroColorGeneratorParameters = TorlevikUi._Divers.MetroColorGeneratorParameterByName(GlobalSettings.PendingFile);
 this.SaveLayoutItem.Checked = placement != "";
 if (virtualUi != null) {
 this.SaveLayoutItem.Visible = false;
