@@ -1,11 +1,13 @@
 // Stand-in for the DevComponents DotNetBar vendor UI library (not served by any registry): the ribbon (RibbonControl,
 // RibbonTabItem, RibbonPanel, RibbonBar), the bars (Bar, DockSite, DotNetBarManager). Written from the callers. The
-// ribbon is a tab strip of buttons above its panels; each bar shows its items in a Windows Forms ToolStrip.
+// ribbon is a tab strip of buttons above its panels; each bar shows its items in a Windows Forms ToolStrip. Their
+// backgrounds are painted from the style's colour table.
 using System;
 using System.Collections;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
+using DevComponents.DotNetBar.Rendering;
 
 namespace DevComponents.DotNetBar
 {
@@ -15,7 +17,7 @@ namespace DevComponents.DotNetBar
         public ItemStrip()
         {
             GripStyle = ToolStripGripStyle.Hidden;
-            RenderMode = ToolStripRenderMode.System;
+            Renderer = StripRenderer.Instance;
             CanOverflow = true;
         }
 
@@ -124,12 +126,21 @@ namespace DevComponents.DotNetBar
             title.TextAlign = ContentAlignment.MiddleCenter;
             title.AutoSize = false;
             title.Height = 16;
+            title.BackColor = Color.Transparent;
             Controls.Add(title);
             Strip.LayoutStyle = ToolStripLayoutStyle.HorizontalStackWithOverflow;
             Strip.ImageAboveText = true;
         }
 
         public bool AutoOverflowEnabled { get; set; }
+
+        protected override void OnPaintBackground(PaintEventArgs e)
+        {
+            if (!StylePainter.Paint(e.Graphics, ClientRectangle, this))
+            {
+                base.OnPaintBackground(e);
+            }
+        }
 
         protected override void OnTextChanged(EventArgs e)
         {
@@ -222,6 +233,14 @@ namespace DevComponents.DotNetBar
         public ElementStyle Style { get; private set; }
         public ElementStyle StyleMouseDown { get; private set; }
         public ElementStyle StyleMouseOver { get; private set; }
+
+        protected override void OnPaintBackground(PaintEventArgs e)
+        {
+            if (!StylePainter.Paint(e.Graphics, ClientRectangle, this))
+            {
+                base.OnPaintBackground(e);
+            }
+        }
 
         // The ribbon bars stand left to right in the order they were added, as high as the panel.
         protected override void OnLayout(LayoutEventArgs levent)

@@ -458,6 +458,7 @@ namespace DevComponents.DotNetBar
             {
                 // Filled when it opens, after PopupShowing, so that the handlers' changes show.
                 drop.DropDownItems.Add(new ToolStripSeparator());
+                drop.DropDown.Renderer = DevComponents.DotNetBar.Rendering.MenuRenderer.Instance;
                 drop.DropDownOpening += delegate { FillPopup(drop.DropDownItems); };
             }
             view.MouseDown += delegate(object sender, MouseEventArgs e) { if (MouseDown != null) { MouseDown(this, e); } };

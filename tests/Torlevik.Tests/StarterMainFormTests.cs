@@ -1,4 +1,8 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
 using System.Linq;
+using System.Windows.Forms;
 using App.Menus;
 using DevComponents.DotNetBar;
 using Xunit;
@@ -21,6 +25,61 @@ namespace Torlevik.Tests
                     : GlobalSettings.PrimaryText == StringTable.Lookup(18203) ? form.HomeTab.EnglishText : form.HomeTab.FrenchText;
                 Assert.Equal(expected, form.HomeTab.Text);
                 Assert.False(string.IsNullOrEmpty(form.HomeTab.Text));
+            }
+        }
+
+        [Fact]
+        public void TheStyleChosenInTheOptionsMenuColoursTheRibbonAtOnceAndAfterARestart()
+        {
+            string style = Localizer.GetSetting(StringTable.Lookup(732804)), anim = Localizer.GetSetting(StringTable.Lookup(738885));
+            try
+            {
+                Color black, silver, green;
+                using (StarterMainForm form = new StarterMainForm(new string[0], null))
+                {
+                    Choose(form, "buttonStyleBlack");
+                    black = RibbonColour(form);
+                    Choose(form, "buttonStyleSilver");
+                    silver = RibbonColour(form);
+                }
+                Assert.NotEqual(black, silver);
+                using (StarterMainForm form = new StarterMainForm(new string[0], null))
+                {
+                    Assert.Equal(silver, RibbonColour(form));
+                    // a Metro colour shows on the status bar, also after the start-up has built the menu of every colour
+                    Choose(form, "Green");
+                    green = BarColour(form);
+                }
+                Assert.True(green.G > 100 && green.R == 0 && green.B == 0, green.ToString()); // the theme's (0, 138, 0)
+                using (StarterMainForm form = new StarterMainForm(new string[0], null))
+                    Assert.Equal(green, BarColour(form));
+            }
+            finally
+            {
+                Localizer.SaveSetting(StringTable.Lookup(732804), style);
+                Localizer.SaveSetting(StringTable.Lookup(738885), anim);
+            }
+        }
+
+        // Clicks the entry of the Options menu's Style submenu that has the name.
+        static void Choose(StarterMainForm form, string name)
+        {
+            Func<IEnumerable<BaseItem>, IEnumerable<BaseItem>> all = null;
+            all = items => items.SelectMany(item => new[] { item }.Concat(all(item.SubItems.Cast<BaseItem>())));
+            all(form.MainRibbon.Items.Cast<BaseItem>()).Single(item => item.Name == name).RaiseClick();
+        }
+
+        // The colours that the ribbon's panel (at its foot) and the status bar (its top line) paint themselves with.
+        static Color RibbonColour(StarterMainForm form) => Painted(form.HomeTab.Panel, form.HomeTab.Panel.Height - 1);
+
+        static Color BarColour(StarterMainForm form) => Painted(form.CountdownBar.Controls.OfType<ToolStrip>().Single(), 0);
+
+        static Color Painted(Control control, int y)
+        {
+            using (Bitmap bitmap = new Bitmap(control.Width, control.Height))
+            {
+                control.DrawToBitmap(bitmap, new Rectangle(Point.Empty, bitmap.Size));
+                return bitmap.GetPixel(bitmap.Width / 2, y);
             }
         }
     }
