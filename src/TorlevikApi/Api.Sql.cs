@@ -133,10 +133,15 @@ namespace TorlevikApi
             return new TorlevikSqlConnection(folder, true);
         }
 
-        /// <summary>Runs a command on its own connection (and transaction); false (error reported) when it fails.</summary>
+        /// <summary>
+        /// Runs a command on its own connection (and transaction); false (error reported) when it fails. A command
+        /// whose text is a bare name, with parameters, runs as that stored procedure.
+        /// </summary>
         public static bool SqlExec(SqlCommand command)
         {
             command.CommandTimeout = TimeOutSqlCommands;
+            if (command.Parameters.Count > 0 && Regex.IsMatch(command.CommandText, @"^[\w.\[\]]+$"))
+                command.CommandType = CommandType.StoredProcedure;
             try
             {
                 command.ExecuteNonQuery();

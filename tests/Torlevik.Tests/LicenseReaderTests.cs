@@ -1,5 +1,11 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
 using App.Menus;
+using TorlevikApi;
 using TorlevikCryptorEngine;
+using TorlevikUi;
 using Xunit;
 
 namespace Torlevik.Tests
@@ -29,6 +35,43 @@ namespace Torlevik.Tests
             string blob = CryptorEngine.Encrypt("<D>Room</D><ED>2030-01-01</ED>", false);
             Assert.NotEqual("<D>Room</D><ED>2030-01-01</ED>", blob);
             Assert.Equal("<D>Room</D><ED>2030-01-01</ED>", CryptorEngine.Decrypt(blob, false));
+        }
+
+        [Fact]
+        public void TheLicenceShieldWritesTheEncryptedLicenceRequestBesideTheProgram()
+        {
+            // The shield's menu in the mode that checks a licence file (SQL Azure), "Write a licence request".
+            string theme = GlobalSettings.Theme, folder = Path.Combine(Path.GetTempPath(), "licence-" + Guid.NewGuid().ToString("N")) + "/", shown = null;
+            StarterMainForm host = GlobalSettings.ItemHost;
+            Directory.CreateDirectory(folder);
+            Globals.TorlevikNomUtil = "Nordfisk";
+            Globals.TorlevikNomSite = "Gent";
+            Api.StopEventHandler stop = (sender, e) => { shown = e.Message; e.Handled = true; };
+            Api.StopEvent += stop;
+            Dialogs.StopBufferMessages = true;
+            try
+            {
+                using (StarterMainForm form = Dossier.MainWindow())
+                {
+                    GlobalSettings.ItemHost = form;
+                    GlobalSettings.Theme = folder;
+                    MenuBuilder.BuildLicenceFileMenu();
+                    form.logoBox.ContextMenu.MenuItems[1].PerformClick();
+                }
+                string request = Directory.GetFiles(folder, "*.req").Single();
+                Assert.Contains(request, shown);
+                CryptorEngine.SecurityKey = StringTable.Lookup(201675);
+                Assert.Contains("Nordfisk", CryptorEngine.Decrypt(File.ReadAllText(request), false));
+            }
+            finally
+            {
+                Api.StopEvent -= stop;
+                Dialogs.StopBufferMessages = false;
+                CryptorEngine.SecurityKey = "";
+                GlobalSettings.ItemHost = host;
+                Directory.Delete(folder, true);
+                GlobalSettings.Theme = theme;
+            }
         }
     }
 }
