@@ -557,9 +557,44 @@ namespace DevComponents.DotNetBar.Controls
     {
     }
 
+    // A combo column: its cells keep the ValueMember of the DataSource's item picked and show its DisplayMember.
     public class DataGridViewComboBoxExColumn : DataGridViewComboBoxColumn
     {
+        public DataGridViewComboBoxExColumn()
+        {
+            CellTemplate = new ComboBoxExCell();
+        }
+
         public ComboBoxStyle DropDownStyle { get; set; }
+
+        class ComboBoxExCell : DataGridViewComboBoxCell
+        {
+            // The DisplayMember of the item whose ValueMember is key (toDisplay), or the other way; null when none has it.
+            object Map(object key, bool toDisplay)
+            {
+                DataGridViewComboBoxColumn column = OwningColumn as DataGridViewComboBoxColumn;
+                IListSource source = column == null ? null : column.DataSource as IListSource;
+                if (source == null || key == null)
+                    return null;
+                foreach (object item in source.GetList())
+                {
+                    PropertyDescriptorCollection members = TypeDescriptor.GetProperties(item);
+                    if (Convert.ToString(members[toDisplay ? column.ValueMember : column.DisplayMember].GetValue(item)) == key.ToString())
+                        return members[toDisplay ? column.DisplayMember : column.ValueMember].GetValue(item);
+                }
+                return null;
+            }
+
+            protected override object GetFormattedValue(object value, int rowIndex, ref DataGridViewCellStyle cellStyle, TypeConverter valueTypeConverter, TypeConverter formattedValueTypeConverter, DataGridViewDataErrorContexts context)
+            {
+                return Map(value, true) ?? base.GetFormattedValue(value, rowIndex, ref cellStyle, valueTypeConverter, formattedValueTypeConverter, context);
+            }
+
+            public override object ParseFormattedValue(object formattedValue, DataGridViewCellStyle cellStyle, TypeConverter formattedValueTypeConverter, TypeConverter valueTypeConverter)
+            {
+                return Map(formattedValue, false) ?? base.ParseFormattedValue(formattedValue, cellStyle, formattedValueTypeConverter, valueTypeConverter);
+            }
+        }
     }
 
     public class BeforeCellPaintEventArgs : EventArgs

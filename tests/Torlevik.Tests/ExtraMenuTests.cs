@@ -283,6 +283,11 @@ INSERT INTO Stock VALUES ('A1', 'D1', 0) INSERT INTO Series VALUES ('A1', 'S1', 
         // answer the rest.
         static void Answer(Dossier dossier, MenuElement extra, string name, string dialog, Action<Form> answer)
         {
+            Answer(dossier, () => Click(extra, name), dialog, answer);
+        }
+
+        internal static void Answer(Dossier dossier, Action click, string dialog, Action<Form> answer)
+        {
             Timer answers = (Timer)typeof(Dossier).GetField("answers", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(dossier);
             answers.Enabled = false;
             using (Timer mine = new Timer { Interval = 10, Enabled = true })
@@ -296,7 +301,7 @@ INSERT INTO Stock VALUES ('A1', 'D1', 0) INSERT INTO Series VALUES ('A1', 'S1', 
                     mine.Enabled = false;
                     answer(form);
                 };
-                Click(extra, name);
+                click();
             }
             answers.Enabled = true;
         }

@@ -1,12 +1,91 @@
+using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using App.Menus;
 using DevComponents.DotNetBar;
+using TorlevikUi;
 using Xunit;
 
 namespace Torlevik.Tests
 {
-    public class RibbonTests
+    public class RibbonTests : IClassFixture<SqlServerFixture>
     {
+        readonly SqlServerFixture sql;
+
+        public RibbonTests(SqlServerFixture sql)
+        {
+            this.sql = sql;
+        }
+
+        // The buttons of a tab's panel, as PopulateRibbon built them.
+        static PluginButton[] Buttons(LocalizedTabItem tab)
+        {
+            return tab.Panel.Controls.OfType<RibbonBar>().SelectMany(b => b.Items.OfType<PluginButton>()).ToArray();
+        }
+
+        static ButtonItem Item(StarterMainForm form, string name)
+        {
+            return (ButtonItem)typeof(StarterMainForm).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+        }
+
+        [Fact]
+        public void TheAdministratorEditsATabAndTheRibbonShowsItAtOnceAndAfterARebuild()
+        {
+            using (Dossier dossier = Dossier.Create(sql, "RIB1"))
+            using (StarterMainForm form = Dossier.MainWindow())
+            {
+                // the users (UTILISA) are the dossier's Users; the administrator logs in, with the sales module
+                dossier.OpenIn(form);
+                dossier.Run(dossier.Database, "CREATE VIEW UTILISA AS SELECT Usr AS IDUTILIS, Usr AS Id, Nom AS NOMUTIL, '' AS IDENTMED, 0 AS ORDRE, 1 AS COMPTABLE, 0 AS IS_EXTERNE, '' AS PREFERENC, * FROM Users");
+                GlobalSettings.CurrentRole = "ADMIN";
+                Assert.True(GlobalSettings.MainForm.Login(LoginModeEnum.ConnectFromRibbon));
+                // Customise > Tabs is offered on the selected tab (the user's ribbon lock NoRib is off)
+                form.MainRibbon.SelectedRibbonTabItem = form.HomeTab;
+                Item(form, "LanguageButton").FillPopup(new ToolStrip().Items);
+                Assert.True(Item(form, "printButton").Enabled);
+                // in the tab editor, the purchases button (shown by its action's caption) becomes Commandes, with the
+                // cash action picked in its combo; saved
+                object shown = null;
+                ExtraMenuTests.Answer(dossier, Item(form, "printButton").RaiseClick, "TableEditorForm", editor =>
+                {
+                    DataGridView grid = All(editor).OfType<DataGridView>().First();
+                    grid.Refresh();
+                    DataGridViewRow row = grid.Rows.Cast<DataGridViewRow>().First(r => "Achats".Equals(r.Cells["Texte"].Value));
+                    shown = row.Cells["Code"].FormattedValue;
+                    grid.CurrentCell = row.Cells["Code"];
+                    grid.BeginEdit(true);
+                    ComboBox combo = (ComboBox)grid.EditingControl;
+                    combo.SelectedIndex = combo.FindStringExact("Caisse");
+                    grid.CurrentCell = row.Cells["Texte"];
+                    grid.BeginEdit(true);
+                    grid.EditingControl.Text = "Commandes";
+                    grid.EndEdit();
+                    All(editor).OfType<Button>().First(b => b.Name == "saveButton").PerformClick();
+                    if (editor.Visible)
+                        editor.Close();
+                });
+                Assert.Equal("Achats", shown);
+                // the ribbon shows it at once, then after a rebuild from the dossier (the user logs in again)
+                for (int rebuilt = 0; rebuilt < 2; rebuilt++)
+                {
+                    Assert.DoesNotContain(Buttons(form.HomeTab), b => b.Text == "Achats");
+                    Assert.Equal("Caisse (moteur Torlevik).", Buttons(form.HomeTab).Single(b => b.Text == "Commandes").FallbackText);
+                    GlobalSettings.CurrentRole = "ADMIN";
+                    Assert.True(GlobalSettings.MainForm.Login(LoginModeEnum.ReLogin));
+                }
+            }
+        }
+
+        static System.Collections.Generic.IEnumerable<Control> All(Control parent)
+        {
+            foreach (Control child in parent.Controls)
+            {
+                yield return child;
+                foreach (Control grandChild in All(child))
+                    yield return grandChild;
+            }
+        }
+
         [Fact]
         public void ClickingAWebLinkInACollapsedRibbonQueuesTheNavigationAndFoldsTheTab()
         {
