@@ -83,3 +83,15 @@ INSERT INTO LignesA VALUES (1, '2026-01-06', 1, 60.5, 60.5)
 CREATE TABLE Ecritures (Journal char(10), Numero int, DateDoc datetime, Compte varchar(20), Libelle varchar(60), Debit decimal(18,2), Credit decimal(18,2), Montant decimal(18,2), Type int, Exercice int)
 INSERT INTO Ecritures (Journal, Numero, DateDoc, Compte, Libelle, Debit, Credit) VALUES ('VEN', 1, '2026-01-05', 'C0001', 'Dupont', 121, 0)
 INSERT INTO Ecritures (Journal, Numero, DateDoc, Compte, Libelle, Debit, Credit) VALUES ('ACH', 2, '2026-01-06', 'F0001', 'Martin', 0, 60.5)
+
+-- Time tracking (the hosted program's timers): products, reportings, and the procedure that keeps a stopped timer
+-- in Activities (Trimmer.SaveTiming names it and its parameters).
+CREATE TABLE Products (F_PRO char(10), F_NAM varchar(60))
+CREATE TABLE Reportings (F_PRO char(10), F_NAM varchar(60))
+CREATE TABLE Activities (member_id char(10), product_id char(10), reporting_id char(10), act_start datetime, act_end datetime, act_pausetime char(5), opercomment char(200))
+INSERT INTO Products VALUES ('P1', 'Torlevik ERP')
+INSERT INTO Reportings VALUES ('R1', 'Support')
+GO
+CREATE PROCEDURE ready4SavePause @member_id char(10), @product_id char(10), @reporting_id char(10), @act_start datetime, @act_end datetime, @act_pausetime char(5), @opercomment char(200)
+AS INSERT INTO Activities VALUES (@member_id, @product_id, @reporting_id, @act_start, @act_end, @act_pausetime, @opercomment)
+GO

@@ -68,25 +68,12 @@ namespace Torlevik.Tests
             }
         }
 
-        // The engine's time tracking in the dossier: the products, the reportings, and the procedure that keeps a
-        // stopped timer (Trimmer.SaveTiming names it and its parameters).
-        const string TimeTracking = @"
-CREATE TABLE Products (F_PRO char(10), F_NAM varchar(60))
-CREATE TABLE Reportings (F_PRO char(10), F_NAM varchar(60))
-CREATE TABLE Activities (member_id char(10), product_id char(10), reporting_id char(10), act_start datetime, act_end datetime, act_pausetime char(5), opercomment char(200))
-INSERT INTO Products VALUES ('P1', 'Torlevik ERP')
-INSERT INTO Reportings VALUES ('R1', 'Support')";
-
-        const string SaveProcedure = @"CREATE PROCEDURE ready4SavePause @member_id char(10), @product_id char(10), @reporting_id char(10), @act_start datetime, @act_end datetime, @act_pausetime char(5), @opercomment char(200)
-AS INSERT INTO Activities VALUES (@member_id, @product_id, @reporting_id, @act_start, @act_end, @act_pausetime, @opercomment)";
-
         [Fact]
         public void AStoppedTimerIsSavedInTheDossier()
         {
-            using (Dossier dossier = Dossier.Create(sql, "TIMER1", TimeTracking))
+            using (Dossier dossier = Dossier.Create(sql, "TIMER1"))
             using (StarterMainForm form = Dossier.MainWindow())
             {
-                dossier.Run(dossier.Database, SaveProcedure);
                 dossier.OpenIn(form);
                 // the hosted program turns time tracking on for member M1; a timer is started (product, reporting:
                 // the first ones, OK), then stopped and saved (Yes)

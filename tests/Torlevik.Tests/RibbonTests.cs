@@ -34,9 +34,8 @@ namespace Torlevik.Tests
             using (Dossier dossier = Dossier.Create(sql, "RIB1"))
             using (StarterMainForm form = Dossier.MainWindow())
             {
-                // the users (UTILISA) are the dossier's Users; the administrator logs in, with the sales module
+                // the administrator logs in, with the sales module
                 dossier.OpenIn(form);
-                dossier.Run(dossier.Database, "CREATE VIEW UTILISA AS SELECT Usr AS IDUTILIS, Usr AS Id, Nom AS NOMUTIL, '' AS IDENTMED, 0 AS ORDRE, 1 AS COMPTABLE, 0 AS IS_EXTERNE, '' AS PREFERENC, * FROM Users");
                 GlobalSettings.CurrentRole = "ADMIN";
                 Assert.True(GlobalSettings.MainForm.Login(LoginModeEnum.ConnectFromRibbon));
                 // Customise > Tabs is offered on the selected tab (the user's ribbon lock NoRib is off)
