@@ -8,6 +8,7 @@ using System.Threading;
 using App.Menus;
 using DevComponents.DotNetBar;
 using TorlevikUi;
+using TorlevikUi._Dialogs;
 using TorlevikUi.Widgets;
 using Xunit;
 
@@ -46,6 +47,9 @@ namespace Torlevik.Tests
                     Assert.True(form.HomeTab.Enabled);
                     // the engine's version (870) shows the entries of newer engines: the statistics report
                     Assert.Contains(Leaves(form.MainBar.Items), item => item.Text == StringTable.Lookup(28904));
+                    // closing the window ends the session: the user's widgets (none moved) are not saved again
+                    form.Close();
+                    Assert.DoesNotContain(dossier.Shown, s => s.StartsWith(typeof(DialogSqlError).Name));
                 }
             }
             finally
