@@ -398,7 +398,7 @@ namespace App.Menus
             }
 
             isUpdating = true;
-            Application.Exit();
+            Close();
         }
 
         private void ShowPanel

@@ -102,7 +102,6 @@ namespace TorlevikApi
             args.Title = title;
             args.Exception = exception;
             args.ExceptionMsg = exception.Message;
-            args.SmartMsg = command == null ? "" : command.CommandText;
             args.LocalMsg = ZstoperrorString1;
             args.Command = command;
             ZstoperrorString1 = "";

@@ -425,7 +425,11 @@ namespace TorlevikUi._Dialogs
             ClientSize = new Size(640, 420);
             TextBox box = new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both, WordWrap = false, Dock = DockStyle.Fill };
             box.Text = string.Join(Environment.NewLine, new[] { smartMessage, localMessage, exceptionMessage, "", command is System.Data.SqlClient.SqlCommand ? ((System.Data.SqlClient.SqlCommand)command).CommandText : Convert.ToString(command), "", exception == null ? "" : exception.ToString() });
+            Button close = new Button { Text = "OK", DialogResult = DialogResult.OK, Dock = DockStyle.Bottom };
             Controls.Add(box);
+            Controls.Add(close);
+            AcceptButton = close;
+            CancelButton = close;
         }
     }
 }

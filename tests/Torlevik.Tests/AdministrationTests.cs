@@ -38,6 +38,24 @@ namespace Torlevik.Tests
         }
 
         [Fact]
+        public void TheSessionThatCreatesTheCentralDatabaseReadsItsSessions()
+        {
+            // a session begun without a central database (on a server of its own) creates it, then opens a dossier, which
+            // first reads the central database's sessions: up to the user limit that the licence sets
+            using (SqlServerFixture sql = new SqlServerFixture())
+            {
+                Server fresh = new Server(sql);
+                using (StarterMainForm form = fresh.MainWindow())
+                {
+                    GlobalSettings.Header = "";
+                    fresh.CreateCentral(form);
+                    fresh.Answer(() => DatabaseMaintenance.CheckUserLimit(), Ok);
+                    Assert.Contains(TorlevikUi._Divers.Iif_langue(TorlevikUi.Globals.Langue, StringTable.Lookup(158547), StringTable.Lookup(158602), StringTable.Lookup(158659)), fresh.Shown.Last());
+                }
+            }
+        }
+
+        [Fact]
         public void TheAdminPasswordIsSetAskedAndRemoved()
         {
             using (StarterMainForm form = server.MainWindow())

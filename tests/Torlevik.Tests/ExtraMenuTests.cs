@@ -58,6 +58,7 @@ INSERT INTO LignesA VALUES (1, '2026-01-06', 1, 60.5, 60.5)";
                 foreach (string command in new[] { "ShowSqlDataView", "OpenTaggedListing", "ShowReportDialog", "ShowQueryListing",
                     "ReviewAndApplyUpdate", "CreateNewDatabase", "OnCheckActionClick", "RunDataPurge", "OnAddParamClick" })
                     Assert.Contains(command, names);
+                Assert.DoesNotContain(Leaves(extra), i => i.Text.Contains(StringTable.Lookup(49626))); // the listing of all tags has a caption
 
                 GlobalSettings.CurrentRole = "CAISSE";
                 Assert.True(GlobalSettings.MainForm.Login(LoginModeEnum.ReLogin));

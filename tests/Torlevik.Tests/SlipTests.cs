@@ -123,6 +123,38 @@ namespace Torlevik.Tests
         }
 
         [Fact]
+        public void TheSqlErrorDialogShowsTheServersErrorAndItsDetailsTheStatementAndClose()
+        {
+            // an SQL error as the program reports it (Api.Zstoperror), shown by the main window (OnApiError): one main
+            // window answers it, as in the program; Escape, then Return, close the details
+            FieldInfo handlers = typeof(Api).GetField("ZstoperrorEvent", BindingFlags.Static | BindingFlags.NonPublic);
+            object others = handlers.GetValue(null);
+            handlers.SetValue(null, null);
+            string said = null, details = null;
+            bool closes = false;
+            Func<Form, Keys, bool> press = (d, key) => { d.DialogResult = DialogResult.None; typeof(Form).GetMethod("ProcessDialogKey", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(d, new object[] { key }); return d.DialogResult != DialogResult.None; };
+            try
+            {
+                using (StarterMainForm form = new StarterMainForm(new string[0], null))
+                using (AnswerLater(d => { said = string.Join(" ", All(d).Select(c => c.Text)); Click(d, 0); },
+                    d => { details = string.Join(" ", All(d).Select(c => c.Text)); closes = press(d, Keys.Escape) && press(d, Keys.Return); d.Close(); }))
+                {
+                    Api.IsWeb = false;
+                    Globals.iw = null;
+                    Assert.False(Api.SqlExec(sql.Theme, new SqlCommand("SELECT * FROM NoSuchTable")));
+                }
+            }
+            finally
+            {
+                handlers.SetValue(null, others);
+            }
+            Assert.Contains(Api.LastError, said);
+            Assert.DoesNotContain("SELECT", said);
+            Assert.Contains("SELECT * FROM NoSuchTable", details);
+            Assert.True(closes);
+        }
+
+        [Fact]
         public void ANotificationShowsItsTitleAsTitleAndItsMessageAsMessage()
         {
             // Caring.cs: the notification server's <TL_NOTIFY> message becomes a toast.

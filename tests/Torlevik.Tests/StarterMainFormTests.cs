@@ -1,4 +1,9 @@
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
 using App.Menus;
 using DevComponents.DotNetBar;
 using Xunit;
@@ -21,6 +26,46 @@ namespace Torlevik.Tests
                     : GlobalSettings.PrimaryText == StringTable.Lookup(18203) ? form.HomeTab.EnglishText : form.HomeTab.FrenchText;
                 Assert.Equal(expected, form.HomeTab.Text);
                 Assert.False(string.IsNullOrEmpty(form.HomeTab.Text));
+            }
+        }
+
+        [Fact]
+        public void QuitClosesTheWindowAndUpdateAndQuitStartsTheUpdater()
+        {
+            // the start menu's "Quitter Torlevik" closes the window, as "Quitter" does
+            using (StarterMainForm form = new StarterMainForm(new string[0], null))
+            {
+                form.Show();
+                form.ActivationTimer.Stop(); // no dossier opens at start
+                ((ButtonItem)typeof(StarterMainForm).GetField("exitButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form)).RaiseClick();
+                Application.DoEvents(); // the end of the message loop that the exit asks for
+                Assert.True(form.IsDisposed);
+            }
+            // "Mettre à jour et quitter", confirmed: the window closes and starts the updater (here a script that notes its arguments)
+            string updater = StringTable.Lookup(737493), ran = updater + ".ran";
+            Directory.CreateDirectory(Path.GetDirectoryName(updater));
+            File.WriteAllText(updater, "#!/bin/sh\necho \"$@\" > " + ran + "\n");
+            Process.Start("chmod", "+x " + updater).WaitForExit();
+            try
+            {
+                using (StarterMainForm form = new StarterMainForm(new string[0], null))
+                using (WinForms.ClickLater(b => new[] { "Oui", "Yes", "Ja" }.Contains(b.Text)))
+                {
+                    form.Show();
+                form.ActivationTimer.Stop(); // no dossier opens at start
+                    Assert.True(form.ExportButton.Enabled);
+                    form.ExportButton.RaiseClick();
+                    Application.DoEvents();
+                    Assert.True(form.IsDisposed);
+                }
+                for (int i = 0; i < 100 && !File.Exists(ran); i++)
+                    Thread.Sleep(50);
+                Assert.Equal(StringTable.Lookup(737542), File.ReadAllText(ran).Trim());
+            }
+            finally
+            {
+                File.Delete(updater);
+                File.Delete(ran);
             }
         }
     }

@@ -72,11 +72,12 @@ namespace App.Menus
             ExtraItem(maintenance, "Import the standard data (LU)", "Standaardgegevens importeren (LU)", "Importer les données standard (LU)", MenuActions.ImportSecondaryTableData);
             ExtraItem(maintenance, "Local data copy", "Lokale kopie van de gegevens", "Copie locale des données", MenuActions.ToggleDataExport).Checked =
                 File.Exists(Globals.MainDir + StringTable.Lookup(51525));
-            foreach (int id in new int[] { 49507, 49514, 49626 })
+            foreach (int id in new int[] { 49507, 49514 })
             {
                 string tag = StringTable.Lookup(id);
                 ExtraItem(maintenance, "Check listing " + tag, "Controlelijst " + tag, "Liste de contrôle " + tag, MenuActions.OpenTaggedListing).Tag = tag;
             }
+            ExtraItem(maintenance, "Check listing (all tags)", "Controlelijst (alle tags)", "Liste de contrôle (tous les tags)", MenuActions.OpenTaggedListing).Tag = StringTable.Lookup(49626);
             ExtraItem(maintenance, "Listing", "Lijst", "Liste", MenuActions.ShowReportDialog);
             ExtraItem(maintenance, "Query listing", "Querylijst", "Liste de requête", MenuActions.ShowQueryListing);
             ExtraItem(maintenance, "Find and repair", "Opsporen en herstellen", "Détecter et réparer", MenuActions.ReviewAndApplyUpdate);

@@ -671,6 +671,7 @@ namespace App.Menus
             this.exitButton.Name = StringTable.Lookup(750798);
             this.exitButton.SubItemsExpandWidth = 0x18;
             this.exitButton.Text = StringTable.Lookup(2696);
+            this.exitButton.Click += new EventHandler(this.ExitIfNoOwnedForms);
             this.ExpandableItem.FlatBackColor = System.Drawing.Color.Empty;
             this.ExpandableItem.FlatDisabledBackColor = System.Drawing.Color.Empty;
             this.ExpandableItem.Name = StringTable.Lookup(750849);

@@ -956,6 +956,7 @@ namespace App.Menus
                 fileContent.AppendLine(StringTable.Lookup(120484) + prompt.CodeTextBox.Text);
                 fileContent.AppendLine(StringTable.Lookup(120525));
                 Api.StrToFile(fileContent.ToString(), GlobalSettings.Theme + StringTable.Lookup(19365));
+                Localizer.ApplyStoredSettings();
             }
             ApplyScripts(oConnection);
             oConnection.Close();

@@ -107,19 +107,28 @@ namespace App.Menus
         }
     }
 
-    /// <summary>The users of a dossier's database; the one chosen is selectedCode.</summary>
+    /// <summary>The other registered dossiers, to tick (Sel) as targets; selectedCode is where the source dossier given
+    /// is (CheminSql in SQL mode, else Chemin), as the copies between dossiers read it.</summary>
     internal class ItemSelectionForm : SelectionListForm
     {
         public string selectedCode = "";
 
-        public ItemSelectionForm(string databaseName)
-            : base(TorlevikApi.Api.Zselect(GlobalSettings.Theme, "SELECT * FROM [" + databaseName.Trim() + "].dbo.UTILISA"))
+        public ItemSelectionForm(string dossier)
+            : base(TorlevikApi.Api.Zselect(GlobalSettings.Theme, "SELECT CAST(0 AS bit) AS Sel, Id, Nom, Chemin, CheminSql FROM Dossiers ORDER BY Id"))
         {
-        }
-
-        protected override void OnChosen(DataRow row)
-        {
-            selectedCode = Convert.ToString(row[0]).Trim();
+            if (data == null)
+                return;
+            foreach (DataRow row in data.Tables[0].Select())
+            {
+                if (Convert.ToString(row["Id"]).Trim() != dossier.Trim())
+                    continue;
+                selectedCode = Convert.ToString(row[GlobalSettings.IsInitialized ? "CheminSql" : "Chemin"]).Trim();
+                row.Delete();
+            }
+            data.AcceptChanges();
+            foreach (DataColumn column in data.Tables[0].Columns)
+                column.ReadOnly = column.ColumnName != "Sel";
+            grid.ReadOnly = false;
         }
     }
 
