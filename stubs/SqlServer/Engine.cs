@@ -34,6 +34,7 @@ namespace SqlServerStandIn
         private SqliteConnection cn;
         private sqlite3 db;
         internal string Database;
+        private string home; // the database of the user function being inlined, whose unqualified names are its own
         private readonly HashSet<string> attached = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
         private Dictionary<string, object> vars = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
         private bool nocount, inRpc;
@@ -205,6 +206,8 @@ namespace SqlServerStandIn
         /// <summary>The SQLite schema name under which database name is reachable.</summary>
         private string DbRef(string name)
         {
+            if (name == "" && home != null)
+                name = home;
             if (name == "" || name.Equals(Database, StringComparison.OrdinalIgnoreCase))
                 return "main";
             if (name.Equals("tempdb", StringComparison.OrdinalIgnoreCase))

@@ -176,7 +176,7 @@ namespace SqlServerStandIn
                 i++;
                 return new Stmt { Kind = "BLOCK", Body = ParseList(t, ref i, raw, "") };
             }
-            if ((u == "CREATE" || u == "ALTER") && i + 1 < t.Count && (Next(t, i + 1, "PROC") || Next(t, i + 1, "PROCEDURE")
+            if ((u == "CREATE" || u == "ALTER") && i + 1 < t.Count && (Next(t, i + 1, "PROC") || Next(t, i + 1, "PROCEDURE") || Next(t, i + 1, "FUNCTION")
                 || (Next(t, i + 1, "OR") && (Next(t, i + 3, "PROC") || Next(t, i + 3, "PROCEDURE")))))
             {
                 Stmt s = new Stmt { Kind = "PROC", Raw = raw.Substring(t[i].Pos), Toks = t.GetRange(i, t.Count - i) };

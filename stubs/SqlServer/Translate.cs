@@ -18,7 +18,7 @@ namespace SqlServerStandIn
 
         private static readonly Dictionary<string, string> Renamed = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase) {
             { "ISNULL", "ifnull" }, { "LEFT", "tsql_left" }, { "RIGHT", "tsql_right" }, { "LEN", "tsql_len" }, { "DATALENGTH", "length" },
-            { "SCOPE_IDENTITY", "last_insert_rowid" }, { "CEILING", "ceil" }, { "CHAR", "char" }, { "SUBSTRING", "substr" } };
+            { "SCOPE_IDENTITY", "last_insert_rowid" }, { "CEILING", "ceil" }, { "CHAR", "char" }, { "SUBSTRING", "substr" }, { "STRING_AGG", "group_concat" } };
 
         private static readonly HashSet<string> SqliteOnly = new HashSet<string>(StringComparer.OrdinalIgnoreCase) {
             "ABORT", "ACTION", "AFTER", "ANALYZE", "ATTACH", "CONFLICT", "DETACH", "FAIL", "GLOB", "IGNORE", "INDEXED", "INSTEAD",
@@ -264,6 +264,8 @@ namespace SqlServerStandIn
             }
             string r;
             Token after = i + 1 < t.Count ? t[i + 1] : null;
+            if (after != null && after.Is("(") && parts.Count > 1 && (r = UserFunction(parts, t, ref i)) != null)
+                return r;
             if (parts.Count == 3)
                 r = Catalog(parts[0], parts[1], parts[2]) ?? DbRef(parts[0]) + "." + Sql.Q(ObjKey(parts[1], parts[2]));
             else if (parts.Count == 2)
@@ -284,6 +286,34 @@ namespace SqlServerStandIn
             if (r.StartsWith("(SELECT ") && !(after != null && (after.Is("AS") || (after.IsName && !Clauses.Contains(after.Text)))))
                 r += " AS " + Sql.Q(parts[parts.Count - 1]);
             return r + tail;
+        }
+
+        /// <summary>A call of a user function (CREATE FUNCTION ... RETURN (expression) END) inlined: its parameters become the
+        /// arguments and its unqualified names those of its database; null when the database has no such function.</summary>
+        private string UserFunction(List<string> parts, List<Token> t, ref int i)
+        {
+            string db = parts.Count == 3 ? parts[0] : "";
+            List<Column> cols;
+            List<object[]> fn = Query("SELECT params, body FROM " + DbRef(db) + ".__procs WHERE name = " + Sql.Lit(parts[parts.Count - 1]), out cols);
+            if (fn.Count == 0)
+                return null;
+            int close = Sql.Close(t, i + 1);
+            List<List<Token>> args = Sql.SplitCommas(t, i + 2, close);
+            List<string> ps = Sql.Lex((string)fn[0][0]).Where(x => x.Kind == Tk.Var).Select(x => x.Text.ToUpperInvariant()).ToList();
+            List<Token> body = Sql.Lex((string)fn[0][1]);
+            int ret = body.FindIndex(x => x.Is("RETURN"));
+            body = body.GetRange(ret + 1, body.FindLastIndex(x => x.Is("END")) - ret - 1);
+            string outer = home;
+            home = db == "" ? home : db;
+            try
+            {
+                i = close;
+                return Tr(body.SelectMany(x => x.Kind == Tk.Var && ps.Contains(x.Text.ToUpperInvariant()) ? args[ps.IndexOf(x.Text.ToUpperInvariant())] : new List<Token> { x }).ToList());
+            }
+            finally
+            {
+                home = outer;
+            }
         }
 
         private static string ObjKey(string sch, string obj)

@@ -131,6 +131,35 @@ namespace Torlevik.Tests
             }
         }
 
+        [Fact]
+        public void ATableIsCopiedFromTheChosenDossierToTheTickedOnes()
+        {
+            using (StarterMainForm form = server.MainWindow())
+            {
+                server.CreateCentral(form);
+                foreach (string name in new[] { "MODEL", "TARGET" })
+                {
+                    server.Run(form, "OnLabels", Choose(server.MakeDossier(name) + "multidossier.ini"), Type(name), Ok);
+                    server.Dossier("Torlevik" + name, "CREATE TABLE COPY (Id int, Code char(10))");
+                }
+                server.Dossier("TorlevikMODEL", "INSERT INTO COPY VALUES (1, 'A')");
+                // the ERP's function of a dossier that lists a table's columns
+                server.Dossier("TorlevikMODEL", "CREATE FUNCTION dbo.ColumnList(@Table varchar(128)) RETURNS varchar(4000) AS BEGIN RETURN (SELECT STRING_AGG(COLUMN_NAME, ', ') FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = @Table) END");
+                // behind the licence check, which gives the central database its edition
+                string footer = GlobalSettings.Footer;
+                GlobalSettings.Footer = "MLT";
+                try
+                {
+                    server.Run(form, "OnExportTable", Pick("MODEL"), f => { Find<DataGridView>(f).First().Rows.Cast<DataGridViewRow>().Select(r => (DataRowView)r.DataBoundItem).Single(r => r["Id"].ToString().Trim() == "TARGET")["Sel"] = true; Click(f, "OK"); }, Yes, Ok);
+                }
+                finally
+                {
+                    GlobalSettings.Footer = footer;
+                }
+                Assert.Equal("A", server.Dossier("TorlevikTARGET", "SELECT RTRIM(Code) FROM COPY"));
+            }
+        }
+
         // --- answering the dialogs
 
         static Action<Form> Ok = f => Click(f, "OK");
