@@ -38,6 +38,24 @@ namespace Torlevik.Tests
         }
 
         [Fact]
+        public void TheSessionThatCreatesTheCentralDatabaseReadsItsSessions()
+        {
+            // a session begun without a central database (on a server of its own) creates it, then opens a dossier, which
+            // first reads the central database's sessions: up to the user limit that the licence sets
+            using (SqlServerFixture sql = new SqlServerFixture())
+            {
+                Server fresh = new Server(sql);
+                using (StarterMainForm form = fresh.MainWindow())
+                {
+                    GlobalSettings.Header = "";
+                    fresh.CreateCentral(form);
+                    fresh.Answer(() => DatabaseMaintenance.CheckUserLimit(), Ok);
+                    Assert.Contains(TorlevikUi._Divers.Iif_langue(TorlevikUi.Globals.Langue, StringTable.Lookup(158547), StringTable.Lookup(158602), StringTable.Lookup(158659)), fresh.Shown.Last());
+                }
+            }
+        }
+
+        [Fact]
         public void TheAdminPasswordIsSetAskedAndRemoved()
         {
             using (StarterMainForm form = server.MainWindow())
@@ -110,6 +128,35 @@ namespace Torlevik.Tests
                 string shown = null;
                 server.Run(form, "OnSetConnected", f => { shown = Find<DataGridView>(f).First().Rows[0].Cells["Fdesignation"].Value.ToString(); Close(f); });
                 Assert.Equal("Supplier one", shown);
+            }
+        }
+
+        [Fact]
+        public void ATableIsCopiedFromTheChosenDossierToTheTickedOnes()
+        {
+            using (StarterMainForm form = server.MainWindow())
+            {
+                server.CreateCentral(form);
+                foreach (string name in new[] { "MODEL", "TARGET" })
+                {
+                    server.Run(form, "OnLabels", Choose(server.MakeDossier(name) + "multidossier.ini"), Type(name), Ok);
+                    server.Dossier("Torlevik" + name, "CREATE TABLE COPY (Id int, Code char(10))");
+                }
+                server.Dossier("TorlevikMODEL", "INSERT INTO COPY VALUES (1, 'A')");
+                // the ERP's function of a dossier that lists a table's columns
+                server.Dossier("TorlevikMODEL", "CREATE FUNCTION dbo.ColumnList(@Table varchar(128)) RETURNS varchar(4000) AS BEGIN RETURN (SELECT STRING_AGG(COLUMN_NAME, ', ') FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = @Table) END");
+                // behind the licence check, which gives the central database its edition
+                string footer = GlobalSettings.Footer;
+                GlobalSettings.Footer = "MLT";
+                try
+                {
+                    server.Run(form, "OnExportTable", Pick("MODEL"), f => { Find<DataGridView>(f).First().Rows.Cast<DataGridViewRow>().Select(r => (DataRowView)r.DataBoundItem).Single(r => r["Id"].ToString().Trim() == "TARGET")["Sel"] = true; Click(f, "OK"); }, Yes, Ok);
+                }
+                finally
+                {
+                    GlobalSettings.Footer = footer;
+                }
+                Assert.Equal("A", server.Dossier("TorlevikTARGET", "SELECT RTRIM(Code) FROM COPY"));
             }
         }
 
