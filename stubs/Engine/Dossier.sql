@@ -95,3 +95,7 @@ GO
 CREATE PROCEDURE ready4SavePause @member_id char(10), @product_id char(10), @reporting_id char(10), @act_start datetime, @act_end datetime, @act_pausetime char(5), @opercomment char(200)
 AS INSERT INTO Activities VALUES (@member_id, @product_id, @reporting_id, @act_start, @act_end, @act_pausetime, @opercomment)
 GO
+
+-- The columns of a table, listed (the copies of a table between dossiers read the source's list).
+CREATE FUNCTION dbo.ColumnList(@Table varchar(128)) RETURNS varchar(4000) AS BEGIN RETURN (SELECT STRING_AGG(COLUMN_NAME, ', ') FROM INFORMATION_SCHEMA.COLUMNS WHERE TABLE_NAME = @Table) END
+GO
