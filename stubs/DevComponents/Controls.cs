@@ -590,6 +590,14 @@ namespace DevComponents.DotNetBar.Controls
                 return Map(value, true) ?? base.GetFormattedValue(value, rowIndex, ref cellStyle, valueTypeConverter, formattedValueTypeConverter, context);
             }
 
+            // The drop-down opens on the row's own item.
+            public override void InitializeEditingControl(int rowIndex, object initialFormattedValue, DataGridViewCellStyle dataGridViewCellStyle)
+            {
+                base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
+                ComboBox combo = (ComboBox)DataGridView.EditingControl;
+                combo.SelectedIndex = combo.FindStringExact(Convert.ToString(initialFormattedValue));
+            }
+
             public override object ParseFormattedValue(object formattedValue, DataGridViewCellStyle cellStyle, TypeConverter formattedValueTypeConverter, TypeConverter valueTypeConverter)
             {
                 return Map(formattedValue, false) ?? base.ParseFormattedValue(formattedValue, cellStyle, formattedValueTypeConverter, valueTypeConverter);

@@ -40,7 +40,9 @@ namespace Torlevik.Tests
         [Fact]
         public void TheLicenceShieldWritesTheEncryptedLicenceRequestBesideTheProgram()
         {
-            // The shield's menu in the mode that checks a licence file (SQL Azure), "Write a licence request".
+            // The shield's menu in the mode that checks a licence file (SQL Azure), "Write a licence request", for an
+            // English user, then a Dutch one: each reads the message in his language.
+            ApiLangues langue = Globals.Langue;
             string theme = GlobalSettings.Theme, folder = Path.Combine(Path.GetTempPath(), "licence-" + Guid.NewGuid().ToString("N")) + "/", shown = null;
             StarterMainForm host = GlobalSettings.ItemHost;
             Directory.CreateDirectory(folder);
@@ -51,15 +53,19 @@ namespace Torlevik.Tests
             Dialogs.StopBufferMessages = true;
             try
             {
-                using (StarterMainForm form = Dossier.MainWindow())
+                foreach (var user in new[] { Tuple.Create(ApiLangues.Anglais, 194444), Tuple.Create(ApiLangues.Neerlandais, 197824) })
                 {
-                    GlobalSettings.ItemHost = form;
-                    GlobalSettings.Theme = folder;
-                    MenuBuilder.BuildLicenceFileMenu();
-                    form.logoBox.ContextMenu.MenuItems[1].PerformClick();
+                    using (StarterMainForm form = Dossier.MainWindow())
+                    {
+                        Globals.Langue = user.Item1;
+                        GlobalSettings.ItemHost = form;
+                        GlobalSettings.Theme = folder;
+                        MenuBuilder.BuildLicenceFileMenu();
+                        form.logoBox.ContextMenu.MenuItems[1].PerformClick();
+                    }
+                    Assert.Equal(string.Format(StringTable.Lookup(user.Item2), Directory.GetFiles(folder, "*.req").Single()), shown);
                 }
                 string request = Directory.GetFiles(folder, "*.req").Single();
-                Assert.Contains(request, shown);
                 CryptorEngine.SecurityKey = StringTable.Lookup(201675);
                 Assert.Contains("Nordfisk", CryptorEngine.Decrypt(File.ReadAllText(request), false));
             }
@@ -71,6 +77,7 @@ namespace Torlevik.Tests
                 GlobalSettings.ItemHost = host;
                 Directory.Delete(folder, true);
                 GlobalSettings.Theme = theme;
+                Globals.Langue = langue;
             }
         }
     }

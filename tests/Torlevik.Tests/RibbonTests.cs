@@ -58,6 +58,12 @@ namespace Torlevik.Tests
                     grid.CurrentCell = row.Cells["Texte"];
                     grid.BeginEdit(true);
                     grid.EditingControl.Text = "Commandes";
+                    // the inventory button is renamed only: Tab through its action keeps the action
+                    DataGridViewRow renamed = grid.Rows.Cast<DataGridViewRow>().First(r => "Inventaire".Equals(r.Cells["Texte"].Value));
+                    grid.CurrentCell = renamed.Cells["Texte"];
+                    grid.EditingControl.Text = "Stock";
+                    grid.CurrentCell = renamed.Cells["Code"];
+                    grid.CurrentCell = renamed.Cells["Texte"];
                     grid.EndEdit();
                     All(editor).OfType<Button>().First(b => b.Name == "saveButton").PerformClick();
                     if (editor.Visible)
@@ -69,6 +75,7 @@ namespace Torlevik.Tests
                 {
                     Assert.DoesNotContain(Buttons(form.HomeTab), b => b.Text == "Achats");
                     Assert.Equal("Caisse (moteur Torlevik).", Buttons(form.HomeTab).Single(b => b.Text == "Commandes").FallbackText);
+                    Assert.Equal("Inventaire (moteur Torlevik).", Buttons(form.HomeTab).Single(b => b.Text == "Stock").FallbackText);
                     GlobalSettings.CurrentRole = "ADMIN";
                     Assert.True(GlobalSettings.MainForm.Login(LoginModeEnum.ReLogin));
                 }

@@ -159,7 +159,7 @@ namespace App.Menus
             {
                 texts = FrenchTexts;
             }
-            else if (Globals.Langue == ApiLangues.Anglais)
+            else if (Globals.Langue == ApiLangues.Neerlandais)
             {
                 texts = EnglishTexts;
             }
