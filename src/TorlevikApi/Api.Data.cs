@@ -22,14 +22,14 @@ namespace TorlevikApi
                 TrimEndDataTable(table);
         }
 
-        /// <summary>The table as XML (without schema).</summary>
+        /// <summary>The table as XML, with its schema: it reads back with its columns' types.</summary>
         public static string DataTableToXmlString(DataTable table)
         {
             if (table.TableName == "")
                 table.TableName = "Table";
             using (StringWriter writer = new StringWriter())
             {
-                table.WriteXml(writer, XmlWriteMode.IgnoreSchema);
+                table.WriteXml(writer, XmlWriteMode.WriteSchema);
                 return writer.ToString();
             }
         }

@@ -65,6 +65,9 @@ NoLivCd bit DEFAULT 0, NoLivr bit DEFAULT 0, NoMoment bit DEFAULT 0, NoOpFact bi
 NoPrint bit DEFAULT 0, NoRapCs bit DEFAULT 0, NoRapDoc bit DEFAULT 0, NoRapStat bit DEFAULT 0, NoRapStk bit DEFAULT 0, NoRapVte bit DEFAULT 0,
 NoReappr bit DEFAULT 0, NoTransf bit DEFAULT 0, Tva bit DEFAULT 0)
 INSERT INTO UTILISA (IDUTILIS, Id, Usr, cu, NOMUTIL, Langue, COMPTABLE, IsAdmin, Extras) VALUES ('ADMIN', 'ADMIN', 'ADMIN', 'ADMIN', 'Administrateur', 'FRA', 1, 1, 1)
+-- The widgets that the starter saves for each user (cu) when a session ends; the engine's login reads them back.
+CREATE TABLE cu (cu char(10) PRIMARY KEY, widgets text DEFAULT '')
+INSERT INTO cu (cu) VALUES ('ADMIN')
 
 -- The users' reminders (the engine's PIM): due at CR_ASK_AT for the user MYIDENT, about the contact REPONDANT_IDENT;
 -- PIMID tells the kind (2 appointment, 3 task).

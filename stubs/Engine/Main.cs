@@ -132,12 +132,14 @@ namespace TorlevikUi
             }
             Globals.CurrentUser = data.Tables[0].Rows[0];
             // the ribbon layouts and lock that the starter keeps for the user in its table Users (its tab editor
-            // saves there) are the user's
-            DataSet starter = Api.Zselect(Globals.RepData, "SELECT MenuGescom, MenuCpta, MenuExt, NoRib FROM Users WHERE Usr = @IDUTILIS",
-                new TorlevikSqlParam("@IDUTILIS", user, SqlDbType.Char));
-            if (starter != null && starter.Tables[0].Rows.Count > 0)
-                foreach (DataColumn column in starter.Tables[0].Columns)
-                    Globals.CurrentUser[column.ColumnName] = starter.Tables[0].Rows[0][column];
+            // saves there), and the widgets it saves in the table cu when a session ends, are the user's
+            foreach (string query in new[] { "SELECT MenuGescom, MenuCpta, MenuExt, NoRib FROM Users WHERE Usr = @IDUTILIS", "SELECT widgets FROM cu WHERE cu = @IDUTILIS" })
+            {
+                DataSet starter = Api.Zselect(Globals.RepData, query, new TorlevikSqlParam("@IDUTILIS", user, SqlDbType.Char));
+                if (starter != null && starter.Tables[0].Rows.Count > 0)
+                    foreach (DataColumn column in starter.Tables[0].Columns)
+                        Globals.CurrentUser[column.ColumnName] = starter.Tables[0].Rows[0][column];
+            }
             Globals.UserId = user;
             Globals.TorlevikNomUtil = user;
             string langue = Globals.CurrentUser["Langue"].ToString().Trim();

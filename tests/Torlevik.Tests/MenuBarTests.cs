@@ -59,7 +59,7 @@ namespace Torlevik.Tests
         }
 
         [Fact]
-        public void ADutchUserGetsDutchMenusAndTheWidgetsOfHisRow()
+        public void ADutchUserGetsDutchMenusAndHisWidgetsWhereHeLeftThem()
         {
             DataTable widgets = new DataTable("cu_widgets");
             widgets.Columns.Add("file");
@@ -70,15 +70,29 @@ namespace Torlevik.Tests
             StringWriter xml = new StringWriter();
             widgets.WriteXml(xml, XmlWriteMode.WriteSchema);
             using (Dossier dossier = Dossier.Create(sql, "MENUS2"))
-            using (StarterMainForm form = Dossier.MainWindow())
             {
-                dossier.OpenIn(form);
-                dossier.Run(dossier.Database, "UPDATE UTILISA SET Langue = 'NED', widgets = '" + xml + "'");
-                GlobalSettings.CurrentRole = "ADMIN";
-                Assert.True(GlobalSettings.MainForm.Login(LoginModeEnum.ConnectFromRibbon));
+                using (StarterMainForm form = Dossier.MainWindow())
+                {
+                    dossier.OpenIn(form);
+                    dossier.Run(dossier.Database, "UPDATE UTILISA SET Langue = 'NED' UPDATE cu SET widgets = '" + xml + "'");
+                    GlobalSettings.CurrentRole = "ADMIN";
+                    Assert.True(GlobalSettings.MainForm.Login(LoginModeEnum.ConnectFromRibbon));
 
-                Assert.Equal(StringTable.Lookup(79017), form.MainBar.Items[0].Text);
-                Assert.Equal(new Point(40, 30), form.ContentPanel.Controls.OfType<WidgetContainer>().Single(c => c.Controls[0] is NoteWidget).Location);
+                    Assert.Equal(StringTable.Lookup(79017), form.MainBar.Items[0].Text);
+                    WidgetContainer note = form.ContentPanel.Controls.OfType<WidgetContainer>().Single(c => c.Controls[0] is NoteWidget);
+                    Assert.Equal(new Point(40, 30), note.Location);
+                    // the user moves it; the session's end saves it, and the next login puts it there
+                    note.Location = new Point(90, 60);
+                    form.Close();
+                }
+                using (StarterMainForm form = Dossier.MainWindow())
+                {
+                    dossier.OpenIn(form);
+                    GlobalSettings.CurrentRole = "ADMIN";
+                    Assert.True(GlobalSettings.MainForm.Login(LoginModeEnum.ConnectFromRibbon));
+                    Assert.Equal(new Point(90, 60), form.ContentPanel.Controls.OfType<WidgetContainer>().Single(c => c.Controls[0] is NoteWidget).Location);
+                    Assert.DoesNotContain(dossier.Shown, s => s.StartsWith(typeof(DialogSqlError).Name));
+                }
             }
         }
 
