@@ -147,11 +147,11 @@ namespace Torlevik.Tests
                 if (dialog == null)
                     return;
                 FieldInfo message = dialog.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
-                Button[] buttons = All(dialog).OfType<Button>().Where(b => b.Enabled).ToArray();
+                Button[] buttons = WinForms.All(dialog).OfType<Button>().Where(b => b.Enabled).ToArray();
                 if (message != null)
                     shown.Add((string)message.GetValue(dialog));
                 else
-                    shown.Add(dialog.GetType().Name + ": " + dialog.Text + " | " + string.Join(" | ", All(dialog).Select(Says).Where(t => t != null)));
+                    shown.Add(dialog.GetType().Name + ": " + dialog.Text + " | " + string.Join(" | ", WinForms.All(dialog).Select(Says).Where(t => t != null)));
                 if (Cancel.Contains(dialog.GetType().Name))
                     dialog.DialogResult = DialogResult.Cancel;
                 else if (buttons.Length == 0)
@@ -168,16 +168,6 @@ namespace Torlevik.Tests
             if (control is DataGridView)
                 return string.Join(" | ", ((DataGridView)control).Rows.Cast<DataGridViewRow>().Select(r => string.Join(", ", r.Cells.Cast<DataGridViewCell>().Select(c => c.Value))));
             return control is Label || control is TextBox ? control.Text : null;
-        }
-
-        static IEnumerable<Control> All(Control parent)
-        {
-            foreach (Control child in parent.Controls)
-            {
-                yield return child;
-                foreach (Control grandChild in All(child))
-                    yield return grandChild;
-            }
         }
 
         internal static void WaitFor(Func<bool> done, int seconds = 60)

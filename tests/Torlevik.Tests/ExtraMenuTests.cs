@@ -207,7 +207,7 @@ INSERT INTO LignesV VALUES (9, '2026-01-06', 1, 5, 5)";
                 string[] tiles = null;
                 Answer(dossier, extra, "ShowModalDialog", "ServerConfigForm", config =>
                 {
-                    ComboBox combo = All(config).OfType<ComboBox>().First();
+                    ComboBox combo = WinForms.All(config).OfType<ComboBox>().First();
                     tiles = combo.Items.Cast<object>().Select(combo.GetItemText).ToArray();
                     config.DialogResult = DialogResult.Cancel;
                 });
@@ -264,7 +264,7 @@ INSERT INTO Stock VALUES ('A1', 'D1', 0) INSERT INTO Series VALUES ('A1', 'S1', 
         {
             Answer(dossier, extra, name, "GescomToolsAskItemDepot", ask =>
             {
-                TextBox[] boxes = All(ask).OfType<TextBox>().ToArray();
+                TextBox[] boxes = WinForms.All(ask).OfType<TextBox>().ToArray();
                 for (int i = 0; i < entries.Length; i++)
                     boxes[i].Text = entries[i];
                 ((Button)ask.AcceptButton).PerformClick();
@@ -296,16 +296,6 @@ INSERT INTO Stock VALUES ('A1', 'D1', 0) INSERT INTO Series VALUES ('A1', 'S1', 
                 click();
             }
             answers.Enabled = true;
-        }
-
-        static IEnumerable<Control> All(Control parent)
-        {
-            foreach (Control child in parent.Controls)
-            {
-                yield return child;
-                foreach (Control grandChild in All(child))
-                    yield return grandChild;
-            }
         }
 
         static int Count(string tableAndFilter)

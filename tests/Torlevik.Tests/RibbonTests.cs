@@ -47,7 +47,7 @@ namespace Torlevik.Tests
                 object shown = null;
                 ExtraMenuTests.Answer(dossier, Item(form, "printButton").RaiseClick, "TableEditorForm", editor =>
                 {
-                    DataGridView grid = All(editor).OfType<DataGridView>().First();
+                    DataGridView grid = WinForms.All(editor).OfType<DataGridView>().First();
                     grid.Refresh();
                     DataGridViewRow row = grid.Rows.Cast<DataGridViewRow>().First(r => "Achats".Equals(r.Cells["Texte"].Value));
                     shown = row.Cells["Code"].FormattedValue;
@@ -65,7 +65,7 @@ namespace Torlevik.Tests
                     grid.CurrentCell = renamed.Cells["Code"];
                     grid.CurrentCell = renamed.Cells["Texte"];
                     grid.EndEdit();
-                    All(editor).OfType<Button>().First(b => b.Name == "saveButton").PerformClick();
+                    WinForms.All(editor).OfType<Button>().First(b => b.Name == "saveButton").PerformClick();
                     if (editor.Visible)
                         editor.Close();
                 });
@@ -79,16 +79,6 @@ namespace Torlevik.Tests
                     GlobalSettings.CurrentRole = "ADMIN";
                     Assert.True(GlobalSettings.MainForm.Login(LoginModeEnum.ReLogin));
                 }
-            }
-        }
-
-        static System.Collections.Generic.IEnumerable<Control> All(Control parent)
-        {
-            foreach (Control child in parent.Controls)
-            {
-                yield return child;
-                foreach (Control grandChild in All(child))
-                    yield return grandChild;
             }
         }
 

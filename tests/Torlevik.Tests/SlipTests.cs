@@ -109,17 +109,7 @@ namespace Torlevik.Tests
 
         static void Click(Form dialog, int button)
         {
-            All(dialog).OfType<Button>().ElementAt(button).PerformClick();
-        }
-
-        static System.Collections.Generic.IEnumerable<Control> All(Control parent)
-        {
-            foreach (Control child in parent.Controls)
-            {
-                yield return child;
-                foreach (Control grandChild in All(child))
-                    yield return grandChild;
-            }
+            WinForms.All(dialog).OfType<Button>().ElementAt(button).PerformClick();
         }
 
         [Fact]
@@ -136,8 +126,8 @@ namespace Torlevik.Tests
             try
             {
                 using (StarterMainForm form = new StarterMainForm(new string[0], null))
-                using (AnswerLater(d => { said = string.Join(" ", All(d).Select(c => c.Text)); Click(d, 0); },
-                    d => { details = string.Join(" ", All(d).Select(c => c.Text)); closes = press(d, Keys.Escape) && press(d, Keys.Return); d.Close(); }))
+                using (AnswerLater(d => { said = string.Join(" ", WinForms.All(d).Select(c => c.Text)); Click(d, 0); },
+                    d => { details = string.Join(" ", WinForms.All(d).Select(c => c.Text)); closes = press(d, Keys.Escape) && press(d, Keys.Return); d.Close(); }))
                 {
                     Api.IsWeb = false;
                     Globals.iw = null;
@@ -283,7 +273,7 @@ namespace Torlevik.Tests
             Globals.Langue = ApiLangues.Anglais;
             Globals.RepData = sql.Theme;
             string shown = null;
-            using (AnswerLater(d => { shown = string.Join(" ", All(d).OfType<Label>().Select(l => l.Text)); Click(d, 2); }))
+            using (AnswerLater(d => { shown = string.Join(" ", WinForms.All(d).OfType<Label>().Select(l => l.Text)); Click(d, 2); }))
                 MenuActions.SendVersionsInfo(null, EventArgs.Empty);
             Assert.StartsWith(StringTable.Lookup(616690), shown);
         }

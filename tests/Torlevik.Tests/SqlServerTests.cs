@@ -98,7 +98,7 @@ namespace Torlevik.Tests
                     ((DirectoryPromptForm)dialog).OkButton.PerformClick();
                 }
                 else
-                    All(dialog).OfType<Button>().First().PerformClick();
+                    WinForms.All(dialog).OfType<Button>().First().PerformClick();
             };
             timer.Start();
             try
@@ -109,16 +109,6 @@ namespace Torlevik.Tests
             {
                 timer.Dispose();
                 Dialogs.StopBufferMessages = false;
-            }
-        }
-
-        static IEnumerable<Control> All(Control parent)
-        {
-            foreach (Control child in parent.Controls)
-            {
-                yield return child;
-                foreach (Control grandChild in All(child))
-                    yield return grandChild;
             }
         }
 

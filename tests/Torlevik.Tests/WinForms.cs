@@ -30,7 +30,8 @@ namespace Torlevik.Tests
             return timer;
         }
 
-        static IEnumerable<Control> All(Control parent)
+        // The control's children, theirs, and so on.
+        internal static IEnumerable<Control> All(Control parent)
         {
             foreach (Control child in parent.Controls)
             {
