@@ -135,10 +135,9 @@ namespace TorlevikUi
             // saves there), and the widgets it saves in the table cu when a session ends, are the user's
             foreach (string query in new[] { "SELECT MenuGescom, MenuCpta, MenuExt, NoRib FROM Users WHERE Usr = @IDUTILIS", "SELECT widgets FROM cu WHERE cu = @IDUTILIS" })
             {
-                DataSet starter = Api.Zselect(Globals.RepData, query, new TorlevikSqlParam("@IDUTILIS", user, SqlDbType.Char));
-                if (starter != null && starter.Tables[0].Rows.Count > 0)
-                    foreach (DataColumn column in starter.Tables[0].Columns)
-                        Globals.CurrentUser[column.ColumnName] = starter.Tables[0].Rows[0][column];
+                DataSet stored = Api.Zselect(Globals.RepData, query, new TorlevikSqlParam("@IDUTILIS", user, SqlDbType.Char));
+                if (stored != null && stored.Tables[0].Rows.Count > 0)
+                    Api.DataRowMerge(Globals.CurrentUser, stored.Tables[0].Rows[0]);
             }
             Globals.UserId = user;
             Globals.TorlevikNomUtil = user;
