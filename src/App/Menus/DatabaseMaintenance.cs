@@ -536,6 +536,7 @@ namespace App.Menus
                                 sqlCommand.Transaction = sqlTransaction;
                                 sqlCommand.ExecuteNonQuery();
                                 sqlTransaction.Commit();
+                                break;
                             }
                             catch (SqlException ex)
                             {
