@@ -207,6 +207,15 @@ namespace Torlevik.Tests
             Assert.Equal("new.example", row["Fsite"].ToString().Trim());
             Assert.True(Convert.ToBoolean(row["Fmail"]));
             Assert.True(Convert.ToBoolean(row["Fmarche"]));
+            // before the initialisation the query leaves the e-mail column out: the grid still opens and saves
+            GlobalSettings.IsInitialized = false;
+            using (EditGridForm form = new EditGridForm(true))
+            {
+                ((DataTable)Field(form, "dataTable")).Rows[0]["Fsite"] = "other.example";
+                using (WinForms.ClickLater(b => b.Text == "Oui" || b.Text == "Yes"))
+                    Call(form, "buttonValidation_Click", null, EventArgs.Empty);
+            }
+            Assert.Equal("other.example", Select("SELECT Fsite FROM Tfournis").Rows[0][0].ToString().Trim());
         }
 
         [Fact]

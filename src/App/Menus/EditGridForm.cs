@@ -90,8 +90,11 @@ namespace App.Menus
                 dataGridView1.Columns["FmajOuverte"].Visible = false;
             }
 
-            dataGridView1.Columns["Fmail"].HeaderText = Localizer.Translate(language, "E-mail", "E-mail", "Courriel");
-            dataGridView1.Columns["Fmail"].Visible = GlobalSettings.MaxItems >= 720;
+            if (dataGridView1.Columns.Contains("Fmail"))
+            {
+                dataGridView1.Columns["Fmail"].HeaderText = Localizer.Translate(language, "E-mail", "E-mail", "Courriel");
+                dataGridView1.Columns["Fmail"].Visible = GlobalSettings.MaxItems >= 720;
+            }
 
             dataGridView1.Columns["Fmarche"].HeaderText = Localizer.Translate(language, "Market", "Grande público", "Marché");
             dataGridView1.Columns["Fmarche"].Visible = GlobalSettings.MaxItems >= 720;
@@ -172,7 +175,7 @@ namespace App.Menus
                     {
                         command.Parameters.Add("@Fcode", SqlDbType.Char, 10).Value = row["Fcode"];
                         command.Parameters.Add("@Fsite", SqlDbType.VarChar, 200).Value = Api.Iif(row["Fsite"] == null, "", row["Fsite"].ToString());
-                        command.Parameters.Add("@Fmail", SqlDbType.Bit).Value = GlobalSettings.MaxItems >= 720 && Convert.ToBoolean(row["Fmail"]);
+                        command.Parameters.Add("@Fmail", SqlDbType.Bit).Value = GlobalSettings.MaxItems >= 720 && dataTable.Columns.Contains("Fmail") && Convert.ToBoolean(row["Fmail"]);
                         command.Parameters.Add("@Fmarche", SqlDbType.Bit).Value = GlobalSettings.MaxItems >= 720 && Convert.ToBoolean(row["Fmarche"]);
 
                         try
