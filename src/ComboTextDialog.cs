@@ -132,6 +132,10 @@ namespace App.Menus
 		{
 			if (e.KeyCode == Keys.Return)
 			{
+				if (!this.okButton.Enabled)
+				{
+					return;
+				}
 				this.DialogResult = System.Windows.Forms.DialogResult.OK;
 				this.Close();
 			}
