@@ -30,13 +30,13 @@ namespace App.Menus {
                     if (GlobalSettings.Caption == "") {
                         HDebut = new DateTime(2999, 12, 31, 23, 59, 0);
                     } else {
-                        HDebut = DateTime.Today.AddDays(Api.ValSafeInt(GlobalSettings.Caption.Substring(0, 2))<7?1:0).AddHours(Api.ValSafeInt(GlobalSettings.Caption.Substring(0, 2))).AddMinutes(Api.ValSafeInt(GlobalSettings.Caption.Substring(3, 2)));
+                        HDebut = DateTime.Today.AddDays((DateTime.Now.Hour<7?-1:0) + (Api.ValSafeInt(GlobalSettings.Caption.Substring(0, 2))<7?1:0)).AddHours(Api.ValSafeInt(GlobalSettings.Caption.Substring(0, 2))).AddMinutes(Api.ValSafeInt(GlobalSettings.Caption.Substring(3, 2)));
                     }
                     DateTime HFin;
                     if (GlobalSettings.Description == "") {
                         HFin = new DateTime(2999, 12, 31, 23, 59, 0);
                     } else {
-                        HFin = DateTime.Today.AddDays(Api.ValSafeInt(GlobalSettings.Description.Substring(0, 2))<7?1:0).AddHours(Api.ValSafeInt(GlobalSettings.Description.Substring(0, 2))).AddMinutes(Api.ValSafeInt(GlobalSettings.Description.Substring(3, 2)));
+                        HFin = DateTime.Today.AddDays((DateTime.Now.Hour<7?-1:0) + (Api.ValSafeInt(GlobalSettings.Description.Substring(0, 2))<7?1:0)).AddHours(Api.ValSafeInt(GlobalSettings.Description.Substring(0, 2))).AddMinutes(Api.ValSafeInt(GlobalSettings.Description.Substring(3, 2)));
                     }
 
                     DateTime nvdebut;
@@ -190,7 +190,12 @@ namespace App.Menus {
                 return null;
             }
             using (Stream imgStream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(StringTable.Lookup(743303) + imageName)) {
-                return Image.FromStream(imgStream);
+                if (imgStream == null) {
+                    return null;
+                }
+                using (Image img = Image.FromStream(imgStream)) {
+                    return new Bitmap(img);
+                }
             }
         }
 
