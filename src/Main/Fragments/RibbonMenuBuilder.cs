@@ -326,8 +326,9 @@ namespace App.Menus
                                                     if (imageBytes != null)
                                                     {
                                                         using (MemoryStream imageStream = new MemoryStream(imageBytes))
+                                                        using (Image streamImage = Image.FromStream(imageStream))
                                                         {
-                                                            image = Image.FromStream(imageStream);
+                                                            image = new Bitmap(streamImage);
                                                         }
                                                     }
                                                     else
