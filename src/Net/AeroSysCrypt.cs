@@ -290,7 +290,7 @@ namespace App.Menus
                 _Divers.FocusError(this.DatabaseCombo);
                 return;
             }
-            if (this.FilePathBox.Text == "" || !File.Exists(this.FilePathBox.Text) || Api.JustExt(this.FilePathBox.Text).ToUpper() != "KML") {
+            if (this.FilePathBox.Text == "" || !File.Exists(this.FilePathBox.Text) || Api.JustExt(this.FilePathBox.Text).ToUpper() != "AER") {
                 _Divers.FocusError(this.FilePathBox);
                 return;
             }

@@ -221,13 +221,13 @@ namespace Torlevik.Tests
         [Fact]
         public void TheTunnelDialogListsTheTunnelsAndWritesTheTunnelFile()
         {
-            // AeroSysCrypt (ServerConfigForm): pick a tunnel and a .kml file, OK writes the .AER file beside it.
+            // AeroSysCrypt (ServerConfigForm): pick a tunnel and an .aer file (the picker's extension), OK writes the tunnel into the .AER file.
             Table("Tuiles", "TUnom varchar(60)");
             Exec("INSERT INTO Tuiles VALUES ('NORTH'); INSERT INTO Tuiles VALUES ('SOUTH'); INSERT INTO Tuiles VALUES ('Airspace 1')");
             string folder = Path.Combine(Path.GetTempPath(), "slip-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
-            string kml = Path.Combine(folder, "zone.kml");
-            File.WriteAllText(kml, "<kml/>");
+            string picked = Path.Combine(folder, "zone.aer");
+            File.WriteAllText(picked, "");
             try
             {
                 using (ServerConfigForm form = new ServerConfigForm())
@@ -235,7 +235,7 @@ namespace Torlevik.Tests
                     form.Show();
                     Assert.Equal(new[] { "NORTH", "SOUTH" }, form.DatabaseCombo.Items.Cast<object>().Select(i => form.DatabaseCombo.GetItemText(i)).ToArray());
                     form.DatabaseCombo.SelectedIndex = 1;
-                    form.FilePathBox.Text = kml;
+                    form.FilePathBox.Text = picked;
                     ((Control)Field(form, "IpAddressInput1")).Text = "10.0.0.5";
                     form.OkBtn.PerformClick();
                     Assert.Equal(DialogResult.OK, form.DialogResult);
