@@ -371,16 +371,17 @@ namespace App.Menus
 			bool kg = AppProcess.Start();
 
 			// Attente de la création de la fenetre VFP et lecture du handle
-			while (CaptionWindow == (IntPtr)0)
+			while (CaptionWindow == (IntPtr)0 && AppProcess != null)
 			{
 				CaptionWindow = WMdll.FindWindowByCaption(0, guid);
 				Application.DoEvents();
 			}
-			while (AppWindow == (IntPtr)0)
+			while (AppWindow == (IntPtr)0 && AppProcess != null)
 			{
 				AppWindow = WMdll.GetWindowLongPtr(hostForm.Handle, GWL_USERDATA);
 				Application.DoEvents();
 			}
+			if (AppProcess == null) return;
 
 			TorlevikApi.Api.vfp_screen = AppWindow;
 
