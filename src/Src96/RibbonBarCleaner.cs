@@ -23,7 +23,7 @@ namespace App.Menus
 
         internal void DisposeRibbonBars()
         {
-            foreach (Control control in this.Controls)
+            foreach (Control control in new System.Collections.ArrayList(this.Controls))
             {
                 if (control is RibbonBar)
                 {

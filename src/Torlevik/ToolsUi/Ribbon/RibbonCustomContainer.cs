@@ -286,7 +286,7 @@ namespace Torlevik
                 RibbonCustomContainer container = (RibbonCustomContainer)rbitem.Tag;
                 container.OnRibbonCustomDestroy(new RibbonCustomDestroyArgs());
                 GlobalSettings.ItemHost.MainRibbon.Items.Remove(rbitem);
-                foreach (Control ctn in rbitem.Panel.Controls)
+                foreach (Control ctn in new System.Collections.ArrayList(rbitem.Panel.Controls))
                     ctn.Dispose();
                 rbitem.Panel.Dispose();
                 rbitem.Dispose();
