@@ -12,6 +12,7 @@ using TorlevikApi;
 namespace App.Menus {
     internal static partial class DatabaseSetup {
 		private static void AppendFieldEntries(StringBuilder builder, string suffix, DataRow row) {
+int startLength = builder.Length;
 builder.Append(StringTable.Lookup(595190).Replace(StringTable.Lookup(20381), StringTable.Lookup(67422)).Replace(StringTable.Lookup(19838) + TorlevikApi.Api.Replicate(StringTable.Lookup(67422), 5), StringTable.Lookup(19838)));
 builder.Replace(StringTable.Lookup(596604), StringTable.Lookup(596623) + suffix);
 TorlevikUi.Sig.Sig sig = TorlevikUi.Sig._SigsStatic.SigByModule((TorlevikUi.Sig._SigEnum)3);
@@ -29,7 +30,8 @@ conditionList.Append((conditionList.Length > 0 ? StringTable.Lookup(596843) : ""
 }
 }
 if (columnList.Length == 0) {
-builder = new StringBuilder(StringTable.Lookup(596952) + suffix + StringTable.Lookup(596993));
+builder.Length = startLength;
+builder.Append(StringTable.Lookup(596952) + suffix + StringTable.Lookup(596993));
 return;
 }
 builder.Replace(StringTable.Lookup(597002), columnList.ToString());
