@@ -71,7 +71,7 @@ namespace App.Menus
 			cancelButton.Enabled = false;
 			int ret = EnableMenuItem(GetSystemMenu(this.Handle, false), SC_CLOSE, MF_GRAYED);
 
-			dialWorker.RunWorkerAsync();
+			dialWorker.RunWorkerAsync(new System.Net.NetworkCredential(usernameTextBox.Text, passwordTextBox.Text));
 		}
 
 		private void dialWorker_DoWork(object sender, DoWorkEventArgs e)
@@ -82,7 +82,7 @@ namespace App.Menus
 				RN = new RasDialer();
 				RN.EntryName = entryName;
 				RN.PhoneBookPath = RasPhoneBook.GetPhoneBookPath(RasPhoneBookType.User);
-				RN.Credentials = new System.Net.NetworkCredential(usernameTextBox.Text, passwordTextBox.Text);
+				RN.Credentials = (System.Net.NetworkCredential)e.Argument;
 				RasHandle hRasConn = RN.Dial();
 				errorMessage = null;
 			}
