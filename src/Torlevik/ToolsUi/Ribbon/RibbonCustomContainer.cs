@@ -220,7 +220,7 @@ namespace Torlevik
                 }
 
                 Assembly assembly = Assembly.LoadFrom(sjar);
-                foreach (Type type in assembly.GetTypes())
+                foreach (Type type in Ribbons.RibbonCustomParam.GetLoadableTypes(assembly))
                 {
                     if (type.FullName == nomclasse)
                         tc = type;

@@ -177,6 +177,18 @@ internal partial class RibbonCustomParam : TransparentBackdropForm
 		load_assembly(file, null);
 	}
 
+	internal static Type[] GetLoadableTypes(Assembly assy)
+	{
+		try
+		{
+			return assy.GetTypes();
+		}
+		catch (ReflectionTypeLoadException ex)
+		{
+			return Array.FindAll(ex.Types, t => t != null);
+		}
+	}
+
 	private void load_assembly(string file, string currentClass)
 	{
 		if (Api.JustExt(file).ToUpper() != "DLL")
@@ -206,7 +218,7 @@ internal partial class RibbonCustomParam : TransparentBackdropForm
 		combo.Assembly = Localizer.GetAssemblyName(file);
 
 		string selectedClass = null;
-		foreach (Type t in assy.GetTypes())
+		foreach (Type t in GetLoadableTypes(assy))
 		{
 			if (t.BaseType != null && t.BaseType.FullName == "TorlevikTunnel.BarCustom")
 			{
