@@ -207,9 +207,8 @@ namespace TorlevikApi
         {
             try
             {
-                if (File.Exists(destination))
-                    File.Delete(destination);
-                File.Move(source, destination);
+                File.Copy(source, destination, true);
+                File.Delete(source);
                 return true;
             }
             catch (UnauthorizedAccessException)
