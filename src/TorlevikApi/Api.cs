@@ -150,6 +150,8 @@ namespace TorlevikApi
         public static int Occurs(string search, string text)
         {
             int count = 0;
+            if (search.Length == 0)
+                return 0;
             int pos = text.IndexOf(search, StringComparison.Ordinal);
             while (pos >= 0)
             {
