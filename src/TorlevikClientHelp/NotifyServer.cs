@@ -240,7 +240,7 @@ namespace App.Menus
             SqlSvrTempFileSave(tempFname + StringTable.Lookup(604483));
 
             if (flag2 &&
-                !flag)
+                !flag && message.Length == 41)
             {
                 string message1 = string.Format(
                     Localizer.Translate(
@@ -301,7 +301,7 @@ namespace App.Menus
             SqlSvrTempFileSave(tempFname + StringTable.Lookup(604829));
 
             if (flag2 &&
-                !flag)
+                !flag && message.Length == 41)
             {
                 string message1 = string.Format(
                     Localizer.Translate(
@@ -458,7 +458,7 @@ namespace App.Menus
             SqlSvrTempFileSave(tempFname + StringTable.Lookup(605895));
 
             if (flag2 &&
-                !flag)
+                !flag && message.Length != 26)
             {
                 string message2 = string.Format(
                     Localizer.Translate(
