@@ -176,7 +176,7 @@ namespace App.Menus
                                     if ( !TorlevikUi.Globals.TorlevikComptaAvailable )
                                         cmdTxt.Replace( "Compta_Out]", "" );
 
-                                    if ( !TorlevikUi.Globals.TorlevikOptions.Contains( "CommandBis" ) )
+                                    if ( !TorlevikUi.Globals.TorlevikOptions.Contains( "CommandeBis" ) )
                                         cmdTxt.Replace( "CommandBisOut]", "" );
                                     }
                                 else if ( strCmd.StartsWith( "ObjectsFilters" ) )
@@ -189,7 +189,7 @@ namespace App.Menus
                                     if ( !TorlevikUi.Globals.TorlevikComptaAvailable )
                                         cmdTxt.Replace( StringTable.Lookup( 580517 ), "" );
 
-                                    if ( !TorlevikUi.Globals.TorlevikOptions.Contains( "CommandBis" ) )
+                                    if ( !TorlevikUi.Globals.TorlevikOptions.Contains( "CommandeBis" ) )
                                         cmdTxt.Replace( StringTable.Lookup( 580747 ), "" );
                                     }
                                 else if ( strCmd == StringTable.Lookup( 580977 ) )
