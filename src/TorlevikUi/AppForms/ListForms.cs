@@ -168,7 +168,14 @@ namespace App.Menus
 
         void ShowPreview(string path)
         {
-            preview.Image = System.IO.File.Exists(path) ? Image.FromFile(path) : null;
+            try
+            {
+                preview.Image = System.IO.File.Exists(path) ? Image.FromFile(path) : null;
+            }
+            catch (OutOfMemoryException)
+            {
+                preview.Image = null;
+            }
         }
     }
 }
