@@ -191,6 +191,10 @@ namespace App.Menus
 							parentNode.Nodes.Add(groupNode);
 							parentNode = groupNode;
 						}
+						else
+						{
+							parentNode = this.folderTree.FindNodeByName(groupName);
+						}
 						parentNode.Expanded = true;
 						level++;
 					}
@@ -515,7 +519,10 @@ namespace App.Menus
 				}
 			}
 			base.Dispose(disposing);
-			((System.ComponentModel.Component)this.nodeConnector).Dispose();
+			if (this.nodeConnector != null)
+			{
+				((System.ComponentModel.Component)this.nodeConnector).Dispose();
+			}
 		}
 
 		private void InitializeComponent()
