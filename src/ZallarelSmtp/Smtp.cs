@@ -50,6 +50,10 @@ namespace ZallarelSmtp
             {
                 return false;
             }
+            catch (ArgumentException)
+            {
+                return false;
+            }
         }
     }
 }
