@@ -335,11 +335,13 @@ internal partial class StarterMainForm : RibbonBaseForm, TorlevikUi.Interfaces.I
 			" from xa" +
 			" join pl on xa.xa=pl.xa" +
 			" join an on pl.an=an.an" +
+			" join cu on cu.cu=xa.cu" +
 			" where cu.cu=xa.cu and pl.plmailstate<>8" +
 			" and an.anliproot='util-mms-sendmail' and pl.plproc>0 and pl.plenddate is null;" +
 			" select max(xa.xasavedate) as TheDate from xa" +
 			" join pl on xa.xa=pl.xa" +
 			" join an on pl.an=an.an" +
+			" join cu on cu.cu=xa.cu" +
 			" where cu.cu=xa.cu" +
 			" and pl.plmailstate<>8" +
 			" and an.anliproot='util-mms-sendmail' and pl.plproc<=0 and pl.plenddate is null" +
