@@ -25,7 +25,7 @@ namespace Torlevik.Tests
         // the program's state that the tests change, put back after each
         readonly ApiLangues langue = Globals.Langue;
         readonly string repData = Globals.RepData, serverAddress = GlobalSettings.ServerAddress, exportFolder = GlobalSettings.ExportFolder, lastMessage = GlobalSettings.LastMessage;
-        readonly int maxItems = GlobalSettings.MaxItems, leftMargin = GlobalSettings.LeftMargin;
+        readonly int maxItems = GlobalSettings.MaxItems, reportQueriesVersion = GlobalSettings.ReportQueriesVersion;
         readonly bool isInitialized = GlobalSettings.IsInitialized;
 
         public SlipTests(SqlServerFixture sql)
@@ -47,7 +47,7 @@ namespace Torlevik.Tests
             GlobalSettings.ExportFolder = exportFolder;
             GlobalSettings.LastMessage = lastMessage;
             GlobalSettings.MaxItems = maxItems;
-            GlobalSettings.LeftMargin = leftMargin;
+            GlobalSettings.ReportQueriesVersion = reportQueriesVersion;
             GlobalSettings.IsInitialized = isInitialized;
             foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
             {
@@ -258,7 +258,7 @@ namespace Torlevik.Tests
             Table("rqt_parametres_requete", "rqt_nom varchar(60), prm_nom varchar(60)");
             Table("notices", "usr char(10)");
             Exec("CREATE PROCEDURE dbNotice @user char(10) AS INSERT INTO notices (usr) VALUES (@user)");
-            GlobalSettings.LeftMargin = 7;
+            GlobalSettings.ReportQueriesVersion = 7;
             Assert.True(DatabaseSetup.MergeReferenceData(), Api.LastError);
             Assert.Equal("DOSSIERS", Select("SELECT rqt_nom FROM rqt_select").Rows[0][0].ToString().Trim());
             Assert.Equal("7", Select("SELECT usr FROM notices").Rows[0][0].ToString().Trim());

@@ -457,12 +457,12 @@ namespace App.Menus
 			licenceParts[5] = (Globals.EngineBillingV != null && Globals.EngineBillingV.FieldListPieds.ContainsKey(StringTable.Lookup(585016))) ? StringTable.Lookup(761011) : "";
 			string licChecksumHex = TorlevikApi.Api.Xsha1(String.Concat(licenceParts));
 
-			if (TorlevikUi.Globals.TorlevikComptaAvailable && GlobalSettings.HoveredIndex > 0 && GlobalSettings.HoveredIndex < GlobalSettings.PanelHeight)
+			if (TorlevikUi.Globals.TorlevikComptaAvailable && GlobalSettings.DossierCalendarVersion > 0 && GlobalSettings.DossierCalendarVersion < GlobalSettings.CalendarVersion)
 			{
 				flag &= DatabaseSetup.LoadInitialData();
 			}
-            if (GlobalSettings.SelectedIndex > 0 && GlobalSettings.SelectedIndex < GlobalSettings.PanelWidth ||
-					(Globals.TorlevikComptaAvailable && GlobalSettings.HoveredIndex > 0 && GlobalSettings.HoveredIndex < GlobalSettings.PanelHeight ||
+            if (GlobalSettings.DossierSqlObjectsVersion > 0 && GlobalSettings.DossierSqlObjectsVersion < GlobalSettings.SqlObjectsVersion ||
+					(Globals.TorlevikComptaAvailable && GlobalSettings.DossierCalendarVersion > 0 && GlobalSettings.DossierCalendarVersion < GlobalSettings.CalendarVersion ||
 					GlobalSettings.StatusText != licChecksumHex)
                 )
 			{
@@ -471,13 +471,13 @@ namespace App.Menus
 
             if (Globals.TorlevikComptaAvailable)
             {
-                if (Globals.TorlevikOptions.Contains(StringTable.Lookup(23441)) && GlobalSettings.LeftMargin != GlobalSettings.FocusedIndex)
+                if (Globals.TorlevikOptions.Contains(StringTable.Lookup(23441)) && GlobalSettings.ReportQueriesVersion != GlobalSettings.DossierReportQueriesVersion)
                 {
                     bool merged = DatabaseSetup.MergeReferenceData();
                 }
             }
 
-			if (Globals.TorlevikOptions.Contains(StringTable.Lookup(28219)) && GlobalSettings.ContentWidth != GlobalSettings.DragIndex)
+			if (Globals.TorlevikOptions.Contains(StringTable.Lookup(28219)) && GlobalSettings.ReferenceTablesVersion != GlobalSettings.DossierReferenceTablesVersion)
             {
                 bool built = DatabaseSetup.BuildSchema();
             }
@@ -893,10 +893,10 @@ namespace App.Menus
 																					GlobalSettings.SearchText.TrimEnd(),
 																					GlobalSettings.IsDirty ? GlobalSettings.Prefix : "",
 																					GlobalSettings.SortOrder,
-																					ref GlobalSettings.SelectedIndex,
-																					ref GlobalSettings.HoveredIndex,
-																					ref GlobalSettings.FocusedIndex,
-																					ref GlobalSettings.DragIndex,
+																					ref GlobalSettings.DossierSqlObjectsVersion,
+																					ref GlobalSettings.DossierCalendarVersion,
+																					ref GlobalSettings.DossierReportQueriesVersion,
+																					ref GlobalSettings.DossierReferenceTablesVersion,
 																					ref GlobalSettings.StatusText)
 																					)
 				{

@@ -137,7 +137,7 @@ namespace App.Menus
 					sc.CommandText = sc.CommandText.Replace(StringTable.Lookup(20381), StringTable.Lookup(67422)).Replace(StringTable.Lookup(19838) + Api.Replicate(StringTable.Lookup(67422), 5), StringTable.Lookup(19838));
 					sc.Parameters.Clear();
 
-					sc.Parameters.AddWithValue("user", GlobalSettings.PanelHeight.ToString()).SqlDbType=SqlDbType.Char;
+					sc.Parameters.AddWithValue("user", GlobalSettings.CalendarVersion.ToString()).SqlDbType=SqlDbType.Char;
 
 					Progress.ProgressIncrement(1);
 					if (!Api.SqlExec(sc))
@@ -243,7 +243,7 @@ namespace App.Menus
 						}
 					}
 					sc.CommandText = StringTable.Lookup(574303);
-					sc.Parameters.AddWithValue("user", GlobalSettings.ContentWidth.ToString()).SqlDbType = SqlDbType.Char;
+					sc.Parameters.AddWithValue("user", GlobalSettings.ReferenceTablesVersion.ToString()).SqlDbType = SqlDbType.Char;
 					if (!Api.SqlExec(GlobalSettings.ServerAddress, sc))
 					{
 						WaitStatic.WaitClear();
@@ -298,7 +298,7 @@ namespace App.Menus
 						}
 
 					sc.CommandText = "EXEC dbNotice @user=@user";
-					sc.Parameters.AddWithValue("user", GlobalSettings.LeftMargin.ToString()).SqlDbType=SqlDbType.Char;
+					sc.Parameters.AddWithValue("user", GlobalSettings.ReportQueriesVersion.ToString()).SqlDbType=SqlDbType.Char;
 						if (!Api.SqlExec(sc))
 						{
 							WaitStatic.WaitClear();
