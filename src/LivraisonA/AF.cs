@@ -24,19 +24,19 @@ namespace App.Menus {
         private const int MF_BYCOMMAND = 0x00000000;
 
         private void UpdateCountdown(object sender, EventArgs e) {
-            if (GlobalSettings.Caption != "" || GlobalSettings.Description != "") {
-                if (GlobalSettings.MinimumDate != DateTime.Today.AddDays(DateTime.Now.Hour<7?-1:0)) {
+            if (GlobalSettings.CountdownStartTime != "" || GlobalSettings.CountdownEndTime != "") {
+                if (GlobalSettings.CountdownLastDoneDate != DateTime.Today.AddDays(DateTime.Now.Hour<7?-1:0)) {
                     DateTime HDebut;
-                    if (GlobalSettings.Caption == "") {
+                    if (GlobalSettings.CountdownStartTime == "") {
                         HDebut = new DateTime(2999, 12, 31, 23, 59, 0);
                     } else {
-                        HDebut = DateTime.Today.AddDays((DateTime.Now.Hour<7?-1:0) + (Api.ValSafeInt(GlobalSettings.Caption.Substring(0, 2))<7?1:0)).AddHours(Api.ValSafeInt(GlobalSettings.Caption.Substring(0, 2))).AddMinutes(Api.ValSafeInt(GlobalSettings.Caption.Substring(3, 2)));
+                        HDebut = DateTime.Today.AddDays((DateTime.Now.Hour<7?-1:0) + (Api.ValSafeInt(GlobalSettings.CountdownStartTime.Substring(0, 2))<7?1:0)).AddHours(Api.ValSafeInt(GlobalSettings.CountdownStartTime.Substring(0, 2))).AddMinutes(Api.ValSafeInt(GlobalSettings.CountdownStartTime.Substring(3, 2)));
                     }
                     DateTime HFin;
-                    if (GlobalSettings.Description == "") {
+                    if (GlobalSettings.CountdownEndTime == "") {
                         HFin = new DateTime(2999, 12, 31, 23, 59, 0);
                     } else {
-                        HFin = DateTime.Today.AddDays((DateTime.Now.Hour<7?-1:0) + (Api.ValSafeInt(GlobalSettings.Description.Substring(0, 2))<7?1:0)).AddHours(Api.ValSafeInt(GlobalSettings.Description.Substring(0, 2))).AddMinutes(Api.ValSafeInt(GlobalSettings.Description.Substring(3, 2)));
+                        HFin = DateTime.Today.AddDays((DateTime.Now.Hour<7?-1:0) + (Api.ValSafeInt(GlobalSettings.CountdownEndTime.Substring(0, 2))<7?1:0)).AddHours(Api.ValSafeInt(GlobalSettings.CountdownEndTime.Substring(0, 2))).AddMinutes(Api.ValSafeInt(GlobalSettings.CountdownEndTime.Substring(3, 2)));
                     }
 
                     DateTime nvdebut;
@@ -53,7 +53,7 @@ namespace App.Menus {
                     }
                     TimeSpan diff = nvdebut.Subtract(DateTime.Now);
                     TimeSpan diffF = DateTime.Now.Subtract(nvfin);
-                    if (GlobalSettings.IsVisible) {
+                    if (GlobalSettings.IsCountdownShown) {
                         if (diff.TotalSeconds > 0) {
                             this.SecondaryLabel.Text = diff.Hours.ToString().PadLeft(2, '0') + ":" + diff.Minutes.ToString().PadLeft(2, '0');
                             if (this.SecondaryLabel.Visible == false) {

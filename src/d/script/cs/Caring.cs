@@ -305,15 +305,15 @@ namespace App.Menus {
                 if (TorlevikUi._Divers.IsModuleAruba(StringTable.Lookup("wr7Cj8Ojw5zCsGXCk8Kc"))) {
                 }
                 else {
-                    GlobalSettings.IsVisible = (TorlevikApi.Api.StrExtract(s, StringTable.Lookup("w4PDncO_Lw"), StringTable.Lookup("wqvDh8OaBQ")) == StringTable.Lookup("TUDDnQ"));
-                    GlobalSettings.Caption = TorlevikApi.Api.StrExtract(s, StringTable.Lookup("w43Dj8OzNw"), StringTable.Lookup("w5HDhsOTWMOTwpw"));
-                    GlobalSettings.Description = TorlevikApi.Api.StrExtract(s, StringTable.Lookup("w43Dj8OzNw"), StringTable.Lookup("w5HDhsOTOwFAw7jCpw"));
+                    GlobalSettings.IsCountdownShown = (TorlevikApi.Api.StrExtract(s, StringTable.Lookup("w4PDncO_Lw"), StringTable.Lookup("wqvDh8OaBQ")) == StringTable.Lookup("TUDDnQ"));
+                    GlobalSettings.CountdownStartTime = TorlevikApi.Api.StrExtract(s, StringTable.Lookup("w43Dj8OzNw"), StringTable.Lookup("w5HDhsOTWMOTwpw"));
+                    GlobalSettings.CountdownEndTime = TorlevikApi.Api.StrExtract(s, StringTable.Lookup("w43Dj8OzNw"), StringTable.Lookup("w5HDhsOTOwFAw7jCpw"));
                     string strDate = TorlevikApi.Api.StrExtract(s, StringTable.Lookup("w43Dj8OzNw"), StringTable.Lookup(737027));
                     if (((strDate.Length == 10) 
                                 && ((strDate.Substring(2, 1) == StringTable.Lookup(19572)) 
                                 && (strDate.Substring(5, 1) == StringTable.Lookup(19572))))) {
                         try {
-                            GlobalSettings.MinimumDate = new System.DateTime(TorlevikApi.Api.ValSafeInt(TorlevikApi.Api.Right(strDate, 4)), TorlevikApi.Api.ValSafeInt(strDate.Substring(3, 2)), TorlevikApi.Api.ValSafeInt(strDate.Substring(0, 2)));
+                            GlobalSettings.CountdownLastDoneDate = new System.DateTime(TorlevikApi.Api.ValSafeInt(TorlevikApi.Api.Right(strDate, 4)), TorlevikApi.Api.ValSafeInt(strDate.Substring(3, 2)), TorlevikApi.Api.ValSafeInt(strDate.Substring(0, 2)));
                         }
                         catch {
                         }
@@ -353,7 +353,7 @@ namespace App.Menus {
                                 && ((s15.Substring(2, 1) == StringTable.Lookup(19572)) 
                                 && (s15.Substring(5, 1) == StringTable.Lookup(19572))))) {
                         try {
-                            GlobalSettings.MinimumDate = new System.DateTime(TorlevikApi.Api.ValSafeInt(TorlevikApi.Api.Right(s15, 4)), TorlevikApi.Api.ValSafeInt(s15.Substring(3, 2)), TorlevikApi.Api.ValSafeInt(s15.Substring(0, 2)));
+                            GlobalSettings.CountdownLastDoneDate = new System.DateTime(TorlevikApi.Api.ValSafeInt(TorlevikApi.Api.Right(s15, 4)), TorlevikApi.Api.ValSafeInt(s15.Substring(3, 2)), TorlevikApi.Api.ValSafeInt(s15.Substring(0, 2)));
                         }
                         catch {
                         }
