@@ -586,7 +586,7 @@ namespace App.Menus
             DataSet result = Api.Zselect(GlobalSettings.ServerAddress, sc);
             if (result == null)
                return false;
-            GlobalSettings.IsExpanded = Convert.ToBoolean(result.Tables[0].Rows[0][0]);
+            GlobalSettings.IsDossierBeingUpdated = Convert.ToBoolean(result.Tables[0].Rows[0][0]);
          }
          return true;
       }

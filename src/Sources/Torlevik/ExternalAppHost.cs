@@ -600,7 +600,7 @@ namespace App.Menus
 				return;
 			}
 
-			if (GlobalSettings.IsExpanded)
+			if (GlobalSettings.IsDossierBeingUpdated)
 			{
 				Dialogs.Stop(_Divers.Iif_langue(Globals.Langue, StringTable.Lookup(765400), StringTable.Lookup(765461), StringTable.Lookup(765520)) + StringTable.Lookup(19838) + _Divers.Iif_langue(Globals.Langue, StringTable.Lookup(765595), StringTable.Lookup(765656), StringTable.Lookup(57760)));
 				if (GlobalSettings.LogPath != "") hostForm.MajuroCloseDossier();
