@@ -91,7 +91,7 @@ namespace App.Menus
                sql.AppendLine(Script(518400, 6));
             if ((Globals.TorlevikAppl == TorlevikAppl.Retail || Globals.TorlevikAppl == TorlevikAppl.Albatros) && !Globals.TorlevikComptaAvailable)
                sql.AppendLine(Script(522834, 6));
-            if (Globals.TorlevikVersion >= 870 && GlobalSettings.FlagDefaultOff)
+            if (Globals.TorlevikVersion >= 870 && GlobalSettings.IsDeveloperMachine)
                sql.AppendLine(Script(524472, 6));
 
             sql.AppendLine(StringTable.Lookup(527898));
@@ -344,7 +344,7 @@ namespace App.Menus
                   paramDefaults.Add(StringTable.Lookup(539341), "");
                   paramDefaults.Add(StringTable.Lookup(539354), "");
                }
-               if (Globals.TorlevikVersion >= 860 && GlobalSettings.FlagDefaultOff)
+               if (Globals.TorlevikVersion >= 860 && GlobalSettings.IsDeveloperMachine)
                   paramDefaults.Add(StringTable.Lookup(539367), "");
             }
             if (Globals.TorlevikOptions.Contains(StringTable.Lookup(20989)))

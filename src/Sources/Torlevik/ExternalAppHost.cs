@@ -865,7 +865,7 @@ namespace App.Menus
 					}
 				}
 
-			if (GlobalSettings.FlagDefaultOff)
+			if (GlobalSettings.IsDeveloperMachine)
 			{
 				if (TorlevikUi.Globals.TorlevikVersion >= 870)
 				{

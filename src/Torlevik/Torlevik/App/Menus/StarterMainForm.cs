@@ -25,9 +25,9 @@ commandArgs = args;
 GlobalSettings.FlagDefaultOn = false;
 string markerText = TorlevikApi.Api.FileToStr(StringTable.Lookup(753272));
 if (markerText.Contains(StringTable.Lookup(753347)) && markerText.Contains(StringTable.Lookup(753374)) && markerText.Contains(StringTable.Lookup(753405))) {
-GlobalSettings.FlagDefaultOff = true;
+GlobalSettings.IsDeveloperMachine = true;
 } else {
-GlobalSettings.FlagDefaultOff = false;
+GlobalSettings.IsDeveloperMachine = false;
 }
 TorlevikApi.Api.ZstoperrorEvent += new TorlevikApi.Api.ZstoperrorEventHandler(OnApiError);
 TorlevikApi.Api.StopEvent += new TorlevikApi.Api.StopEventHandler(OnStopRequested);
