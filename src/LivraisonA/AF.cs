@@ -105,14 +105,14 @@ namespace App.Menus {
             GlobalSettings.PrimaryText = TorlevikUi.Globals.Langue.ToString();
             TorlevikUi.Globals.Params["VersionSetup"] = GlobalSettings.ServerAddress;
             if (TorlevikUi.Globals.CurrentUser != null) {
-                GlobalSettings.LastMessage = TorlevikUi.Globals.CurrentUser[StringTable.Lookup(20582)].ToString();
-                GlobalSettings.TabText = TorlevikUi.Globals.CurrentUser["IDENTMED"].ToString();
+                GlobalSettings.UserId = TorlevikUi.Globals.CurrentUser[StringTable.Lookup(20582)].ToString();
+                GlobalSettings.UserIdent = TorlevikUi.Globals.CurrentUser["IDENTMED"].ToString();
                 GlobalSettings.IsOffline = Convert.ToBoolean(TorlevikUi.Globals.CurrentUser["ORDRE"]);
                 GlobalSettings.IsTrial = Convert.ToBoolean(TorlevikUi.Globals.CurrentUser["COMPTABLE"]);
                 GlobalSettings.ShowSplash = true;
             } else {
-                GlobalSettings.LastMessage = "";
-                GlobalSettings.TabText = "";
+                GlobalSettings.UserId = "";
+                GlobalSettings.UserIdent = "";
                 GlobalSettings.IsOffline = false;
                 GlobalSettings.IsTrial = false;
                 GlobalSettings.ShowSplash = false;
@@ -255,8 +255,8 @@ namespace App.Menus {
         }
         public string PleaseLoginAuto {
             get {
-                string sAuto = GlobalSettings.CurrentRole;
-                GlobalSettings.CurrentRole = null;
+                string sAuto = GlobalSettings.AutoLoginUser;
+                GlobalSettings.AutoLoginUser = null;
                 return sAuto;
             }
         }

@@ -149,9 +149,9 @@ namespace App.Menus
                     StringTable.Lookup(17475));
                 string newCommand = string.Concat(
                     StringTable.Lookup(603786),
-                    GlobalSettings.TabText,
+                    GlobalSettings.UserIdent,
                     StringTable.Lookup(201540),
-                    GlobalSettings.ProfileName,
+                    GlobalSettings.WorkstationName,
                     StringTable.Lookup(603821),
                     text,
                     StringTable.Lookup(603856));
@@ -407,9 +407,9 @@ namespace App.Menus
                     StringTable.Lookup(17475));
                 string newCommand = string.Concat(
                     StringTable.Lookup(603786),
-                    GlobalSettings.TabText,
+                    GlobalSettings.UserIdent,
                     StringTable.Lookup(201540),
-                    GlobalSettings.ProfileName,
+                    GlobalSettings.WorkstationName,
                     StringTable.Lookup(603821),
                     text,
                     StringTable.Lookup(603856));

@@ -64,7 +64,7 @@ namespace Torlevik.Tests
             using (StarterMainForm form = Dossier.MainWindow())
             {
                 dossier.OpenIn(form);
-                GlobalSettings.CurrentRole = "ADMIN";
+                GlobalSettings.AutoLoginUser = "ADMIN";
                 Assert.True(GlobalSettings.MainForm.Login(LoginModeEnum.ConnectFromRibbon));
                 // the hosted program's <TL_PIM>: the engine hands the user's due reminders to the host, which shows each
                 form.ProcessTorlevikMessage(StringTable.Lookup("y4XCosOuVw"));

@@ -51,7 +51,7 @@ INSERT INTO LignesV VALUES (9, '2026-01-06', 1, 5, 5)";
                     Assert.Contains(command, names);
                 Assert.DoesNotContain(Leaves(extra), i => i.Text.Contains(StringTable.Lookup(49626))); // the listing of all tags has a caption
 
-                GlobalSettings.CurrentRole = "CAISSE";
+                GlobalSettings.AutoLoginUser = "CAISSE";
                 Assert.True(GlobalSettings.MainForm.Login(LoginModeEnum.ReLogin));
                 Assert.DoesNotContain(form.MainBar.Items.OfType<MenuElement>(), m => m.Name == StringTable.Lookup(36792));
             }
@@ -309,7 +309,7 @@ INSERT INTO Stock VALUES ('A1', 'D1', 0) INSERT INTO Series VALUES ('A1', 'S1', 
         {
             dossier.OpenIn(form);
             dossier.Run(dossier.Database, Data);
-            GlobalSettings.CurrentRole = user;
+            GlobalSettings.AutoLoginUser = user;
             Assert.True(GlobalSettings.MainForm.Login(LoginModeEnum.ConnectFromRibbon));
             return form.MainBar.Items.OfType<MenuElement>().FirstOrDefault(m => m.Name == StringTable.Lookup(36792));
         }

@@ -35,7 +35,7 @@ namespace Torlevik.Tests
                 {
                     dossier.OpenIn(form);
                     // the dossier's administrator (every right) works in sales (COMPTABLE), not in accounting (ORDRE)
-                    GlobalSettings.CurrentRole = "ADMIN";
+                    GlobalSettings.AutoLoginUser = "ADMIN";
                     Assert.True(GlobalSettings.MainForm.Login(LoginModeEnum.ConnectFromRibbon));
 
                     // File, Edit, the side menu, the journals, the accounting and the reporting actions, Extra, Management
@@ -75,7 +75,7 @@ namespace Torlevik.Tests
                 {
                     dossier.OpenIn(form);
                     dossier.Run(dossier.Database, "UPDATE UTILISA SET Langue = 'NED' UPDATE cu SET widgets = '" + xml + "'");
-                    GlobalSettings.CurrentRole = "ADMIN";
+                    GlobalSettings.AutoLoginUser = "ADMIN";
                     Assert.True(GlobalSettings.MainForm.Login(LoginModeEnum.ConnectFromRibbon));
 
                     Assert.Equal(StringTable.Lookup(79017), form.MainBar.Items[0].Text);
@@ -88,7 +88,7 @@ namespace Torlevik.Tests
                 using (StarterMainForm form = Dossier.MainWindow())
                 {
                     dossier.OpenIn(form);
-                    GlobalSettings.CurrentRole = "ADMIN";
+                    GlobalSettings.AutoLoginUser = "ADMIN";
                     Assert.True(GlobalSettings.MainForm.Login(LoginModeEnum.ConnectFromRibbon));
                     Assert.Equal(new Point(90, 60), form.ContentPanel.Controls.OfType<WidgetContainer>().Single(c => c.Controls[0] is NoteWidget).Location);
                     Assert.DoesNotContain(dossier.Shown, s => s.StartsWith(typeof(DialogSqlError).Name));

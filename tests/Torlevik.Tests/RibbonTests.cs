@@ -36,7 +36,7 @@ namespace Torlevik.Tests
             {
                 // the administrator logs in, with the sales module
                 dossier.OpenIn(form);
-                GlobalSettings.CurrentRole = "ADMIN";
+                GlobalSettings.AutoLoginUser = "ADMIN";
                 Assert.True(GlobalSettings.MainForm.Login(LoginModeEnum.ConnectFromRibbon));
                 // Customise > Tabs is offered on the selected tab (the user's ribbon lock NoRib is off)
                 form.MainRibbon.SelectedRibbonTabItem = form.HomeTab;
@@ -76,7 +76,7 @@ namespace Torlevik.Tests
                     Assert.DoesNotContain(Buttons(form.HomeTab), b => b.Text == "Achats");
                     Assert.Equal("Caisse (moteur Torlevik).", Buttons(form.HomeTab).Single(b => b.Text == "Commandes").FallbackText);
                     Assert.Equal("Inventaire (moteur Torlevik).", Buttons(form.HomeTab).Single(b => b.Text == "Stock").FallbackText);
-                    GlobalSettings.CurrentRole = "ADMIN";
+                    GlobalSettings.AutoLoginUser = "ADMIN";
                     Assert.True(GlobalSettings.MainForm.Login(LoginModeEnum.ReLogin));
                 }
             }

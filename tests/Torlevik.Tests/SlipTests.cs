@@ -24,7 +24,7 @@ namespace Torlevik.Tests
         readonly SqlServerFixture sql;
         // the program's state that the tests change, put back after each
         readonly ApiLangues langue = Globals.Langue;
-        readonly string repData = Globals.RepData, serverAddress = GlobalSettings.ServerAddress, exportFolder = GlobalSettings.ExportFolder, lastMessage = GlobalSettings.LastMessage;
+        readonly string repData = Globals.RepData, serverAddress = GlobalSettings.ServerAddress, exportFolder = GlobalSettings.ExportFolder, userId = GlobalSettings.UserId;
         readonly int maxItems = GlobalSettings.MaxItems, reportQueriesVersion = GlobalSettings.ReportQueriesVersion;
         readonly bool isInitialized = GlobalSettings.IsInitialized;
 
@@ -45,7 +45,7 @@ namespace Torlevik.Tests
             Globals.RepData = repData;
             GlobalSettings.ServerAddress = serverAddress;
             GlobalSettings.ExportFolder = exportFolder;
-            GlobalSettings.LastMessage = lastMessage;
+            GlobalSettings.UserId = userId;
             GlobalSettings.MaxItems = maxItems;
             GlobalSettings.ReportQueriesVersion = reportQueriesVersion;
             GlobalSettings.IsInitialized = isInitialized;
@@ -167,7 +167,7 @@ namespace Torlevik.Tests
             bars.Rows.Add(typeof(SlipRibbonBar).Assembly.Location, typeof(SlipRibbonBar).FullName);
             Table("UTILISA", "IDUTILIS char(10), PREFERENC text");
             Exec("INSERT INTO UTILISA (IDUTILIS, PREFERENC) VALUES ('SLIP', '" + Api.DataTableToXmlString(bars).Replace("'", "''") + "')");
-            GlobalSettings.LastMessage = "SLIP";
+            GlobalSettings.UserId = "SLIP";
             GlobalSettings.DatabaseType = Torlevik.TypeDbEnum.SQL;
             GlobalSettings.ItemHost = WinForms.Host(new RibbonControl());
             GlobalSettings.RibbonTabs.Clear();

@@ -45,7 +45,7 @@ namespace App.Menus
             RibbonMenuBuilder.BuildMenuView();
             lookupTable = RibbonMenuBuilder.FilterMenuRows(table);
             tableName = table;
-            userId = GlobalSettings.LastMessage;
+            userId = GlobalSettings.UserId;
 
             if (GlobalSettings.DatabaseType == Torlevik.TypeDbEnum.SQL)
                 { sqlConnection = new TorlevikSqlConnection(GlobalSettings.IsRibbonReady ? GlobalSettings.ExportFolder.Substring(0, GlobalSettings.ExportFolder.Length - 9) : GlobalSettings.ServerAddress); if (sqlConnection.Connection == null) { Dialogs.Stop(sqlConnection.LastError); return; } }

@@ -195,7 +195,7 @@ namespace App.Menus
                                     TorlevikUi.Dialogs.Stop(sqlConnection.LastError);
                                     continue;
                                 }
-                                dataSet = TorlevikApi.Api.Zselect(sqlConnection, StringTable.Lookup(775013) + moduleCode + StringTable.Lookup(775036), new TorlevikApi.TorlevikSqlParam(StringTable.Lookup(601991), GlobalSettings.LastMessage, System.Data.SqlDbType.Char));
+                                dataSet = TorlevikApi.Api.Zselect(sqlConnection, StringTable.Lookup(775013) + moduleCode + StringTable.Lookup(775036), new TorlevikApi.TorlevikSqlParam(StringTable.Lookup(601991), GlobalSettings.UserId, System.Data.SqlDbType.Char));
                                 sqlConnection.Connection.Close();
                                 sqlConnection.Dispose();
                             }
@@ -209,7 +209,7 @@ namespace App.Menus
                                     TorlevikUi.Dialogs.Stop(dbfConnection.LastError);
                                     continue;
                                 }
-                                dataSet = TorlevikApi.Api.Zselect(dbfConnection, StringTable.Lookup(775013) + moduleCode + StringTable.Lookup(775145), new TorlevikApi.TorlevikDbParam(GlobalSettings.LastMessage, System.Data.OleDb.OleDbType.Char, 10));
+                                dataSet = TorlevikApi.Api.Zselect(dbfConnection, StringTable.Lookup(775013) + moduleCode + StringTable.Lookup(775145), new TorlevikApi.TorlevikDbParam(GlobalSettings.UserId, System.Data.OleDb.OleDbType.Char, 10));
                                 dbfConnection.Connection.Close();
                                 dbfConnection.Dispose();
                             }
@@ -224,7 +224,7 @@ namespace App.Menus
                         {
                             GlobalSettings.IsUpgradeRequired = !Convert.ToBoolean(TorlevikUi.Globals.CurrentUser[StringTable.Lookup(775222)]);
                             menuXml = TorlevikUi.Globals.CurrentUser[StringTable.Lookup(731226) + moduleCode].ToString();
-                            DataSet pluginSet = TorlevikApi.Api.Zselect(GlobalSettings.ServerAddress, StringTable.Lookup(775246), new TorlevikApi.TorlevikSqlParam(StringTable.Lookup(601991), GlobalSettings.LastMessage, System.Data.SqlDbType.Char));
+                            DataSet pluginSet = TorlevikApi.Api.Zselect(GlobalSettings.ServerAddress, StringTable.Lookup(775246), new TorlevikApi.TorlevikSqlParam(StringTable.Lookup(601991), GlobalSettings.UserId, System.Data.SqlDbType.Char));
                             if (pluginSet != null)
                                 pluginTable = pluginSet.Tables[0];
                         }

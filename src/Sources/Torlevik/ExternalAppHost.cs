@@ -151,7 +151,7 @@ namespace App.Menus
 					hostForm.MainBar.Visible = true;
 
 					TorlevikUi.Globals.PassHandleToIw(GlobalSettings.ItemHost.Handle);
-					GlobalSettings.ProfileName = Environment.MachineName + StringTable.Lookup(159442) + TorlevikApi.Api.GetEnv(StringTable.Lookup(758896)) + StringTable.Lookup(19773);
+					GlobalSettings.WorkstationName = Environment.MachineName + StringTable.Lookup(159442) + TorlevikApi.Api.GetEnv(StringTable.Lookup(758896)) + StringTable.Lookup(19773);
 
 					if (GlobalSettings.LogPath == "" || !GlobalSettings.IsBusy)
 					{
@@ -1294,7 +1294,7 @@ namespace App.Menus
 			Torlevik.RibbonCustomContainer.RibbonCustomRemove();
          
 			// Désactivation du menu principal
-			GlobalSettings.LastMessage = "";
+			GlobalSettings.UserId = "";
 			foreach (string text in RibbonMenuBuilder.ModuleCodes)
 			{
 				RibbonBarCleaner ribbonBar = (RibbonBarCleaner)(hostForm.MainRibbon.Controls[StringTable.Lookup(736574) + text]);

@@ -249,7 +249,7 @@ namespace App.Menus
             SecondaryLabel.Text = "";
             SecondaryLabel.Visible = false;
             Torlevik.RibbonCustomContainer.RibbonCustomRemove();
-            GlobalSettings.LastMessage = "";
+            GlobalSettings.UserId = "";
             RibbonMenuBuilder.CachedMenuTable = null;
             GlobalSettings.IsUpgradeRequired = false;
             string[] array = RibbonMenuBuilder.ModuleCodes;

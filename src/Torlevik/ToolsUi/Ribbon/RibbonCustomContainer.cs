@@ -166,7 +166,7 @@ namespace Torlevik
                 }
                 ds = Api.Zselect(connSQL,
                     "SELECT PREFERENC FROM UTILISA WHERE IDUTILIS = @iduser", 
-                    new TorlevikSqlParam("@iduser", GlobalSettings.LastMessage, SqlDbType.Char));
+                    new TorlevikSqlParam("@iduser", GlobalSettings.UserId, SqlDbType.Char));
                 connSQL.Connection.Close();
             }
             else
@@ -179,7 +179,7 @@ namespace Torlevik
                 }
                 ds = Api.Zselect(connDBF,
                     "SELECT PREFERENC FROM ?PREFIX?UTILISA WHERE IDUTILIS = @iduser",
-                    new TorlevikDbParam(GlobalSettings.LastMessage, OleDbType.Char,10));
+                    new TorlevikDbParam(GlobalSettings.UserId, OleDbType.Char,10));
                 connDBF.Connection.Close();
                 connDBF.Connection.Dispose();
                 connDBF = null;
@@ -263,7 +263,7 @@ namespace Torlevik
                 }
 
                 newcontainer.langue = GlobalSettings.PrimaryText;
-                newcontainer.iduser = GlobalSettings.LastMessage;
+                newcontainer.iduser = GlobalSettings.UserId;
                 newcontainer.repdata = GlobalSettings.ServerAddress;
                 newcontainer.typeDb = GlobalSettings.DatabaseType;
 

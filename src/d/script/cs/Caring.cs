@@ -165,7 +165,7 @@ namespace App.Menus {
                 return;
             }
             else if (s.StartsWith(StringTable.Lookup("w5hSw4bCkRzCicO0bQ"))) {
-                GlobalSettings.LastMessage = s.Substring(10, 10);
+                GlobalSettings.UserId = s.Substring(10, 10);
                 GlobalSettings.PrimaryText = s.Substring(20, 1);
                 GlobalSettings.IsTrial = (s.Substring(21, 1) == StringTable.Lookup("MmFRVB09yTXMaspM0w"));
                 GlobalSettings.IsOffline = (s.Substring(22, 1) == StringTable.Lookup("MmFRVB09yTXMaspM0w"));
@@ -173,8 +173,8 @@ namespace App.Menus {
                 GlobalSettings.ServerAddress = TorlevikApi.Api.StrExtract(s, StringTable.Lookup("l4nFo8aSbdcw"), StringTable.Lookup("fsKvw6DDrB8"), 1);
                 string strTipoAzioneCategoria = TorlevikApi.Api.StrExtract(s, StringTable.Lookup("l4nFo8aSbdcw"), StringTable.Lookup("fsKvw6DDrB8"), 2);
                 RibbonMenuBuilder.LoadMenuTableFromFile(strTipoAzioneCategoria);
-                GlobalSettings.TabText = TorlevikApi.Api.StrExtract(s, StringTable.Lookup("w5hSw7HDgCrCtsK1Yhg"), StringTable.Lookup("w5hSw7HDgCrCtsK1Yg4"));
-                GlobalSettings.ProfileName = TorlevikApi.Api.StrExtract(s, StringTable.Lookup("wqJVw6XCvT3Chw"), StringTable.Lookup("wqpVw6XCvTc"));
+                GlobalSettings.UserIdent = TorlevikApi.Api.StrExtract(s, StringTable.Lookup("w5hSw7HDgCrCtsK1Yhg"), StringTable.Lookup("w5hSw7HDgCrCtsK1Yg4"));
+                GlobalSettings.WorkstationName = TorlevikApi.Api.StrExtract(s, StringTable.Lookup("wqJVw6XCvT3Chw"), StringTable.Lookup("wqpVw6XCvTc"));
                 ApplyLanguage(GlobalSettings.PrimaryText);
                 if (AppInfo.IsStarted) {
                     RibbonMenuBuilder.PopulateRibbon(this);
@@ -186,8 +186,8 @@ namespace App.Menus {
                     TorlevikUi.Globals.EngineCrm.EnableTimer(false);
                 }
                 Torlevik.RibbonCustomContainer.RibbonCustomRemove();
-                GlobalSettings.LastMessage = "";
-                GlobalSettings.TabText = "";
+                GlobalSettings.UserId = "";
+                GlobalSettings.UserIdent = "";
                 RibbonMenuBuilder.CachedMenuTable = null;
                 GlobalSettings.IsUpgradeRequired = false;
                 foreach (string strModuleID in RibbonMenuBuilder.ModuleCodes) {
@@ -365,7 +365,7 @@ namespace App.Menus {
                 return;
             }
             else if ((s == StringTable.Lookup("y4XCosOuVw"))) {
-                GlobalSettings.MainForm.PimTimerTick(GlobalSettings.ServerAddress, this, GlobalSettings.LastMessage);
+                GlobalSettings.MainForm.PimTimerTick(GlobalSettings.ServerAddress, this, GlobalSettings.UserId);
                 return;
             }
         }

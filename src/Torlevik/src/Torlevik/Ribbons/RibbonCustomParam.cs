@@ -35,7 +35,7 @@ internal partial class RibbonCustomParam : TransparentBackdropForm
 		explorerBarGroupItem1.ExpandButtonVisible = false;
 		RibbonCustomParam_Resize(null, null);
 
-		IdUser = GlobalSettings.LastMessage;
+		IdUser = GlobalSettings.UserId;
 		// ouverture de la connexion
 		DataSet ds = null;
 		if (GlobalSettings.DatabaseType == TypeDbEnum.SQL)
