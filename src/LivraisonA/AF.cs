@@ -107,15 +107,15 @@ namespace App.Menus {
             if (TorlevikUi.Globals.CurrentUser != null) {
                 GlobalSettings.UserId = TorlevikUi.Globals.CurrentUser[StringTable.Lookup(20582)].ToString();
                 GlobalSettings.UserIdent = TorlevikUi.Globals.CurrentUser["IDENTMED"].ToString();
-                GlobalSettings.IsOffline = Convert.ToBoolean(TorlevikUi.Globals.CurrentUser["ORDRE"]);
-                GlobalSettings.IsTrial = Convert.ToBoolean(TorlevikUi.Globals.CurrentUser["COMPTABLE"]);
-                GlobalSettings.ShowSplash = true;
+                GlobalSettings.IsCptaUser = Convert.ToBoolean(TorlevikUi.Globals.CurrentUser["ORDRE"]);
+                GlobalSettings.IsGescomUser = Convert.ToBoolean(TorlevikUi.Globals.CurrentUser["COMPTABLE"]);
+                GlobalSettings.IsExtUser = true;
             } else {
                 GlobalSettings.UserId = "";
                 GlobalSettings.UserIdent = "";
-                GlobalSettings.IsOffline = false;
-                GlobalSettings.IsTrial = false;
-                GlobalSettings.ShowSplash = false;
+                GlobalSettings.IsCptaUser = false;
+                GlobalSettings.IsGescomUser = false;
+                GlobalSettings.IsExtUser = false;
             }
         }
 

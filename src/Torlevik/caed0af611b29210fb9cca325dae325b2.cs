@@ -165,7 +165,7 @@ namespace App.Menus
                 MainRibbon.SelectedRibbonTabItem != 
                 ModuleMenu
                 &&
-                GlobalSettings.IsUpgradeRequired;
+                GlobalSettings.CanCustomizeRibbon;
 
             if (enabled)
             {
@@ -191,7 +191,7 @@ namespace App.Menus
 
             DisconnectButton.Enabled =
                 RibbonMenuBuilder.CachedMenuTable != null
-                && GlobalSettings.IsUpgradeRequired;
+                && GlobalSettings.CanCustomizeRibbon;
 
             if (MainRibbon.Expanded)
             {

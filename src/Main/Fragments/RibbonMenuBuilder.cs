@@ -132,7 +132,7 @@ namespace App.Menus
                 if (moduleCode == StringTable.Lookup(742221))
                 {
                     isLicensed = GlobalSettings.Notes != StringTable.Lookup(85131);
-                    isEnabled = GlobalSettings.IsTrial;
+                    isEnabled = GlobalSettings.IsGescomUser;
                     mainForm.HomeTab.IsLocked = isLicensed;
                     mainForm.HomeTab.IsHighlighted = isEnabled;
                     infoUrl = TorlevikApi.Api.Iif_langue(TorlevikUi.Globals.Langue, StringTable.Lookup(773486), StringTable.Lookup(773607), StringTable.Lookup(773728));
@@ -140,7 +140,7 @@ namespace App.Menus
                 else if (moduleCode == StringTable.Lookup(742360))
                 {
                     isLicensed = GlobalSettings.Comment.Contains(StringTable.Lookup(85142)) || GlobalSettings.Notes == StringTable.Lookup(85131);
-                    isEnabled = GlobalSettings.IsOffline;
+                    isEnabled = GlobalSettings.IsCptaUser;
                     mainForm.ReportsTab.IsLocked = isLicensed;
                     mainForm.ReportsTab.IsHighlighted = isEnabled;
                     infoUrl = TorlevikApi.Api.Iif_langue(TorlevikUi.Globals.Langue, StringTable.Lookup(773849), StringTable.Lookup(773952), StringTable.Lookup(774059));
@@ -148,7 +148,7 @@ namespace App.Menus
                 else if (moduleCode == StringTable.Lookup(742463))
                 {
                     isLicensed = GlobalSettings.Comment.Contains(StringTable.Lookup(27918));
-                    isEnabled = GlobalSettings.ShowSplash;
+                    isEnabled = GlobalSettings.IsExtUser;
                     mainForm.ToolsTab.IsLocked = isLicensed;
                     mainForm.ToolsTab.IsHighlighted = isEnabled;
                     infoUrl = TorlevikApi.Api.Iif_langue(TorlevikUi.Globals.Langue, StringTable.Lookup(774166), StringTable.Lookup(774255), StringTable.Lookup(774346));
@@ -217,12 +217,12 @@ namespace App.Menus
                                 continue;
                             if (dataSet.Tables[0].Rows.Count == 0)
                                 continue;
-                            GlobalSettings.IsUpgradeRequired = !Convert.ToBoolean(dataSet.Tables[0].Rows[0][StringTable.Lookup(775222)]);
+                            GlobalSettings.CanCustomizeRibbon = !Convert.ToBoolean(dataSet.Tables[0].Rows[0][StringTable.Lookup(775222)]);
                             menuXml = dataSet.Tables[0].Rows[0][StringTable.Lookup(775239)].ToString().Trim();
                         }
                         else
                         {
-                            GlobalSettings.IsUpgradeRequired = !Convert.ToBoolean(TorlevikUi.Globals.CurrentUser[StringTable.Lookup(775222)]);
+                            GlobalSettings.CanCustomizeRibbon = !Convert.ToBoolean(TorlevikUi.Globals.CurrentUser[StringTable.Lookup(775222)]);
                             menuXml = TorlevikUi.Globals.CurrentUser[StringTable.Lookup(731226) + moduleCode].ToString();
                             DataSet pluginSet = TorlevikApi.Api.Zselect(GlobalSettings.ServerAddress, StringTable.Lookup(775246), new TorlevikApi.TorlevikSqlParam(StringTable.Lookup(601991), GlobalSettings.UserId, System.Data.SqlDbType.Char));
                             if (pluginSet != null)

@@ -251,7 +251,7 @@ namespace App.Menus
             Torlevik.RibbonCustomContainer.RibbonCustomRemove();
             GlobalSettings.UserId = "";
             RibbonMenuBuilder.CachedMenuTable = null;
-            GlobalSettings.IsUpgradeRequired = false;
+            GlobalSettings.CanCustomizeRibbon = false;
             string[] array = RibbonMenuBuilder.ModuleCodes;
             for (int i = 0; i < array.Length; i++)
             {

@@ -167,9 +167,9 @@ namespace App.Menus {
             else if (s.StartsWith(StringTable.Lookup("w5hSw4bCkRzCicO0bQ"))) {
                 GlobalSettings.UserId = s.Substring(10, 10);
                 GlobalSettings.PrimaryText = s.Substring(20, 1);
-                GlobalSettings.IsTrial = (s.Substring(21, 1) == StringTable.Lookup("MmFRVB09yTXMaspM0w"));
-                GlobalSettings.IsOffline = (s.Substring(22, 1) == StringTable.Lookup("MmFRVB09yTXMaspM0w"));
-                GlobalSettings.ShowSplash = (s.Substring(23, 1) == StringTable.Lookup("MmFRVB09yTXMaspM0w"));
+                GlobalSettings.IsGescomUser = (s.Substring(21, 1) == StringTable.Lookup("MmFRVB09yTXMaspM0w"));
+                GlobalSettings.IsCptaUser = (s.Substring(22, 1) == StringTable.Lookup("MmFRVB09yTXMaspM0w"));
+                GlobalSettings.IsExtUser = (s.Substring(23, 1) == StringTable.Lookup("MmFRVB09yTXMaspM0w"));
                 GlobalSettings.ServerAddress = TorlevikApi.Api.StrExtract(s, StringTable.Lookup("l4nFo8aSbdcw"), StringTable.Lookup("fsKvw6DDrB8"), 1);
                 string strTipoAzioneCategoria = TorlevikApi.Api.StrExtract(s, StringTable.Lookup("l4nFo8aSbdcw"), StringTable.Lookup("fsKvw6DDrB8"), 2);
                 RibbonMenuBuilder.LoadMenuTableFromFile(strTipoAzioneCategoria);
@@ -189,7 +189,7 @@ namespace App.Menus {
                 GlobalSettings.UserId = "";
                 GlobalSettings.UserIdent = "";
                 RibbonMenuBuilder.CachedMenuTable = null;
-                GlobalSettings.IsUpgradeRequired = false;
+                GlobalSettings.CanCustomizeRibbon = false;
                 foreach (string strModuleID in RibbonMenuBuilder.ModuleCodes) {
                     RibbonBarCleaner StarterChildForm = ((RibbonBarCleaner)(MainRibbon.Controls[(StringTable.Lookup("okPDqs64wqI") + strModuleID)]));
                     StarterChildForm.DisposeRibbonBars();
