@@ -24,9 +24,9 @@ namespace App.Menus
 			string defaultValue = "";
 			if (GlobalSettings.ExportFolder != null)
 			{
-				if (GlobalSettings.SearchText.Trim() != "")
+				if (GlobalSettings.ReferenceDossierCode.Trim() != "")
 				{
-					if (GlobalSettings.SearchText == Labels.ExtraLabel)
+					if (GlobalSettings.ReferenceDossierCode == Labels.ExtraLabel)
 					{
 						System.Data.DataSet dataSet = TorlevikApi.Api.Zselect(TorlevikApi.Api.JustPath(GlobalSettings.ExportFolder), StringTable.Lookup(598701), new TorlevikApi.TorlevikSqlParam(StringTable.Lookup(90176), GlobalSettings.LogPath, System.Data.SqlDbType.Char));
 

@@ -117,10 +117,10 @@ namespace Torlevik.Tests
         // the engine's licence check; the program's folder is this one, without multi-dossier administration.
         internal void OpenIn(StarterMainForm form)
         {
-            GlobalSettings.UserName = App + StringTable.Lookup(753611);
+            GlobalSettings.AppPath = App + StringTable.Lookup(753611);
             GlobalSettings.Theme = App;
             GlobalSettings.ExportFolder = null;
-            GlobalSettings.ReportTitle = "";
+            GlobalSettings.LocalFolder = "";
             DocumentOpener.Open(form);
             WaitFor(() => !form.MainBar.Enabled);
         }

@@ -396,7 +396,7 @@ namespace App.Menus
                             TorlevikApi.Api.Zstoperror("", sqlCommand, ex);
                         }
                     }
-                    GlobalSettings.SearchText = newCode.PadRight(10);
+                    GlobalSettings.ReferenceDossierCode = newCode.PadRight(10);
                     TorlevikUi.Dialogs.Stop(string.Format(Localizer.Translate(GlobalSettings.PrimaryText, StringTable.Lookup(162584),
                         StringTable.Lookup(162685), StringTable.Lookup(6146)), newCode.Trim()));
                 }

@@ -104,7 +104,7 @@ namespace App.Menus
 			//Spécifique lancement d'une procédure VFP - Recherche le chemin de l'exe
 			if (kind == ZallarelApplEnum.Torlevik) if (path.EndsWith(StringTable.Lookup(753611)))
 				{
-					if (GlobalSettings.LogPath != "" && !GlobalSettings.IsBusy)
+					if (GlobalSettings.LogPath != "" && !GlobalSettings.HasDossierSqlPath)
 					{
 						m = TorlevikApi.Api.AddBS(TorlevikApi.Api.JustPath(path));		//Recherche l'exe relativement au chemin de la procédure appelée
 						if (!File.Exists(m + StringTable.Lookup(758745)))
@@ -137,7 +137,7 @@ namespace App.Menus
 			if (kind == ZallarelApplEnum.Torlevik)
 			{
 				//Update du répertoire local ?
-				if (GlobalSettings.ReportTitle != "")
+				if (GlobalSettings.LocalFolder != "")
 				{
 					if (!UpdateLocalFiles(TorlevikApi.Api.AddBS(Application.StartupPath), path.EndsWith(StringTable.Lookup(753611)))) return;
 				}
@@ -153,7 +153,7 @@ namespace App.Menus
 					TorlevikUi.Globals.PassHandleToIw(GlobalSettings.ItemHost.Handle);
 					GlobalSettings.WorkstationName = Environment.MachineName + StringTable.Lookup(159442) + TorlevikApi.Api.GetEnv(StringTable.Lookup(758896)) + StringTable.Lookup(19773);
 
-					if (GlobalSettings.LogPath == "" || !GlobalSettings.IsBusy)
+					if (GlobalSettings.LogPath == "" || !GlobalSettings.HasDossierSqlPath)
 					{
 						// Vérification de la présence de l'EXE
 						if (!File.Exists(GlobalSettings.Theme + StringTable.Lookup(18206)))
@@ -169,9 +169,9 @@ namespace App.Menus
 					// Recherche du path du répertoire de lancement
 					IniFile iniPath = null;
 
-                    if (GlobalSettings.LogPath != "" && GlobalSettings.IsBusy)
+                    if (GlobalSettings.LogPath != "" && GlobalSettings.HasDossierSqlPath)
                     {
-                        l = TorlevikApi.Api.JustPath(GlobalSettings.SelectedPage);
+                        l = TorlevikApi.Api.JustPath(GlobalSettings.DossierSqlPath);
                     }
                     else
                     {
@@ -360,7 +360,7 @@ namespace App.Menus
 
 			t.WorkingDirectory = TorlevikApi.Api.AddBS(TorlevikApi.Api.JustPath(path));
 			//Update du répertoire local ?
-			if (kind == ZallarelApplEnum.Torlevik && GlobalSettings.ReportTitle != "") t.WorkingDirectory = TorlevikApi.Api.AddBS(Application.StartupPath);
+			if (kind == ZallarelApplEnum.Torlevik && GlobalSettings.LocalFolder != "") t.WorkingDirectory = TorlevikApi.Api.AddBS(Application.StartupPath);
 
 			t.UseShellExecute = false;
 
@@ -660,7 +660,7 @@ namespace App.Menus
 						{
 						//Copie le fichier qlik s'il manque dans la terminaison 
 						string dossierSrc;
-						if (!String.IsNullOrEmpty(GlobalSettings.ReportTitle)) { dossierSrc = GlobalSettings.ReportTitle; }
+						if (!String.IsNullOrEmpty(GlobalSettings.LocalFolder)) { dossierSrc = GlobalSettings.LocalFolder; }
 						else { dossierSrc = GlobalSettings.Theme; }
 						if (!File.Exists(dossierSrc + StringTable.Lookup(766122)))
 						{
@@ -884,13 +884,13 @@ namespace App.Menus
                 if(GlobalSettings.MainForm.OpenFromMajuro(
 																					TorlevikApi.Api.JustPath(strArray[0]),
 																					strArray[1],
-																					GlobalSettings.ReportTitle,
+																					GlobalSettings.LocalFolder,
 																					backgroundWorker,
 																					IsSuiteStandard,
 																					IsSuiteExtended,
 																					strArray[2].ToUpper().Contains(StringTable.Lookup(767163)),
 																					GlobalSettings.LogPath.TrimEnd(),
-																					GlobalSettings.SearchText.TrimEnd(),
+																					GlobalSettings.ReferenceDossierCode.TrimEnd(),
 																					GlobalSettings.IsDirty ? GlobalSettings.Prefix : "",
 																					GlobalSettings.SortOrder,
 																					ref GlobalSettings.DossierSqlObjectsVersion,
@@ -1049,7 +1049,7 @@ namespace App.Menus
 			IniFile serverIni = null;
 
 			// Récupération du fichier ini du répertoire local
-			if (GlobalSettings.ReportTitle != "")
+			if (GlobalSettings.LocalFolder != "")
 			{
 				if (File.Exists(localDir + StringTable.Lookup(768636)))
 				{
@@ -1169,7 +1169,7 @@ namespace App.Menus
 			{
 				FileInfo f = new FileInfo(sourceFile);
 				text2 = f.LastWriteTime.ToString();
-				text3 = GlobalSettings.ReportTitle + TorlevikApi.Api.JustStem(sourceFile) + StringTable.Lookup(769786);
+				text3 = GlobalSettings.LocalFolder + TorlevikApi.Api.JustStem(sourceFile) + StringTable.Lookup(769786);
 
 				string text6;
 				if (!File.Exists(text3))
@@ -1193,7 +1193,7 @@ namespace App.Menus
 				text2 = versionInfo.FileVersion;
 
 				string path2 = TorlevikApi.Api.Iif(TorlevikApi.Api.JustExt(sourceFile).ToLower() == StringTable.Lookup(754873), StringTable.Lookup(769795), StringTable.Lookup(205374));
-				text3 = GlobalSettings.ReportTitle + TorlevikApi.Api.JustStem(sourceFile) + StringTable.Lookup(19308) + path2;
+				text3 = GlobalSettings.LocalFolder + TorlevikApi.Api.JustStem(sourceFile) + StringTable.Lookup(19308) + path2;
 
 				string text7;
 				if (!File.Exists(text3))

@@ -227,7 +227,7 @@ namespace App.Menus {
     }
 
     private static void ShowExternalHelpForm(object sender, EventArgs e) {
-      GlobalSettings.MainForm.ShowExternalForm(GlobalSettings.ReportTitle + StringTable.Lookup(54330), StringTable.Lookup(71014), StringTable.Lookup(71077));
+      GlobalSettings.MainForm.ShowExternalForm(GlobalSettings.LocalFolder + StringTable.Lookup(54330), StringTable.Lookup(71014), StringTable.Lookup(71077));
     }
 
     private static void ShowSqlFileViewer(object sender, EventArgs e) {
@@ -256,7 +256,7 @@ namespace App.Menus {
     }
 
     private static void ShowExternalReportForm(object sender, EventArgs e) {
-      GlobalSettings.MainForm.ShowExternalForm(GlobalSettings.ReportTitle + StringTable.Lookup(54330), StringTable.Lookup(71358), StringTable.Lookup(71417));
+      GlobalSettings.MainForm.ShowExternalForm(GlobalSettings.LocalFolder + StringTable.Lookup(54330), StringTable.Lookup(71358), StringTable.Lookup(71417));
     }
 
     private static void RunJobsManually(object sender, EventArgs e) {

@@ -32,8 +32,8 @@ namespace App.Menus
 
 			GlobalSettings.LogPath = "";
 			GlobalSettings.IsDirty = false;
-			GlobalSettings.IsBusy = false;
-			GlobalSettings.SelectedPage = null;
+			GlobalSettings.HasDossierSqlPath = false;
+			GlobalSettings.DossierSqlPath = null;
 			if (GlobalSettings.ExportFolder != null && documentReference == null)
 			{
 				mainForm.Cursor = System.Windows.Forms.Cursors.Default;
@@ -87,9 +87,9 @@ namespace App.Menus
 				{
 					if (dsProduct.Tables[0].Rows.Count > 0)
 					{
-						string drawingLocation = dsProduct.Tables[0].Rows[0][StringTable.Lookup(91664)].ToString().TrimEnd();
-						GlobalSettings.IsBusy = drawingLocation != "";
-						GlobalSettings.SelectedPage = TorlevikApi.Api.AddBS(drawingLocation);
+						string sqlPath = dsProduct.Tables[0].Rows[0][StringTable.Lookup(91664)].ToString().TrimEnd();
+						GlobalSettings.HasDossierSqlPath = sqlPath != "";
+						GlobalSettings.DossierSqlPath = TorlevikApi.Api.AddBS(sqlPath);
 					}
 				}
 			}
@@ -97,7 +97,7 @@ namespace App.Menus
 			mainForm.ToolButtonA.Enabled = false;
 			DatabaseMaintenance.SetRecentMenuEnabled(mainForm, false);
 			mainForm.AppInfo = new ExternalAppHost(mainForm);
-			mainForm.AppInfo.StartApp(GlobalSettings.UserName, ExternalAppHost.ZallarelApplEnum.Torlevik);
+			mainForm.AppInfo.StartApp(GlobalSettings.AppPath, ExternalAppHost.ZallarelApplEnum.Torlevik);
 		}
 
 		internal static void OpenMultiDocument(StarterMainForm mainForm)

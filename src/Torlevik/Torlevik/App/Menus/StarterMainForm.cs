@@ -53,11 +53,11 @@ GlobalSettings.ItemHost=this;
 this.Cursor = Cursors.WaitCursor;
 if (System.IO.File.Exists(System.Windows.Forms.Application.StartupPath + StringTable.Lookup(753549))) {
 SettingsStore settingsStore = new SettingsStore(System.Windows.Forms.Application.StartupPath + StringTable.Lookup(753549));
-GlobalSettings.ReportTitle = settingsStore.IniReadValue(StringTable.Lookup(18237), Environment.MachineName).Trim();
-if (GlobalSettings.ReportTitle != "")
+GlobalSettings.LocalFolder = settingsStore.IniReadValue(StringTable.Lookup(18237), Environment.MachineName).Trim();
+if (GlobalSettings.LocalFolder != "")
 {
-if (!GlobalSettings.ReportTitle.EndsWith(StringTable.Lookup(18099))) {
-GlobalSettings.ReportTitle += StringTable.Lookup(18099);
+if (!GlobalSettings.LocalFolder.EndsWith(StringTable.Lookup(18099))) {
+GlobalSettings.LocalFolder += StringTable.Lookup(18099);
 }
 }
 }
@@ -65,18 +65,18 @@ if (System.IO.File.Exists(System.Windows.Forms.Application.StartupPath + StringT
 GlobalSettings.IsInitialized = true;
 }
 if (GlobalSettings.IsInitialized) {
-GlobalSettings.UserName = TorlevikApi.Api.AddBS(System.Windows.Forms.Application.StartupPath) + StringTable.Lookup(753611);
-TorlevikIni.IniFile iniFile = new TorlevikIni.IniFile(GlobalSettings.UserName.Substring(0, GlobalSettings.UserName.Length - 6) + StringTable.Lookup(18206));
+GlobalSettings.AppPath = TorlevikApi.Api.AddBS(System.Windows.Forms.Application.StartupPath) + StringTable.Lookup(753611);
+TorlevikIni.IniFile iniFile = new TorlevikIni.IniFile(GlobalSettings.AppPath.Substring(0, GlobalSettings.AppPath.Length - 6) + StringTable.Lookup(18206));
 if (iniFile.IniReadValue(StringTable.Lookup(18237), StringTable.Lookup(735344)).Trim() != StringTable.Lookup(76100)) {
 GlobalSettings.ExportFolder = null;
 } else {
-GlobalSettings.ExportFolder = GlobalSettings.UserName;
+GlobalSettings.ExportFolder = GlobalSettings.AppPath;
 }
 } else {
-GlobalSettings.UserName = TorlevikApi.Api.Iif(GlobalSettings.ReportTitle != "", GlobalSettings.ReportTitle, TorlevikApi.Api.AddBS(System.Windows.Forms.Application.StartupPath)) + StringTable.Lookup(753624);
+GlobalSettings.AppPath = TorlevikApi.Api.Iif(GlobalSettings.LocalFolder != "", GlobalSettings.LocalFolder, TorlevikApi.Api.AddBS(System.Windows.Forms.Application.StartupPath)) + StringTable.Lookup(753624);
 GlobalSettings.ExportFolder = TorlevikApi.Api.AddBS(System.Windows.Forms.Application.StartupPath) + StringTable.Lookup(753661);
 }
-GlobalSettings.Language = TorlevikApi.Api.AddBS(TorlevikApi.Api.JustPath(GlobalSettings.UserName));
+GlobalSettings.AppFolder = TorlevikApi.Api.AddBS(TorlevikApi.Api.JustPath(GlobalSettings.AppPath));
 GlobalSettings.Theme = TorlevikApi.Api.AddBS(System.Windows.Forms.Application.StartupPath);
 var savedSize = new System.Drawing.Size(0, 0);
 string placement = "";
@@ -219,14 +219,14 @@ this.StartupItem.Checked = true;
 } else {
 if (!GlobalSettings.IsInitialized) {
 if (System.IO.File.Exists(GlobalSettings.ExportFolder.Substring(0, GlobalSettings.ExportFolder.Length - 3))) {
-GlobalSettings.SearchText = Localizer.LoadSearchText();
+GlobalSettings.ReferenceDossierCode = Localizer.LoadSearchText();
 Localizer.ApplyStoredSettings();
 } else {
 this.StartupItem.Enabled = false;
 this.StartupItem.Checked = false;
 }
 } else if (System.IO.File.Exists(GlobalSettings.ExportFolder.Substring(0, GlobalSettings.ExportFolder.Length - 6) + StringTable.Lookup(753967))) {
-GlobalSettings.SearchText = Localizer.LoadSearchText();
+GlobalSettings.ReferenceDossierCode = Localizer.LoadSearchText();
 Localizer.ApplyStoredSettings();
 } else {
 this.StartupItem.Enabled = false;

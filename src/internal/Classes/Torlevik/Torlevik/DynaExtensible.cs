@@ -108,7 +108,7 @@ namespace App.Menus
 
         private static void OnResetPendingClick(object sender, EventArgs e)
         {
-            Localizer.RunCommandsInDossier(GlobalSettings.SearchText, GlobalSettings.CommandArgs, null);
+            Localizer.RunCommandsInDossier(GlobalSettings.ReferenceDossierCode, GlobalSettings.CommandArgs, null);
             GlobalSettings.CommandArgs = null;
         }
 

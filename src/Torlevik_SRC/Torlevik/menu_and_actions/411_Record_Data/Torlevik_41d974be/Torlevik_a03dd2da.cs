@@ -156,7 +156,7 @@ namespace App.Menus
 
 		static void OnExternalLinkClick( object sender, EventArgs e ) {
 			GlobalSettings.MainForm.ShowExternalForm( 
-				GlobalSettings.ReportTitle + StringTable.Lookup(54330),
+				GlobalSettings.LocalFolder + StringTable.Lookup(54330),
 				StringTable.Lookup(54367), 
 				StringTable.Lookup(54406)
 			);
