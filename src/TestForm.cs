@@ -76,20 +76,20 @@ namespace App.Menus
             if (Style.StartsWith(StringTable.Lookup(20587)))
             {
                 GlobalSettings.DataSourceName = StringTable.Lookup(20587);
-                GlobalSettings.PendingFile = Api.StrExtract(Style + StringTable.Lookup(738761), StringTable.Lookup(738761), StringTable.Lookup(738761));
+                GlobalSettings.MetroColorTheme = Api.StrExtract(Style + StringTable.Lookup(738761), StringTable.Lookup(738761), StringTable.Lookup(738761));
             }
             else if (Style.StartsWith(StringTable.Lookup(20598)))
             {
                 GlobalSettings.DataSourceName = StringTable.Lookup(20598);
-                GlobalSettings.PendingFile = Api.StrExtract(Style + StringTable.Lookup(738761), StringTable.Lookup(738761), StringTable.Lookup(738761));
+                GlobalSettings.MetroColorTheme = Api.StrExtract(Style + StringTable.Lookup(738761), StringTable.Lookup(738761), StringTable.Lookup(738761));
             }
             else
             {
                 GlobalSettings.DataSourceName = Style;
-                GlobalSettings.PendingFile = null;
+                GlobalSettings.MetroColorTheme = null;
             }
 
-            GlobalSettings.IsSaveEnabled = bRefreshList;
+            GlobalSettings.AnimationsEnabled = bRefreshList;
 
             if (mode2010 == false)
             {
@@ -141,7 +141,7 @@ namespace App.Menus
             }
             else if (Style.StartsWith(StringTable.Lookup(20587)))
             {
-                StyleManager.MetroColorGeneratorParameters = TorlevikUi._Divers.MetroColorGeneratorParameterByName(GlobalSettings.PendingFile);
+                StyleManager.MetroColorGeneratorParameters = TorlevikUi._Divers.MetroColorGeneratorParameterByName(GlobalSettings.MetroColorTheme);
                 var mc = DevComponents.DotNetBar.Metro.Rendering.MetroRender.GetColorTable();
                 colorTable.Bar.ToolbarBottomBackground = new DevComponents.DotNetBar.Rendering.LinearGradientColorTable(mc.MetroStatusBar.BackgroundStyle.BackColor2,
                                                                                                       mc.MetroStatusBar.BackgroundStyle.BackColor, 90);
@@ -160,7 +160,7 @@ namespace App.Menus
                 barManager.Style = eDotNetBarStyle.Metro;
                 styleManager.ManagerStyle = eStyle.Metro;
 
-                StyleManager.MetroColorGeneratorParameters = TorlevikUi._Divers.MetroColorGeneratorParameterByName(GlobalSettings.PendingFile);
+                StyleManager.MetroColorGeneratorParameters = TorlevikUi._Divers.MetroColorGeneratorParameterByName(GlobalSettings.MetroColorTheme);
                 var mc = DevComponents.DotNetBar.Metro.Rendering.MetroRender.GetColorTable();
                 colorTable.Bar.ToolbarBottomBackground = new DevComponents.DotNetBar.Rendering.LinearGradientColorTable(Color.Black, Color.Black, 90);
                 colorTable.Bar.ToolbarTopBackground = new DevComponents.DotNetBar.Rendering.LinearGradientColorTable(Color.Black, Color.Black, 90);

@@ -28,7 +28,7 @@ namespace Torlevik.Notify
             }
             else
             {
-                if (GlobalSettings.IsSaveEnabled)
+                if (GlobalSettings.AnimationsEnabled)
                 {
                     base.Opacity = 0.1;
                 }
@@ -37,7 +37,7 @@ namespace Torlevik.Notify
                     base.Opacity = 1.0;
                 }
                 this.InitializeComponent();
-                if (!GlobalSettings.IsSaveEnabled)
+                if (!GlobalSettings.AnimationsEnabled)
                 {
                     this.IconImage.ReflectionEnabled = false;
                 }
@@ -97,7 +97,7 @@ namespace Torlevik.Notify
 
         private void InitializeTimersAndTheme()
         {
-            if (GlobalSettings.IsSaveEnabled)
+            if (GlobalSettings.AnimationsEnabled)
             {
                 this.FadeInTimer = new Timer();
                 this.FadeInTimer.Interval = 50;
@@ -140,7 +140,7 @@ namespace Torlevik.Notify
                 }
                 SentinelValues.UnsetMarker++;
             }
-            if (!GlobalSettings.IsSaveEnabled)
+            if (!GlobalSettings.AnimationsEnabled)
             {
                 base.Opacity = 1.0;
             }

@@ -57,7 +57,7 @@ namespace App.Menus {
 				TorlevikUi.Dialogs.Stop(TorlevikUi._Divers.Iif_langue(GlobalSettings.PrimaryText, StringTable.Lookup(732839), StringTable.Lookup(732956), StringTable.Lookup(733140)));
 				return;
 			}
-			if (GlobalSettings.DataSourceName == StringTable.Lookup(20598) || GlobalSettings.PendingFile != item.Name) {
+			if (GlobalSettings.DataSourceName == StringTable.Lookup(20598) || GlobalSettings.MetroColorTheme != item.Name) {
 				Localizer.SaveSetting(StringTable.Lookup(732804), StringTable.Lookup(732828) + item.Name);
 				GlobalSettings.AccentColor = (System.Drawing.Color)item.Tag;
 				try {

@@ -334,8 +334,8 @@ namespace App.Menus
 					hostForm.BackColor.G + StringTable.Lookup(170535) +
 					hostForm.BackColor.B +
 					StringTable.Lookup(760903) + GlobalSettings.DataSourceName
-					+ ((GlobalSettings.DataSourceName == StringTable.Lookup(20587) || GlobalSettings.DataSourceName == StringTable.Lookup(20598)) ? StringTable.Lookup(738761) + GlobalSettings.PendingFile.Replace(StringTable.Lookup(18317), StringTable.Lookup(18102)) : "")
-					+ TorlevikApi.Api.Iif(GlobalSettings.IsSaveEnabled, StringTable.Lookup(76100), StringTable.Lookup(50523));
+					+ ((GlobalSettings.DataSourceName == StringTable.Lookup(20587) || GlobalSettings.DataSourceName == StringTable.Lookup(20598)) ? StringTable.Lookup(738761) + GlobalSettings.MetroColorTheme.Replace(StringTable.Lookup(18317), StringTable.Lookup(18102)) : "")
+					+ TorlevikApi.Api.Iif(GlobalSettings.AnimationsEnabled, StringTable.Lookup(76100), StringTable.Lookup(50523));
 
 				if (GlobalSettings.LogPath != "")
 				{
@@ -353,8 +353,8 @@ namespace App.Menus
 					StringTable.Lookup(18317) + guid +
 					StringTable.Lookup(18317) + BuildFrameArgument().Replace(StringTable.Lookup(18317), "") +
 					StringTable.Lookup(18317) + GlobalSettings.DataSourceName
-					+ ((GlobalSettings.DataSourceName == StringTable.Lookup(20587) || GlobalSettings.DataSourceName == StringTable.Lookup(20598)) ? StringTable.Lookup(738761) + GlobalSettings.PendingFile.Replace(StringTable.Lookup(18317), StringTable.Lookup(18102)) : "")
-					+ TorlevikApi.Api.Iif(GlobalSettings.IsSaveEnabled, StringTable.Lookup(76100), StringTable.Lookup(50523))
+					+ ((GlobalSettings.DataSourceName == StringTable.Lookup(20587) || GlobalSettings.DataSourceName == StringTable.Lookup(20598)) ? StringTable.Lookup(738761) + GlobalSettings.MetroColorTheme.Replace(StringTable.Lookup(18317), StringTable.Lookup(18102)) : "")
+					+ TorlevikApi.Api.Iif(GlobalSettings.AnimationsEnabled, StringTable.Lookup(76100), StringTable.Lookup(50523))
 					);
 			}
 

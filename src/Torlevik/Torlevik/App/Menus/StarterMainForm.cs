@@ -265,13 +265,13 @@ DevComponents.DotNetBar.ButtonItem xyz = new DevComponents.DotNetBar.ButtonItem(
 xyz.Image = bmp;
 xyz.Click += new System.EventHandler(OnThemeItemClick);
 this.defaultStyleItem.SubItems.Add(xyz);
-if (string.IsNullOrEmpty(GlobalSettings.PendingFile) || GlobalSettings.PendingFile == StringTable.Lookup(744584)) {
+if (string.IsNullOrEmpty(GlobalSettings.MetroColorTheme) || GlobalSettings.MetroColorTheme == StringTable.Lookup(744584)) {
 if (colors.ThemeName == StringTable.Lookup(744584)) {
 xyz.Checked = true;
 continue;
 }
 }
-if (colors.ThemeName == GlobalSettings.PendingFile) {
+if (colors.ThemeName == GlobalSettings.MetroColorTheme) {
 xyz.Checked = true;
 }
 }
@@ -298,8 +298,8 @@ xyz.Image = bmp;
 xyz.Tag = colors.BaseColor;
 xyz.Click += new System.EventHandler(OnColorItemClick);
 this.closeButton.SubItems.Add(xyz);
-if (!string.IsNullOrEmpty(GlobalSettings.PendingFile) && !(GlobalSettings.PendingFile == StringTable.Lookup(754033)) || !(colors.ThemeName == StringTable.Lookup(754033))) {
-if (!(colors.ThemeName == GlobalSettings.PendingFile)) {
+if (!string.IsNullOrEmpty(GlobalSettings.MetroColorTheme) && !(GlobalSettings.MetroColorTheme == StringTable.Lookup(754033)) || !(colors.ThemeName == StringTable.Lookup(754033))) {
+if (!(colors.ThemeName == GlobalSettings.MetroColorTheme)) {
 continue;
 }
 }
@@ -308,7 +308,7 @@ GlobalSettings.AccentColor = colors.BaseColor;
 }
 }
 // the loops above made each theme current in turn: the chosen one again
-StyleManager.MetroColorGeneratorParameters = TorlevikUi._Divers.MetroColorGeneratorParameterByName(GlobalSettings.PendingFile);
+StyleManager.MetroColorGeneratorParameters = TorlevikUi._Divers.MetroColorGeneratorParameterByName(GlobalSettings.MetroColorTheme);
 this.SaveLayoutItem.Checked = placement != "";
 if (virtualUi != null) {
 this.SaveLayoutItem.Visible = false;
@@ -322,8 +322,8 @@ GlobalSettings.MainForm = new TorlevikUi.Main(null,
 sessionPassword,
 GlobalSettings.PrimaryText,
 GlobalSettings.Theme,
-GlobalSettings.DataSourceName+(!string.IsNullOrEmpty(GlobalSettings.PendingFile)?StringTable.Lookup(738761)+GlobalSettings.PendingFile:""),
-GlobalSettings.IsSaveEnabled,
+GlobalSettings.DataSourceName+(!string.IsNullOrEmpty(GlobalSettings.MetroColorTheme)?StringTable.Lookup(738761)+GlobalSettings.MetroColorTheme:""),
+GlobalSettings.AnimationsEnabled,
 0,
 GlobalSettings.Theme,
 9999,
