@@ -257,8 +257,8 @@ namespace App.Menus
         {
             if (sender != null)
             {
-                GlobalSettings.StartupArgs = null;
-                GlobalSettings.CommandArgs = null;
+                GlobalSettings.PendingCommands = null;
+                GlobalSettings.CommandsOnReturn = null;
             }
 
             if (AppInfo != null &&
@@ -279,7 +279,7 @@ namespace App.Menus
 
                 AppInfo = null;
 
-                if (!string.IsNullOrEmpty(GlobalSettings.CurrentUser))
+                if (!string.IsNullOrEmpty(GlobalSettings.PendingDossier))
                 {
                     ActivationTimer.Tag =
                         StringTable.Lookup

@@ -113,7 +113,7 @@ namespace App.Menus
                 closeFormItem,
                 closeAllItem
             });
-            if (GlobalSettings.CommandArgs != null)
+            if (GlobalSettings.CommandsOnReturn != null)
             {
                 TorlevikUi._BaseClasses.MenuElement resetPendingItem = new TorlevikUi._BaseClasses.MenuElement(TorlevikUi._Divers.Iif_langue(TorlevikUi.Globals.Langue, StringTable.Lookup(80425), StringTable.Lookup(80466), StringTable.Lookup(80515)), "", HasPending, OnResetPendingClick);
                 resetPendingItem.BeginGroup = true;

@@ -224,9 +224,9 @@ namespace App.Menus
         /// </summary>
         internal static void RunCommandsInDossier(string dossier, string[] commands, string[] commandsBack)
         {
-            GlobalSettings.CurrentUser = dossier;
-            GlobalSettings.StartupArgs = commands;
-            GlobalSettings.CommandArgs = commandsBack;
+            GlobalSettings.PendingDossier = dossier;
+            GlobalSettings.PendingCommands = commands;
+            GlobalSettings.CommandsOnReturn = commandsBack;
             GlobalSettings.ItemHost.MajuroCloseDossier();
         }
 

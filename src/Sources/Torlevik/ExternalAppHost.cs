@@ -800,10 +800,10 @@ namespace App.Menus
 			{
 				GlobalSettings.ItemHost.StatusAnimation.Visible = false;
 
-				if (GlobalSettings.StartupArgs != null)
+				if (GlobalSettings.PendingCommands != null)
 				{
-					Localizer.RaiseStartupAction(GlobalSettings.StartupArgs);
-					GlobalSettings.StartupArgs = null;
+					Localizer.RaiseStartupAction(GlobalSettings.PendingCommands);
+					GlobalSettings.PendingCommands = null;
 				}
 				Globals.Main.BookingDo(StringTable.Lookup(766473));
 			}

@@ -197,8 +197,8 @@ namespace App.Menus
             }
             else if (ActivationTimer.Tag.ToString() == StringTable.Lookup(742176))
             {
-                DocumentOpener.Open(this, GlobalSettings.CurrentUser);
-                GlobalSettings.CurrentUser = null;
+                DocumentOpener.Open(this, GlobalSettings.PendingDossier);
+                GlobalSettings.PendingDossier = null;
                 return;
             }
             else if (ActivationTimer.Tag.ToString() == StringTable.Lookup(737238))

@@ -71,8 +71,8 @@ namespace App.Menus
 						mainForm.FinishStartup(true);
 						mainForm.Cursor = System.Windows.Forms.Cursors.Default;
 					}
-					GlobalSettings.StartupArgs = null;
-					GlobalSettings.CommandArgs = null;
+					GlobalSettings.PendingCommands = null;
+					GlobalSettings.CommandsOnReturn = null;
 					TorlevikUi.Dialogs.Stop(string.Format(TorlevikUi._Divers.Iif_langue(TorlevikUi.Globals.Langue, StringTable.Lookup(152525), StringTable.Lookup(152564), StringTable.Lookup(5587)).Replace(StringTable.Lookup(770463), StringTable.Lookup(770466)), documentReference));
 					return;
 				}

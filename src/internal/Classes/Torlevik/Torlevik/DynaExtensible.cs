@@ -108,13 +108,13 @@ namespace App.Menus
 
         private static void OnResetPendingClick(object sender, EventArgs e)
         {
-            Localizer.RunCommandsInDossier(GlobalSettings.ReferenceDossierCode, GlobalSettings.CommandArgs, null);
-            GlobalSettings.CommandArgs = null;
+            Localizer.RunCommandsInDossier(GlobalSettings.ReferenceDossierCode, GlobalSettings.CommandsOnReturn, null);
+            GlobalSettings.CommandsOnReturn = null;
         }
 
         private static bool HasPending(TorlevikUi._BaseClasses.MenuElement element)
         {
-            return GlobalSettings.CommandArgs != null;
+            return GlobalSettings.CommandsOnReturn != null;
         }
 
         private static void OnRefreshClick(object sender, EventArgs e)
