@@ -101,7 +101,7 @@ namespace App.Menus {
             GlobalSettings.Notes = TorlevikUi.Globals.TorlevikAppl.ToString();
             GlobalSettings.Comment = TorlevikUi.Globals.TorlevikOptions;
             GlobalSettings.Region = TorlevikUi.Globals.Params["PAYS"];
-            GlobalSettings.RetryCount = TorlevikUi.Globals.TorlevikVersion;
+            GlobalSettings.AppVersion = TorlevikUi.Globals.TorlevikVersion;
             GlobalSettings.PrimaryText = TorlevikUi.Globals.Langue.ToString();
             TorlevikUi.Globals.Params["VersionSetup"] = GlobalSettings.ServerAddress;
             if (TorlevikUi.Globals.CurrentUser != null) {

@@ -373,7 +373,7 @@ namespace App.Menus
                     }
                 }
             }
-            if (GlobalSettings.RetryCount >= 730)
+            if (GlobalSettings.AppVersion >= 730)
                 Torlevik.RibbonCustomContainer.RibbonCustomAdd();
             if (mainForm.MainRibbon.Expanded != wasExpanded)
                 mainForm.MainRibbon.Expanded = wasExpanded;

@@ -243,7 +243,7 @@ namespace App.Menus {
       string fileFullName = null;
       Dialogs.DrivesEnum driveType = Dialogs.AskDriveType();
       if (driveType == Dialogs.DrivesEnum.Local) {
-        fileFullName = Dialogs.GetFile(StringTable.Lookup(71114), _Divers.Iif_langue(Globals.Langue, StringTable.Lookup(71211), StringTable.Lookup(71244), StringTable.Lookup(71281)).Replace(StringTable.Lookup(71318), StringTable.Lookup(71325)), StringTable.Lookup(71336), false, GlobalSettings.PrimaryText, GlobalSettings.RetryCount, GlobalSettings.ServerAddress);
+        fileFullName = Dialogs.GetFile(StringTable.Lookup(71114), _Divers.Iif_langue(Globals.Langue, StringTable.Lookup(71211), StringTable.Lookup(71244), StringTable.Lookup(71281)).Replace(StringTable.Lookup(71318), StringTable.Lookup(71325)), StringTable.Lookup(71336), false, GlobalSettings.PrimaryText, GlobalSettings.AppVersion, GlobalSettings.ServerAddress);
       }
       else if (driveType == Dialogs.DrivesEnum.Network) {
         string msg = _Divers.Iif_langue(Globals.Langue, StringTable.Lookup(71211), StringTable.Lookup(71244), StringTable.Lookup(71281)).Replace(StringTable.Lookup(71318), StringTable.Lookup(71325));

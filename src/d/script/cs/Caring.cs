@@ -45,7 +45,7 @@ namespace App.Menus {
                     string sVersion = TorlevikApi.Api.MemFileReadString(strDbIni, StringTable.Lookup("t8KFlcWUr49Gw6w")).Replace(StringTable.Lookup("fsK8f8KaLQ"), System.Convert.ToString(System.Globalization.NumberFormatInfo.CurrentInfo.NumberDecimalSeparator));
                     float fVersion = 0;
                     System.Single.TryParse(sVersion, out fVersion);
-                    GlobalSettings.RetryCount = ((int)((fVersion * 100)));
+                    GlobalSettings.AppVersion = ((int)((fVersion * 100)));
                     string strAppTitle = TorlevikApi.Api.MemFileReadString(strDbIni, StringTable.Lookup("m8KFlcNLw6lSYBEawotDIQ"));
                     if ((strAppTitle != "")) {
                         this.Text = strAppTitle;
@@ -76,7 +76,7 @@ namespace App.Menus {
                         TorlevikApi.Api.IsWeb = false;
                     }
                     RibbonMenuBuilder.PopulateRibbon(this);
-                    if ((GlobalSettings.RetryCount < 730)) {
+                    if ((GlobalSettings.AppVersion < 730)) {
                         ConnectButton.Visible = true;
                         DisconnectButton.Visible = false;
                     }
