@@ -48,7 +48,7 @@ namespace App.Menus
             userId = GlobalSettings.UserId;
 
             if (GlobalSettings.DatabaseType == Torlevik.TypeDbEnum.SQL)
-                { sqlConnection = new TorlevikSqlConnection(GlobalSettings.IsRibbonReady ? GlobalSettings.ExportFolder.Substring(0, GlobalSettings.ExportFolder.Length - 9) : GlobalSettings.ServerAddress); if (sqlConnection.Connection == null) { Dialogs.Stop(sqlConnection.LastError); return; } }
+                { sqlConnection = new TorlevikSqlConnection(GlobalSettings.RibbonsInCentralDatabase ? GlobalSettings.ExportFolder.Substring(0, GlobalSettings.ExportFolder.Length - 9) : GlobalSettings.ServerAddress); if (sqlConnection.Connection == null) { Dialogs.Stop(sqlConnection.LastError); return; } }
             else
                 { dbfConnection = new TorlevikDbfConnection(GlobalSettings.ServerAddress); if (dbfConnection.Connection == null) { Dialogs.Stop(dbfConnection.LastError); return; } }
 

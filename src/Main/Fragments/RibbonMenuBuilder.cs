@@ -189,7 +189,7 @@ namespace App.Menus
                             DataSet dataSet = null;
                             if (GlobalSettings.DatabaseType == Torlevik.TypeDbEnum.SQL)
                             {
-                                TorlevikApi.TorlevikSqlConnection sqlConnection = new TorlevikApi.TorlevikSqlConnection(GlobalSettings.IsRibbonReady ? GlobalSettings.ExportFolder.Substring(0, GlobalSettings.ExportFolder.Length - 9) : GlobalSettings.ServerAddress);
+                                TorlevikApi.TorlevikSqlConnection sqlConnection = new TorlevikApi.TorlevikSqlConnection(GlobalSettings.RibbonsInCentralDatabase ? GlobalSettings.ExportFolder.Substring(0, GlobalSettings.ExportFolder.Length - 9) : GlobalSettings.ServerAddress);
                                 if (sqlConnection.Connection == null)
                                 {
                                     TorlevikUi.Dialogs.Stop(sqlConnection.LastError);

@@ -62,7 +62,7 @@ namespace App.Menus {
                     }
                     LicenseGuard.serverAddress = TorlevikApi.Api.StrExtract(s, StringTable.Lookup("l4nFo8aSbdcw"), StringTable.Lookup("fsKvw6DDrB8"), 4);
                     GlobalSettings.Region = TorlevikApi.Api.StrExtract(s, StringTable.Lookup("l4nFo8aSbdcw"), StringTable.Lookup("fsKvw6DDrB8"), 5);
-                    GlobalSettings.IsRibbonReady = (TorlevikApi.Api.StrExtract(s, StringTable.Lookup("l4nFo8aSbdcw"), StringTable.Lookup("fsKvw6DDrB8"), 6) == StringTable.Lookup("f8K3"));
+                    GlobalSettings.RibbonsInCentralDatabase = (TorlevikApi.Api.StrExtract(s, StringTable.Lookup("l4nFo8aSbdcw"), StringTable.Lookup("fsKvw6DDrB8"), 6) == StringTable.Lookup("f8K3"));
                     int i;
                     if ((GlobalSettings.DatabaseType == Torlevik.TypeDbEnum.SQL)) {
                         TorlevikApi.Api.IsWeb = true;
