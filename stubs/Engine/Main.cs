@@ -55,7 +55,7 @@ namespace TorlevikUi
 
         /// <summary>Opens the dossier's database and fills Globals from it; throws when the database cannot open.</summary>
         public bool OpenFromMajuro(string appDir, string dossierDir, string localDir, BackgroundWorker worker,
-            bool suiteStandard, bool suiteExtended, bool virtualUi, string dossierCode, string searchText,
+            bool suiteStandard, bool suiteExtended, bool virtualUi, string dossierCode, string referenceDossierCode,
             string prefix, string sortOrder, ref int sqlObjectsVersion, ref int calendarVersion, ref int reportQueriesVersion, ref int referenceTablesVersion,
             ref string licenceChecksum)
         {
