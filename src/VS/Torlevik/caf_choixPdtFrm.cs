@@ -88,17 +88,17 @@ namespace App.Menus
 			{
 				if (language == StringTable.Lookup(18200))
 				{
-					((System.Windows.Forms.Control)this.searchButton).Text = StringTable.Lookup(71573);
-					((System.Windows.Forms.Control)this).Text = StringTable.Lookup(730709);
-					((DevComponents.DotNetBar.BaseItem)this.treeTab).Text = StringTable.Lookup(730736);
-					((DevComponents.DotNetBar.BaseItem)this.searchTab).Text = StringTable.Lookup(730767);
+					this.searchButton.Text = StringTable.Lookup(71573);
+					this.Text = StringTable.Lookup(730709);
+					this.treeTab.Text = StringTable.Lookup(730736);
+					this.searchTab.Text = StringTable.Lookup(730767);
 				}
 				else if (language == StringTable.Lookup(18203))
 				{
-					((System.Windows.Forms.Control)this.searchButton).Text = StringTable.Lookup(730798);
-					((System.Windows.Forms.Control)this).Text = StringTable.Lookup(730811);
-					((DevComponents.DotNetBar.BaseItem)this.treeTab).Text = StringTable.Lookup(730852);
-					((DevComponents.DotNetBar.BaseItem)this.searchTab).Text = StringTable.Lookup(730881);
+					this.searchButton.Text = StringTable.Lookup(730798);
+					this.Text = StringTable.Lookup(730811);
+					this.treeTab.Text = StringTable.Lookup(730852);
+					this.searchTab.Text = StringTable.Lookup(730881);
 				}
 				else if (language == StringTable.Lookup(302))
 				{
@@ -114,7 +114,7 @@ namespace App.Menus
 			}
 			if (currentFolderName != "")
 			{
-				((System.Windows.Forms.Control)this).Text = ((System.Windows.Forms.Control)this).Text + StringTable.Lookup(36613) + currentFolderName;
+				this.Text = this.Text + StringTable.Lookup(36613) + currentFolderName;
 			}
 			DevComponents.DotNetBar.ElementStyle groupStyle = new DevComponents.DotNetBar.ElementStyle();
 			groupStyle.Border = DevComponents.DotNetBar.eStyleBorderType.Solid;
@@ -122,7 +122,7 @@ namespace App.Menus
 			groupStyle.BorderBottomColor = System.Drawing.Color.Black;
 			groupStyle.Font = new System.Drawing.Font(StringTable.Lookup(189728), 11.25f, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
 			this.folderTree.BeginUpdate();
-			((System.Windows.Forms.Control)this.folderTree).AllowDrop = false;
+			this.folderTree.AllowDrop = false;
 			this.folderTree.Columns.Add(new DevComponents.AdvTree.ColumnHeader(""));
 			this.folderTree.Columns[0].Width.Absolute = 200;
 			this.folderTree.Columns.Add(new DevComponents.AdvTree.ColumnHeader(""));
@@ -139,11 +139,11 @@ namespace App.Menus
 					node.Cells.Add(new DevComponents.AdvTree.Cell(dataRow[StringTable.Lookup(152796)].ToString() + StringTable.Lookup(730919)));
 					if (Convert.ToBoolean(dataRow[StringTable.Lookup(729869)]) || dataRow[StringTable.Lookup(152796)].ToString().Trim() == currentFolderName)
 					{
-						node.Image = (System.Drawing.Image)ImageResources.folder24;
+						node.Image = ImageResources.folder24;
 					}
 					else
 					{
-						node.Image = (System.Drawing.Image)ImageResources.folder_voucher24;
+						node.Image = ImageResources.folder_voucher24;
 					}
 					this.rootNode.Nodes.Add(node);
 					if (lastSelected == node.Name)
@@ -210,11 +210,11 @@ namespace App.Menus
 					node.Text = dataRow2[StringTable.Lookup(20582)].ToString();
 					if (Convert.ToBoolean(dataRow2[StringTable.Lookup(729869)]) || dataRow2[StringTable.Lookup(152796)].ToString().Trim() == currentFolderName)
 					{
-						node.Image = (System.Drawing.Image)ImageResources.folder24;
+						node.Image = ImageResources.folder24;
 					}
 					else
 					{
-						node.Image = (System.Drawing.Image)ImageResources.folder_voucher24;
+						node.Image = ImageResources.folder_voucher24;
 					}
 					node.Cells.Add(new DevComponents.AdvTree.Cell(dataRow2[StringTable.Lookup(152796)].ToString() + StringTable.Lookup(730919)));
 					groupNode.Nodes.Add(node);
@@ -236,24 +236,24 @@ namespace App.Menus
 			this.Loaded = true;
 			if (GlobalSettings.IsInitialized)
 			{
-				((System.Windows.Forms.DataGridView)this.resultsGrid).CellFormatting += new System.Windows.Forms.DataGridViewCellFormattingEventHandler(this.resultsGrid_CellFormatting);
+				this.resultsGrid.CellFormatting += new System.Windows.Forms.DataGridViewCellFormattingEventHandler(this.resultsGrid_CellFormatting);
 			}
 		}
 
 		private void FolderBrowserForm_Resize(object sender, EventArgs e)
 		{
-			((System.Windows.Forms.Control)this.tabControl).Size = new System.Drawing.Size(((System.Windows.Forms.Control)this).Width - 12, ((System.Windows.Forms.Control)this).Height - 52);
-			((System.Windows.Forms.Control)this.folderTree).Size = new System.Drawing.Size(((System.Windows.Forms.Control)this).Width - 153, ((System.Windows.Forms.Control)this).Height - 120);
-			((System.Windows.Forms.Control)this.resultsGrid).Size = new System.Drawing.Size(((System.Windows.Forms.Control)this).Width - 154, ((System.Windows.Forms.Control)this).Height - 186);
+			this.tabControl.Size = new System.Drawing.Size(this.Width - 12, this.Height - 52);
+			this.folderTree.Size = new System.Drawing.Size(this.Width - 153, this.Height - 120);
+			this.resultsGrid.Size = new System.Drawing.Size(this.Width - 154, this.Height - 186);
 		}
 
 		private void FolderBrowserForm_Load(object sender, EventArgs e)
 		{
-			((DevComponents.DotNetBar.TabControl)this.tabControl).SelectedTab = this.treeTab;
+			this.tabControl.SelectedTab = this.treeTab;
 			if (Screen.PrimaryScreen != null)
 			{
-				((System.Windows.Forms.Form)this).Top = 50;
-				((System.Windows.Forms.Form)this).Height = Screen.PrimaryScreen.Bounds.Height - 100;
+				this.Top = 50;
+				this.Height = Screen.PrimaryScreen.Bounds.Height - 100;
 			}
 			this.activationTimer.Enabled = true;
 		}
@@ -282,10 +282,10 @@ namespace App.Menus
 			this.activationTimer.Enabled = false;
 			if (this.mainForm.SplashWorker != null || this.mainForm.SplashWindow != null)
 			{
-				TorlevikWM.WMdll.SetForegroundWindow(((System.Windows.Forms.Control)this.mainForm).Handle);
+				TorlevikWM.WMdll.SetForegroundWindow(this.mainForm.Handle);
 				this.mainForm.FinishStartup(true);
 			}
-			((System.Windows.Forms.Control)this.folderTree).Focus();
+			this.folderTree.Focus();
 		}
 
 		private void treeTab_Click(object sender, EventArgs e)
@@ -313,7 +313,7 @@ namespace App.Menus
 				{
 					return;
 				}
-				((System.Windows.Forms.Form)this).Close();
+				this.Close();
 			}
 		}
 
@@ -334,7 +334,7 @@ namespace App.Menus
 		{
 			if (this.searchBox.Text.Trim() == "")
 			{
-				((System.Windows.Forms.Control)this.searchBox).Focus();
+				this.searchBox.Focus();
 			}
 			else
 			{
@@ -355,20 +355,20 @@ namespace App.Menus
 				if (dataSet.Tables[0].Rows.Count == 0)
 				{
 					TorlevikUi.Dialogs.Stop(TorlevikApi.Api.Iif_langue(GlobalSettings.PrimaryText, 7));
-					((System.Windows.Forms.Control)this.searchBox).Focus();
+					this.searchBox.Focus();
 					return;
 				}
-				((System.Windows.Forms.DataGridView)this.resultsGrid).DataSource = dataSet.Tables[0];
-				((System.Windows.Forms.DataGridView)this.resultsGrid).Columns[StringTable.Lookup(20582)].HeaderText = StringTable.Lookup(189192);
+				this.resultsGrid.DataSource = dataSet.Tables[0];
+				this.resultsGrid.Columns[StringTable.Lookup(20582)].HeaderText = StringTable.Lookup(189192);
 				((System.Windows.Forms.DataGridView)this.resultsGrid).Columns[StringTable.Lookup(152796)].HeaderText = Localizer.Translate(GlobalSettings.PrimaryText, StringTable.Lookup(3499), StringTable.Lookup(189987), StringTable.Lookup(3492));
-				((System.Windows.Forms.DataGridView)this.resultsGrid).Columns[StringTable.Lookup(20582)].Width = 103;
-				((System.Windows.Forms.DataGridView)this.resultsGrid).Columns[StringTable.Lookup(152796)].Width = 425;
-				if (((System.Windows.Forms.DataGridView)this.resultsGrid).Columns.Contains(StringTable.Lookup(91664)))
+				this.resultsGrid.Columns[StringTable.Lookup(20582)].Width = 103;
+				this.resultsGrid.Columns[StringTable.Lookup(152796)].Width = 425;
+				if (this.resultsGrid.Columns.Contains(StringTable.Lookup(91664)))
 				{
-					((System.Windows.Forms.DataGridView)this.resultsGrid).Columns[StringTable.Lookup(91664)].Visible = false;
+					this.resultsGrid.Columns[StringTable.Lookup(91664)].Visible = false;
 				}
-				((System.Windows.Forms.Control)this.resultsGrid).Visible = true;
-				((System.Windows.Forms.Control)this.resultsGrid).Focus();
+				this.resultsGrid.Visible = true;
+				this.resultsGrid.Focus();
 			}
 		}
 
@@ -385,7 +385,7 @@ namespace App.Menus
 
 		private void searchTab_Click(object sender, EventArgs e)
 		{
-			((System.Windows.Forms.Control)this.searchBox).Focus();
+			this.searchBox.Focus();
 		}
 
 		private void resultsGrid_KeyDown(object sender, KeyEventArgs e)
@@ -405,13 +405,13 @@ namespace App.Menus
 		private void SelectGridRow()
 		{
 			this.SelectedName = "";
-			if (((System.Windows.Forms.DataGridView)this.resultsGrid).SelectedRows != null)
+			if (this.resultsGrid.SelectedRows != null)
 			{
-				if (((System.Windows.Forms.DataGridView)this.resultsGrid).SelectedRows.Count > 0)
+				if (this.resultsGrid.SelectedRows.Count > 0)
 				{
 					try
 					{
-						this.SelectedName = ((System.Windows.Forms.DataGridView)this.resultsGrid).SelectedRows[0].Cells[0].Value.ToString();
+						this.SelectedName = this.resultsGrid.SelectedRows[0].Cells[0].Value.ToString();
 					}
 					catch
 					{
@@ -426,7 +426,7 @@ namespace App.Menus
 			{
 				return;
 			}
-			((System.Windows.Forms.Form)this).Close();
+			this.Close();
 		}
 
 		private bool OpenFolder(string folderName)
@@ -501,7 +501,7 @@ namespace App.Menus
 			{
 				if (e.ColumnIndex > -1)
 				{
-					if (((System.Windows.Forms.DataGridView)this.resultsGrid).Rows[e.RowIndex].Cells[StringTable.Lookup(91664)].Value.ToString().Trim() == "")
+					if (this.resultsGrid.Rows[e.RowIndex].Cells[StringTable.Lookup(91664)].Value.ToString().Trim() == "")
 					{
 						e.CellStyle.Font = new System.Drawing.Font(e.CellStyle.Font, System.Drawing.FontStyle.Italic);
 					}
@@ -521,7 +521,7 @@ namespace App.Menus
 			base.Dispose(disposing);
 			if (this.nodeConnector != null)
 			{
-				((System.ComponentModel.Component)this.nodeConnector).Dispose();
+				this.nodeConnector.Dispose();
 			}
 		}
 
@@ -544,61 +544,61 @@ namespace App.Menus
 			this.activationTimer = new System.Windows.Forms.Timer(this.components);
 			this.searchButton = new DevComponents.DotNetBar.ButtonX();
 			((System.ComponentModel.ISupportInitialize)this.tabControl).BeginInit();
-			((System.Windows.Forms.Control)this.tabControl).SuspendLayout();
-			((System.Windows.Forms.Control)this.treePanel).SuspendLayout();
+			this.tabControl.SuspendLayout();
+			this.treePanel.SuspendLayout();
 			((System.ComponentModel.ISupportInitialize)this.folderTree).BeginInit();
-			((System.Windows.Forms.Control)this.searchPanel).SuspendLayout();
+			this.searchPanel.SuspendLayout();
 			((System.ComponentModel.ISupportInitialize)this.resultsGrid).BeginInit();
-			((System.Windows.Forms.Control)this).SuspendLayout();
-			((System.Windows.Forms.Control)this.tabControl).BackColor = System.Drawing.Color.FromArgb(194, 217, 247);
-			((DevComponents.DotNetBar.TabControl)this.tabControl).CanReorderTabs = true;
-			((System.Windows.Forms.Control)this.tabControl).Controls.Add(this.searchPanel);
-			((System.Windows.Forms.Control)this.tabControl).Controls.Add(this.treePanel);
-			((System.Windows.Forms.Control)this.tabControl).Location = new System.Drawing.Point(2, 3);
-			((System.Windows.Forms.Control)this.tabControl).Name = StringTable.Lookup(729880);
-			((DevComponents.DotNetBar.TabControl)this.tabControl).SelectedTabFont = new System.Drawing.Font(StringTable.Lookup(189728), 8.25f, System.Drawing.FontStyle.Bold);
-			((DevComponents.DotNetBar.TabControl)this.tabControl).SelectedTabIndex = 1;
-			((System.Windows.Forms.Control)this.tabControl).Size = new System.Drawing.Size(714, 314);
-			((DevComponents.DotNetBar.TabControl)this.tabControl).Style = DevComponents.DotNetBar.eTabStripStyle.VS2005Document;
-			((System.Windows.Forms.Control)this.tabControl).TabIndex = 0;
-			((DevComponents.DotNetBar.TabControl)this.tabControl).TabLayoutType = DevComponents.DotNetBar.eTabLayoutType.FixedWithNavigationBox;
-			((DevComponents.DotNetBar.TabControl)this.tabControl).Tabs.Add(this.treeTab);
-			((DevComponents.DotNetBar.TabControl)this.tabControl).Tabs.Add(this.searchTab);
-			((System.Windows.Forms.Control)this.tabControl).Text = StringTable.Lookup(729880);
-			((DevComponents.DotNetBar.PanelEx)this.treePanel).ColorSchemeStyle = DevComponents.DotNetBar.eDotNetBarStyle.Office2007;
-			((System.Windows.Forms.Control)this.treePanel).Controls.Add(this.folderTree);
-			((System.Windows.Forms.Control)this.treePanel).Dock = System.Windows.Forms.DockStyle.Fill;
-			((System.Windows.Forms.Control)this.treePanel).Location = new System.Drawing.Point(0, 22);
-			((System.Windows.Forms.Control)this.treePanel).Name = StringTable.Lookup(729903);
-			((System.Windows.Forms.Control)this.treePanel).Padding = new System.Windows.Forms.Padding(1);
-			((System.Windows.Forms.Control)this.treePanel).Size = new System.Drawing.Size(714, 292);
-			((DevComponents.DotNetBar.PanelEx)this.treePanel).Style.BackColor1.Color = System.Drawing.Color.FromArgb(253, 253, 254);
-			((DevComponents.DotNetBar.PanelEx)this.treePanel).Style.BackColor2.Color = System.Drawing.Color.FromArgb(157, 188, 227);
-			((DevComponents.DotNetBar.PanelEx)this.treePanel).Style.Border = DevComponents.DotNetBar.eBorderType.SingleLine;
-			((DevComponents.DotNetBar.PanelEx)this.treePanel).Style.BorderColor.Color = System.Drawing.Color.FromArgb(146, 165, 199);
-			((DevComponents.DotNetBar.PanelEx)this.treePanel).Style.BorderSide = DevComponents.DotNetBar.eBorderSide.Left | DevComponents.DotNetBar.eBorderSide.Right | DevComponents.DotNetBar.eBorderSide.Bottom;
-			((DevComponents.DotNetBar.PanelEx)this.treePanel).Style.GradientAngle = 90;
-			((System.Windows.Forms.Control)this.treePanel).TabIndex = 1;
-			((DevComponents.DotNetBar.TabControlPanel)this.treePanel).TabItem = this.treeTab;
-			((System.Windows.Forms.Control)this.folderTree).AllowDrop = true;
-			((System.Windows.Forms.Control)this.folderTree).BackColor = System.Drawing.SystemColors.Window;
+			this.SuspendLayout();
+			this.tabControl.BackColor = System.Drawing.Color.FromArgb(194, 217, 247);
+			this.tabControl.CanReorderTabs = true;
+			this.tabControl.Controls.Add(this.searchPanel);
+			this.tabControl.Controls.Add(this.treePanel);
+			this.tabControl.Location = new System.Drawing.Point(2, 3);
+			this.tabControl.Name = StringTable.Lookup(729880);
+			this.tabControl.SelectedTabFont = new System.Drawing.Font(StringTable.Lookup(189728), 8.25f, System.Drawing.FontStyle.Bold);
+			this.tabControl.SelectedTabIndex = 1;
+			this.tabControl.Size = new System.Drawing.Size(714, 314);
+			this.tabControl.Style = DevComponents.DotNetBar.eTabStripStyle.VS2005Document;
+			this.tabControl.TabIndex = 0;
+			this.tabControl.TabLayoutType = DevComponents.DotNetBar.eTabLayoutType.FixedWithNavigationBox;
+			this.tabControl.Tabs.Add(this.treeTab);
+			this.tabControl.Tabs.Add(this.searchTab);
+			this.tabControl.Text = StringTable.Lookup(729880);
+			this.treePanel.ColorSchemeStyle = DevComponents.DotNetBar.eDotNetBarStyle.Office2007;
+			this.treePanel.Controls.Add(this.folderTree);
+			this.treePanel.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.treePanel.Location = new System.Drawing.Point(0, 22);
+			this.treePanel.Name = StringTable.Lookup(729903);
+			this.treePanel.Padding = new System.Windows.Forms.Padding(1);
+			this.treePanel.Size = new System.Drawing.Size(714, 292);
+			this.treePanel.Style.BackColor1.Color = System.Drawing.Color.FromArgb(253, 253, 254);
+			this.treePanel.Style.BackColor2.Color = System.Drawing.Color.FromArgb(157, 188, 227);
+			this.treePanel.Style.Border = DevComponents.DotNetBar.eBorderType.SingleLine;
+			this.treePanel.Style.BorderColor.Color = System.Drawing.Color.FromArgb(146, 165, 199);
+			this.treePanel.Style.BorderSide = DevComponents.DotNetBar.eBorderSide.Left | DevComponents.DotNetBar.eBorderSide.Right | DevComponents.DotNetBar.eBorderSide.Bottom;
+			this.treePanel.Style.GradientAngle = 90;
+			this.treePanel.TabIndex = 1;
+			this.treePanel.TabItem = this.treeTab;
+			this.folderTree.AllowDrop = true;
+			this.folderTree.BackColor = System.Drawing.SystemColors.Window;
 			this.folderTree.BackgroundStyle.Class = StringTable.Lookup(729936);
 			this.folderTree.BackgroundStyle.CornerType = DevComponents.DotNetBar.eCornerType.Square;
 			this.folderTree.KeyboardSearchEnabled = false;
 			this.folderTree.LicenseKey = StringTable.Lookup(729963);
-			((System.Windows.Forms.Control)this.folderTree).Location = new System.Drawing.Point(72, 15);
-			((System.Windows.Forms.Control)this.folderTree).Name = StringTable.Lookup(730036);
+			this.folderTree.Location = new System.Drawing.Point(72, 15);
+			this.folderTree.Name = StringTable.Lookup(730036);
 			this.folderTree.Nodes.AddRange(new DevComponents.AdvTree.Node[] { this.rootNode });
 			this.folderTree.NodesConnector = this.nodeConnector;
 			this.folderTree.NodeStyle = this.nodeStyle;
 			this.folderTree.PathSeparator = StringTable.Lookup(105141);
-			((System.Windows.Forms.Control)this.folderTree).Size = new System.Drawing.Size(573, 256);
+			this.folderTree.Size = new System.Drawing.Size(573, 256);
 			this.folderTree.Styles.Add(this.nodeStyle);
 			this.folderTree.Styles.Add(this.italicStyle);
-			((System.Windows.Forms.Control)this.folderTree).TabIndex = 0;
-			((System.Windows.Forms.Control)this.folderTree).Text = StringTable.Lookup(730036);
-			((System.Windows.Forms.Control)this.folderTree).DoubleClick += new System.EventHandler(this.folderTree_DoubleClick);
-			((System.Windows.Forms.Control)this.folderTree).KeyUp += new System.Windows.Forms.KeyEventHandler(this.folderTree_KeyUp);
+			this.folderTree.TabIndex = 0;
+			this.folderTree.Text = StringTable.Lookup(730036);
+			this.folderTree.DoubleClick += new System.EventHandler(this.folderTree_DoubleClick);
+			this.folderTree.KeyUp += new System.Windows.Forms.KeyEventHandler(this.folderTree_KeyUp);
 			this.rootNode.Expanded = true;
 			this.rootNode.Name = StringTable.Lookup(730053);
 			this.rootNode.Text = StringTable.Lookup(730053);
@@ -615,27 +615,27 @@ namespace App.Menus
 			this.treeTab.Name = StringTable.Lookup(730134);
 			this.treeTab.Text = StringTable.Lookup(3192);
 			this.treeTab.Click += new System.EventHandler(this.treeTab_Click);
-			((DevComponents.DotNetBar.PanelEx)this.searchPanel).ColorSchemeStyle = DevComponents.DotNetBar.eDotNetBarStyle.Office2007;
-			((System.Windows.Forms.Control)this.searchPanel).Controls.Add(this.searchButton);
-			((System.Windows.Forms.Control)this.searchPanel).Controls.Add(this.resultsGrid);
-			((System.Windows.Forms.Control)this.searchPanel).Controls.Add(this.searchBox);
-			((System.Windows.Forms.Control)this.searchPanel).Dock = System.Windows.Forms.DockStyle.Fill;
-			((System.Windows.Forms.Control)this.searchPanel).Location = new System.Drawing.Point(0, 22);
-			((System.Windows.Forms.Control)this.searchPanel).Name = StringTable.Lookup(730151);
-			((System.Windows.Forms.Control)this.searchPanel).Padding = new System.Windows.Forms.Padding(1);
-			((System.Windows.Forms.Control)this.searchPanel).Size = new System.Drawing.Size(714, 292);
-			((DevComponents.DotNetBar.PanelEx)this.searchPanel).Style.BackColor1.Color = System.Drawing.Color.FromArgb(253, 253, 254);
-			((DevComponents.DotNetBar.PanelEx)this.searchPanel).Style.BackColor2.Color = System.Drawing.Color.FromArgb(157, 188, 227);
-			((DevComponents.DotNetBar.PanelEx)this.searchPanel).Style.Border = DevComponents.DotNetBar.eBorderType.SingleLine;
-			((DevComponents.DotNetBar.PanelEx)this.searchPanel).Style.BorderColor.Color = System.Drawing.Color.FromArgb(146, 165, 199);
-			((DevComponents.DotNetBar.PanelEx)this.searchPanel).Style.BorderSide = DevComponents.DotNetBar.eBorderSide.Left | DevComponents.DotNetBar.eBorderSide.Right | DevComponents.DotNetBar.eBorderSide.Bottom;
-			((DevComponents.DotNetBar.PanelEx)this.searchPanel).Style.GradientAngle = 90;
-			((System.Windows.Forms.Control)this.searchPanel).TabIndex = 2;
-			((DevComponents.DotNetBar.TabControlPanel)this.searchPanel).TabItem = this.searchTab;
-			((System.Windows.Forms.DataGridView)this.resultsGrid).AllowUserToAddRows = false;
-			((System.Windows.Forms.DataGridView)this.resultsGrid).AllowUserToDeleteRows = false;
-			((System.Windows.Forms.DataGridView)this.resultsGrid).BackgroundColor = System.Drawing.Color.White;
-			((System.Windows.Forms.DataGridView)this.resultsGrid).ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
+			this.searchPanel.ColorSchemeStyle = DevComponents.DotNetBar.eDotNetBarStyle.Office2007;
+			this.searchPanel.Controls.Add(this.searchButton);
+			this.searchPanel.Controls.Add(this.resultsGrid);
+			this.searchPanel.Controls.Add(this.searchBox);
+			this.searchPanel.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.searchPanel.Location = new System.Drawing.Point(0, 22);
+			this.searchPanel.Name = StringTable.Lookup(730151);
+			this.searchPanel.Padding = new System.Windows.Forms.Padding(1);
+			this.searchPanel.Size = new System.Drawing.Size(714, 292);
+			this.searchPanel.Style.BackColor1.Color = System.Drawing.Color.FromArgb(253, 253, 254);
+			this.searchPanel.Style.BackColor2.Color = System.Drawing.Color.FromArgb(157, 188, 227);
+			this.searchPanel.Style.Border = DevComponents.DotNetBar.eBorderType.SingleLine;
+			this.searchPanel.Style.BorderColor.Color = System.Drawing.Color.FromArgb(146, 165, 199);
+			this.searchPanel.Style.BorderSide = DevComponents.DotNetBar.eBorderSide.Left | DevComponents.DotNetBar.eBorderSide.Right | DevComponents.DotNetBar.eBorderSide.Bottom;
+			this.searchPanel.Style.GradientAngle = 90;
+			this.searchPanel.TabIndex = 2;
+			this.searchPanel.TabItem = this.searchTab;
+			this.resultsGrid.AllowUserToAddRows = false;
+			this.resultsGrid.AllowUserToDeleteRows = false;
+			this.resultsGrid.BackgroundColor = System.Drawing.Color.White;
+			this.resultsGrid.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
 			dataGridViewCellStyle.Alignment = System.Windows.Forms.DataGridViewContentAlignment.MiddleLeft;
 			dataGridViewCellStyle.BackColor = System.Drawing.SystemColors.Window;
 			dataGridViewCellStyle.Font = new System.Drawing.Font(StringTable.Lookup(189728), 8.25f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
@@ -643,17 +643,17 @@ namespace App.Menus
 			dataGridViewCellStyle.SelectionBackColor = System.Drawing.SystemColors.Highlight;
 			dataGridViewCellStyle.SelectionForeColor = System.Drawing.SystemColors.ControlText;
 			dataGridViewCellStyle.WrapMode = System.Windows.Forms.DataGridViewTriState.False;
-			((System.Windows.Forms.DataGridView)this.resultsGrid).DefaultCellStyle = dataGridViewCellStyle;
-			((System.Windows.Forms.DataGridView)this.resultsGrid).GridColor = System.Drawing.Color.FromArgb(208, 215, 229);
-			((System.Windows.Forms.Control)this.resultsGrid).Location = new System.Drawing.Point(72, 80);
-			((System.Windows.Forms.Control)this.resultsGrid).Name = StringTable.Lookup(730184);
-			((System.Windows.Forms.DataGridView)this.resultsGrid).ReadOnly = true;
-			((System.Windows.Forms.DataGridView)this.resultsGrid).SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
-			((System.Windows.Forms.Control)this.resultsGrid).Size = new System.Drawing.Size(573, 190);
-			((System.Windows.Forms.Control)this.resultsGrid).TabIndex = 2;
-			((System.Windows.Forms.Control)this.resultsGrid).Visible = false;
-			((System.Windows.Forms.Control)this.resultsGrid).DoubleClick += new System.EventHandler(this.resultsGrid_DoubleClick);
-			((System.Windows.Forms.Control)this.resultsGrid).KeyDown += new System.Windows.Forms.KeyEventHandler(this.resultsGrid_KeyDown);
+			this.resultsGrid.DefaultCellStyle = dataGridViewCellStyle;
+			this.resultsGrid.GridColor = System.Drawing.Color.FromArgb(208, 215, 229);
+			this.resultsGrid.Location = new System.Drawing.Point(72, 80);
+			this.resultsGrid.Name = StringTable.Lookup(730184);
+			this.resultsGrid.ReadOnly = true;
+			this.resultsGrid.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
+			this.resultsGrid.Size = new System.Drawing.Size(573, 190);
+			this.resultsGrid.TabIndex = 2;
+			this.resultsGrid.Visible = false;
+			this.resultsGrid.DoubleClick += new System.EventHandler(this.resultsGrid_DoubleClick);
+			this.resultsGrid.KeyDown += new System.Windows.Forms.KeyEventHandler(this.resultsGrid_KeyDown);
 			this.searchBox.Location = new System.Drawing.Point(72, 39);
 			this.searchBox.Name = StringTable.Lookup(598441);
 			this.searchBox.Size = new System.Drawing.Size(201, 20);
@@ -664,38 +664,38 @@ namespace App.Menus
 			this.searchTab.Text = StringTable.Lookup(3256);
 			this.searchTab.Click += new System.EventHandler(this.searchTab_Click);
 			this.activationTimer.Tick += new System.EventHandler(this.activationTimer_Tick);
-			((System.Windows.Forms.Control)this.searchButton).AccessibleRole = System.Windows.Forms.AccessibleRole.PushButton;
+			this.searchButton.AccessibleRole = System.Windows.Forms.AccessibleRole.PushButton;
 			this.searchButton.ColorTable = DevComponents.DotNetBar.eButtonColor.OrangeWithBackground;
-			((System.Windows.Forms.Control)this.searchButton).Location = new System.Drawing.Point(306, 39);
-			((System.Windows.Forms.Control)this.searchButton).Name = StringTable.Lookup(730210);
-			((System.Windows.Forms.Control)this.searchButton).Size = new System.Drawing.Size(75, 23);
-			((DevComponents.DotNetBar.PopupItemControl)this.searchButton).Style = DevComponents.DotNetBar.eDotNetBarStyle.StyleManagerControlled;
-			((System.Windows.Forms.Control)this.searchButton).TabIndex = 1;
-			((System.Windows.Forms.Control)this.searchButton).Text = StringTable.Lookup(3318);
-			((System.Windows.Forms.Control)this.searchButton).Click += new System.EventHandler(this.searchButton_Click);
-			((System.Windows.Forms.Form)this).ClientSize = new System.Drawing.Size(710, 342);
-			((System.Windows.Forms.Control)this).Controls.Add(this.tabControl);
+			this.searchButton.Location = new System.Drawing.Point(306, 39);
+			this.searchButton.Name = StringTable.Lookup(730210);
+			this.searchButton.Size = new System.Drawing.Size(75, 23);
+			this.searchButton.Style = DevComponents.DotNetBar.eDotNetBarStyle.StyleManagerControlled;
+			this.searchButton.TabIndex = 1;
+			this.searchButton.Text = StringTable.Lookup(3318);
+			this.searchButton.Click += new System.EventHandler(this.searchButton_Click);
+			this.ClientSize = new System.Drawing.Size(710, 342);
+			this.Controls.Add(this.tabControl);
 			this.DoubleBuffered = true;
-			((System.Windows.Forms.Form)this).MaximizeBox = false;
-			((System.Windows.Forms.Control)this).MaximumSize = new System.Drawing.Size(726, 99999999);
-			((System.Windows.Forms.Form)this).MinimizeBox = false;
-			((System.Windows.Forms.Control)this).MinimumSize = new System.Drawing.Size(726, 0);
-			((System.Windows.Forms.Control)this).Name = StringTable.Lookup(730227);
-			((System.Windows.Forms.Form)this).ShowIcon = false;
-			((System.Windows.Forms.Form)this).ShowInTaskbar = false;
-			((System.Windows.Forms.Form)this).StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
-			((System.Windows.Forms.Control)this).Text = StringTable.Lookup(3836);
-			((System.Windows.Forms.Form)this).FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.FolderBrowserForm_FormClosed);
-			((System.Windows.Forms.Form)this).Load += new System.EventHandler(this.FolderBrowserForm_Load);
-			((System.Windows.Forms.Control)this).Resize += new System.EventHandler(this.FolderBrowserForm_Resize);
+			this.MaximizeBox = false;
+			this.MaximumSize = new System.Drawing.Size(726, 99999999);
+			this.MinimizeBox = false;
+			this.MinimumSize = new System.Drawing.Size(726, 0);
+			this.Name = StringTable.Lookup(730227);
+			this.ShowIcon = false;
+			this.ShowInTaskbar = false;
+			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
+			this.Text = StringTable.Lookup(3836);
+			this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.FolderBrowserForm_FormClosed);
+			this.Load += new System.EventHandler(this.FolderBrowserForm_Load);
+			this.Resize += new System.EventHandler(this.FolderBrowserForm_Resize);
 			((System.ComponentModel.ISupportInitialize)this.tabControl).EndInit();
-			((DevComponents.DotNetBar.TabControl)this.tabControl).ResumeLayout(false);
-			((System.Windows.Forms.Control)this.treePanel).ResumeLayout(false);
+			this.tabControl.ResumeLayout(false);
+			this.treePanel.ResumeLayout(false);
 			((System.ComponentModel.ISupportInitialize)this.folderTree).EndInit();
-			((System.Windows.Forms.Control)this.searchPanel).ResumeLayout(false);
-			((System.Windows.Forms.Control)this.searchPanel).PerformLayout();
+			this.searchPanel.ResumeLayout(false);
+			this.searchPanel.PerformLayout();
 			((System.ComponentModel.ISupportInitialize)this.resultsGrid).EndInit();
-			((System.Windows.Forms.Control)this).ResumeLayout(false);
+			this.ResumeLayout(false);
 		}
 	}
 }
