@@ -59,7 +59,7 @@ namespace App.Menus
         private static void OnInventoryActionClick(object sender, EventArgs e)
         {
             MenuElement item = (MenuElement)sender;
-            int action = Convert.ToInt32(((BaseItem)item).Tag);
+            int action = Convert.ToInt32(item.Tag);
             if (action != 9)
             {
                 GlobalSettings.MainForm.ShowInventoryNew(action);
@@ -131,19 +131,19 @@ namespace App.Menus
         private static void OnDeliveriesInvoicing(object sender, EventArgs e)
         {
             MenuElement item = (MenuElement)sender;
-            TorlevikUi.Forms.Gescom.GescomProcedures.Procedures.DeliveriesInvoicing(((BaseItem)item).Tag.ToString() == StringTable.Lookup(31718) ? TorlevikUi.Engine.Gescom.Billing.TypeVAEnum.HT : TorlevikUi.Engine.Gescom.Billing.TypeVAEnum.TTC);
+            TorlevikUi.Forms.Gescom.GescomProcedures.Procedures.DeliveriesInvoicing(item.Tag.ToString() == StringTable.Lookup(31718) ? TorlevikUi.Engine.Gescom.Billing.TypeVAEnum.HT : TorlevikUi.Engine.Gescom.Billing.TypeVAEnum.TTC);
         }
 
         private static void OnSubscriptionsGeneration(object sender, EventArgs e)
         {
             MenuElement item = (MenuElement)sender;
-            TorlevikUi.Forms.Gescom.GescomProcedures.Procedures.SubscriptionsGeneration(((BaseItem)item).Tag.ToString() == StringTable.Lookup(31718) ? TorlevikUi.Engine.Gescom.Billing.TypeVAEnum.HT : TorlevikUi.Engine.Gescom.Billing.TypeVAEnum.TTC);
+            TorlevikUi.Forms.Gescom.GescomProcedures.Procedures.SubscriptionsGeneration(item.Tag.ToString() == StringTable.Lookup(31718) ? TorlevikUi.Engine.Gescom.Billing.TypeVAEnum.HT : TorlevikUi.Engine.Gescom.Billing.TypeVAEnum.TTC);
         }
 
         private static void OnSubscriptionsMaintenance(object sender, EventArgs e)
         {
             MenuElement item = (MenuElement)sender;
-            TorlevikUi.Forms.Gescom.GescomProcedures.Procedures.SubscriptionsMaintenance(((BaseItem)item).Tag.ToString() == StringTable.Lookup(31718) ? TorlevikUi.Engine.Gescom.Billing.TypeVAEnum.HT : TorlevikUi.Engine.Gescom.Billing.TypeVAEnum.TTC);
+            TorlevikUi.Forms.Gescom.GescomProcedures.Procedures.SubscriptionsMaintenance(item.Tag.ToString() == StringTable.Lookup(31718) ? TorlevikUi.Engine.Gescom.Billing.TypeVAEnum.HT : TorlevikUi.Engine.Gescom.Billing.TypeVAEnum.TTC);
         }
 
         private static void OnOrdersDelivery(object sender, EventArgs e)
@@ -174,7 +174,7 @@ namespace App.Menus
         private static void OpenGescomCashOpeningClosingForm(object sender, EventArgs e)
         {
             MenuElement item = (MenuElement)sender;
-            TorlevikUi.Forms.Gescom.GescomCashOpeningClosingForm.GescomCashOpeningClosingEnum mode = (TorlevikUi.Forms.Gescom.GescomCashOpeningClosingForm.GescomCashOpeningClosingEnum)((BaseItem)item).Tag;
+            TorlevikUi.Forms.Gescom.GescomCashOpeningClosingForm.GescomCashOpeningClosingEnum mode = (TorlevikUi.Forms.Gescom.GescomCashOpeningClosingForm.GescomCashOpeningClosingEnum)item.Tag;
             TorlevikUi.Forms.Gescom.GescomCashOpeningClosingForm.ShowStatic(mode);
         }
 

@@ -14,8 +14,8 @@ internal static partial class MenuBuilder
 {
 internal static void RebuildExerciseMenu()
 {
-((System.Collections.CollectionBase)((DevComponents.DotNetBar.BaseItem)filterMenuItem).SubItems).Clear();
-if (((DevComponents.DotNetBar.BaseItem)filterMenuItem).Enabled)
+filterMenuItem.SubItems.Clear();
+if (filterMenuItem.Enabled)
 {
 TorlevikApi.Api.Zselect(TorlevikUi.Globals.RepData, StringTable.Lookup(29085));
 if (TorlevikUi.Globals.CptaComboExercices != null)
@@ -24,9 +24,9 @@ TorlevikUi._BaseClasses.MenuElement emptyItem;
 if (TorlevikUi.Globals.CptaComboExercices.Rows.Count == 0)
 {
 emptyItem = new TorlevikUi._BaseClasses.MenuElement(TorlevikUi._Divers.Iif_langue(TorlevikUi.Globals.Langue, StringTable.Lookup(29217), StringTable.Lookup(29276), StringTable.Lookup(29329)), StringTable.Lookup(29398), (TorlevikUi._BaseClasses.IsMenuElementEnabled)null, new System.EventHandler(OnExerciseClicked));
-((DevComponents.DotNetBar.BaseItem)emptyItem).Tag = (object)0;
+emptyItem.Tag = 0;
 int addedIndex;
-addedIndex = ((DevComponents.DotNetBar.BaseItem)filterMenuItem).SubItems.Add((DevComponents.DotNetBar.BaseItem)emptyItem);
+addedIndex = filterMenuItem.SubItems.Add(emptyItem);
 }
 else
 {
@@ -37,19 +37,19 @@ System.Data.DataRow row;
 row = TorlevikUi.Globals.CptaComboExercices.Rows[rowIndex];
 TorlevikUi._BaseClasses.MenuElement exerciseItem;
 exerciseItem = new TorlevikUi._BaseClasses.MenuElement(row[StringTable.Lookup(29423)].ToString(), "", (TorlevikUi._BaseClasses.IsMenuElementEnabled)null, new System.EventHandler(OnExerciseClicked));
-((DevComponents.DotNetBar.BaseItem)exerciseItem).Tag = row[StringTable.Lookup(29430)];
-((DevComponents.DotNetBar.BaseItem)filterMenuItem).SubItems.Add((DevComponents.DotNetBar.BaseItem)exerciseItem);
+exerciseItem.Tag = row[StringTable.Lookup(29430)];
+filterMenuItem.SubItems.Add(exerciseItem);
 }
 TorlevikUi._BaseClasses.MenuElement firstBookingItem;
 firstBookingItem = new TorlevikUi._BaseClasses.MenuElement(TorlevikUi._Divers.Iif_langue(TorlevikUi.Globals.Langue, StringTable.Lookup(29437), StringTable.Lookup(29476), StringTable.Lookup(29519)), StringTable.Lookup(29398), (TorlevikUi._BaseClasses.IsMenuElementEnabled)null, new System.EventHandler(OnBookingClicked));
-((DevComponents.DotNetBar.BaseItem)firstBookingItem).Tag = (object)StringTable.Lookup(29556);
-((DevComponents.DotNetBar.BaseItem)firstBookingItem).BeginGroup = true;
+firstBookingItem.Tag = StringTable.Lookup(29556);
+firstBookingItem.BeginGroup = true;
    
 TorlevikUi._BaseClasses.MenuElement secondBookingItem;
 secondBookingItem = new TorlevikUi._BaseClasses.MenuElement(TorlevikUi._Divers.Iif_langue(TorlevikUi.Globals.Langue, StringTable.Lookup(29575), StringTable.Lookup(29602), StringTable.Lookup(29647)), StringTable.Lookup(29684), (TorlevikUi._BaseClasses.IsMenuElementEnabled)null, new System.EventHandler(OnBookingClicked));
-((DevComponents.DotNetBar.BaseItem)secondBookingItem).Tag = (object)StringTable.Lookup(29709);
+secondBookingItem.Tag = StringTable.Lookup(29709);
 
-((DevComponents.DotNetBar.BaseItem)filterMenuItem).SubItems.AddRange(new DevComponents.DotNetBar.BaseItem[] {
+filterMenuItem.SubItems.AddRange(new DevComponents.DotNetBar.BaseItem[] {
 firstBookingItem,
 secondBookingItem});
 }
@@ -67,7 +67,7 @@ private static void OnExerciseClicked(object sender, System.EventArgs e)
 TorlevikUi._BaseClasses.MenuElement menuElement;
 menuElement = (TorlevikUi._BaseClasses.MenuElement)sender;
 int exerciseId;
-exerciseId = System.Convert.ToInt32((object)((DevComponents.DotNetBar.BaseItem)menuElement).Tag);
+exerciseId = System.Convert.ToInt32(menuElement.Tag);
 GlobalSettings.MainForm.ShowExternalModalForm("", StringTable.Lookup(29726), (object)exerciseId);
 }
 }

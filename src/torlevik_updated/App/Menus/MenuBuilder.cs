@@ -21,7 +21,7 @@ namespace App.Menus
             string sequence = TorlevikUi.Dialogs.AskSeqForMenu(TorlevikUi._Divers.Iif_langue(TorlevikUi.Globals.Langue, StringTable.Lookup(36652), StringTable.Lookup(36685), StringTable.Lookup(36720)), TorlevikUi.Globals.Style, GlobalSettings.PrimaryText, ((object)((DevComponents.DotNetBar.BaseItem)item).Tag).ToString().Substring(2));
             if (!string.IsNullOrEmpty(sequence))
             {
-                string kind = ((object)((DevComponents.DotNetBar.BaseItem)item).Tag).ToString().Substring(0, 1);
+                string kind = item.Tag.ToString().Substring(0, 1);
                 if (kind == StringTable.Lookup(36541))
                 {
                     kind = StringTable.Lookup(31721);
@@ -33,7 +33,7 @@ namespace App.Menus
         private static void HandleBillingClick(object sender, System.EventArgs args)
         {
             TorlevikUi._BaseClasses.MenuElement item = (TorlevikUi._BaseClasses.MenuElement)sender;
-            string kind = ((object)((DevComponents.DotNetBar.BaseItem)item).Tag).ToString().Substring(0, 1);
+            string kind = item.Tag.ToString().Substring(0, 1);
             if (kind == StringTable.Lookup(36541))
             {
                 kind = StringTable.Lookup(31721);
