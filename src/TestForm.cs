@@ -320,9 +320,9 @@ namespace App.Menus
                 {
                     if (AppInfo.CurrentKind == ZallarelAppl.Torlevik)
                     {
-                        if ((IntPtr)TorlevikWM.WMdll.GetForegroundWindow() != AppInfo.CaptionWindow)
+                        if (TorlevikWM.WMdll.GetForegroundWindow() != AppInfo.CaptionWindow)
                         {
-                            if ((IntPtr)TorlevikWM.WMdll.GetForegroundWindow() != AppInfo.AppWindow)
+                            if (TorlevikWM.WMdll.GetForegroundWindow() != AppInfo.AppWindow)
                             {
                                 _ = TorlevikWM.WMdll.SetForegroundWindow(AppInfo.AppWindow);
                             }

@@ -119,10 +119,10 @@ namespace App.Menus {
 				}
 			}
 			using (TorlevikUi._Dialogs.DialogSqlError dialog = new TorlevikUi._Dialogs.DialogSqlError(e.Title, e.ExceptionMsg, e.SmartMsg, e.LocalMsg)) {
-				((TorlevikUi._BaseClasses.BaseForm2007)dialog).ShowDialog(TorlevikUi.Globals.iw);
+				dialog.ShowDialog(TorlevikUi.Globals.iw);
 				if (dialog.DialogResult == System.Windows.Forms.DialogResult.Yes) {
 					using (TorlevikUi._Dialogs.DialogSqlErrorDetails details = new TorlevikUi._Dialogs.DialogSqlErrorDetails(e.Title, e.ExceptionMsg, e.SmartMsg, e.LocalMsg, e.Exception, e.Command)) {
-						((TorlevikUi._BaseClasses.BaseForm2007)details).ShowDialog(TorlevikUi.Globals.iw);
+						details.ShowDialog(TorlevikUi.Globals.iw);
 					}
 				}
 			}

@@ -444,7 +444,7 @@ namespace App.Menus
                                     ||
                                     foreground == AppInfo.CaptionWindow
                                     ||
-                                    (IntPtr) TorlevikWM.WMdll.GetParent(foreground) ==
+                                    TorlevikWM.WMdll.GetParent(foreground) ==
                                     AppInfo.CaptionWindow)
                                 {
                                     var nextBelow = TorlevikWM.WMdll.GetNextWindow(ownHandle, 2);
@@ -471,7 +471,7 @@ namespace App.Menus
                                                 ownHandle, 0, 0, 0, 0, 83u);
                                         }
                                         else if (foreground == AppInfo.CaptionWindow ||
-                                            (IntPtr) TorlevikWM.WMdll.GetParent(foreground) ==
+                                            TorlevikWM.WMdll.GetParent(foreground) ==
                                             AppInfo.CaptionWindow)
                                         {
                                             bool moved = TorlevikWM.WMdll.SetWindowPos(ownHandle,

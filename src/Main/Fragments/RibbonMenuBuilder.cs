@@ -125,7 +125,7 @@ namespace App.Menus
             foreach (string moduleCode in ModuleCodes)
             {
                 LocalizedTabItem tab = (LocalizedTabItem)mainForm.MainRibbon.Items[StringTable.Lookup(773412) + moduleCode];
-                mainForm.MainRibbon.SelectedRibbonTabItem = (DevComponents.DotNetBar.RibbonTabItem)tab;
+                mainForm.MainRibbon.SelectedRibbonTabItem = tab;
                 bool isLicensed = false;
                 bool isEnabled = false;
                 string infoUrl = StringTable.Lookup(773439);
@@ -379,7 +379,7 @@ namespace App.Menus
                 mainForm.MainRibbon.Expanded = wasExpanded;
             mainForm.SkipLayout = false;
             if (firstEnabledTab != null)
-                mainForm.MainRibbon.SelectedRibbonTabItem = (DevComponents.DotNetBar.RibbonTabItem)firstEnabledTab;
+                mainForm.MainRibbon.SelectedRibbonTabItem = firstEnabledTab;
         }
         internal static DataTable FilterMenuRows(string moduleCode)
         {

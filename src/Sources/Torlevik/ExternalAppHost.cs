@@ -524,7 +524,7 @@ namespace App.Menus
                     }
                 }finally
                 {
-                    if (sqlcommandLaunchvfpExit != null) ((IDisposable)sqlcommandLaunchvfpExit).Dispose();
+                    if (sqlcommandLaunchvfpExit != null) sqlcommandLaunchvfpExit.Dispose();
                 }
 			}
 			if (!(GlobalSettings.IsDirty))

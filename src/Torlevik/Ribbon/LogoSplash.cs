@@ -132,7 +132,7 @@ namespace App.Menus {
         protected override System.Windows.Forms.CreateParams CreateParams {
             get {
                 System.Windows.Forms.CreateParams cp = base.CreateParams;
-                const int WS_EX_NOACTIVATE = (int)0x08000000;
+                const int WS_EX_NOACTIVATE = 0x08000000;
                 const int WS_EX_LAYERED = 0x80000;
                 cp.ExStyle |= WS_EX_LAYERED;
                 cp.ExStyle |= WS_EX_NOACTIVATE;

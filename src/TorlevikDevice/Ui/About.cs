@@ -88,7 +88,7 @@ namespace App.Menus
                 {
                     if (graphics != null)
                     {
-                        ((IDisposable)graphics).Dispose();
+                        graphics.Dispose();
                     }
                 }
             }
