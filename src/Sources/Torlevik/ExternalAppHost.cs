@@ -368,7 +368,7 @@ namespace App.Menus
 			AppProcess.StartInfo = t;
 			AppProcess.EnableRaisingEvents = true;
 			AppProcess.Exited += new System.EventHandler(this.OnProcessExited);
-			bool kg = AppProcess.Start();
+			AppProcess.Start();
 
 			// Attente de la création de la fenetre VFP et lecture du handle
 			while (CaptionWindow == (IntPtr)0 && AppProcess != null)
@@ -400,7 +400,7 @@ namespace App.Menus
 			}
 			else
 			{
-				IntPtr wmRes = WMdll.SetParent(CaptionWindow, hostForm.Handle);
+				WMdll.SetParent(CaptionWindow, hostForm.Handle);
 			}
 			if (!hostForm.MainRibbon.Expanded) hostForm.RefreshTimer.Enabled = true;
 
@@ -945,7 +945,7 @@ namespace App.Menus
 				messageSender.Send(AppWindow, message, hostForm.Handle);
 				if (message.IndexOf(StringTable.Lookup(768510)) == -1)
 				{
-					bool ca = WMdll.SetForegroundWindow(AppWindow);
+					WMdll.SetForegroundWindow(AppWindow);
 				}
 			}
 
@@ -964,11 +964,11 @@ namespace App.Menus
 			//The point where the VFP canevas should be positionned
 			if (hostForm.ApplMode == 0)
 			{
-				bool wmRes = WMdll.SetWindowPos(CaptionWindow, (IntPtr)0, p.X, p.Y, width, height, SWP_NOZORDER | SWP_NOACTIVATE);
+				WMdll.SetWindowPos(CaptionWindow, (IntPtr)0, p.X, p.Y, width, height, SWP_NOZORDER | SWP_NOACTIVATE);
 			}
 			else
 			{
-				bool bb = WMdll.SetWindowPos(CaptionWindow, (IntPtr)0, hostForm.ContentPanel.Left, hostForm.ContentPanel.Top, width, height, SWP_NOZORDER | SWP_NOACTIVATE);
+				WMdll.SetWindowPos(CaptionWindow, (IntPtr)0, hostForm.ContentPanel.Left, hostForm.ContentPanel.Top, width, height, SWP_NOZORDER | SWP_NOACTIVATE);
 			}
 
 
@@ -1002,7 +1002,7 @@ namespace App.Menus
 
 					if (hostForm.WindowState == FormWindowState.Minimized)
 					{
-						bool wmRes = WMdll.ShowWindowAsync(ChildWindow, SW_SHOWMINIMIZED);
+						WMdll.ShowWindowAsync(ChildWindow, SW_SHOWMINIMIZED);
 						WasMinimized = true;
 						return;
 					}
@@ -1019,7 +1019,7 @@ namespace App.Menus
 
 						int x1 = rc.Left + (rc.Width - vfpRc.Width) / 2;
 						int y1 = rc.Top + (rc.Height - vfpRc.Height) / 2;
-						bool wmRes = WMdll.SetWindowPos(ChildWindow, IntPtr.Zero, x1, y1, iCas, iCay, SWP_NOZORDER | SWP_NOACTIVATE);
+						WMdll.SetWindowPos(ChildWindow, IntPtr.Zero, x1, y1, iCas, iCay, SWP_NOZORDER | SWP_NOACTIVATE);
 					}
 				}
 			}
@@ -1039,7 +1039,7 @@ namespace App.Menus
 
 		public void RaiseAppWindow()
 		{
-			bool flag = WMdll.SetWindowPos(CaptionWindow, hostForm.Handle, 0, 0, 0, 0, SWP_SHOWWINDOW | SWP_NOACTIVATE | SWP_NOMOVE | SWP_NOSIZE);
+			WMdll.SetWindowPos(CaptionWindow, hostForm.Handle, 0, 0, 0, 0, SWP_SHOWWINDOW | SWP_NOACTIVATE | SWP_NOMOVE | SWP_NOSIZE);
 		}
 
 		private bool UpdateLocalFiles(string localDir, bool isWebService)

@@ -119,7 +119,7 @@ namespace App.Menus {
                 NativeMethods.Bool ret = NativeMethods.UpdateLayeredWindow(Handle, screenDc, ref topPos, ref size,
                     memDc, ref pointSource, 0, ref blend, 2);
             } finally {
-                int ret2 = NativeMethods.ReleaseDC(IntPtr.Zero, screenDc);
+                NativeMethods.ReleaseDC(IntPtr.Zero, screenDc);
                 if (hBitmap != IntPtr.Zero) {
                     NativeMethods.SelectObject(memDc, oldBitmap);
                     NativeMethods.DeleteObject(hBitmap);

@@ -69,7 +69,7 @@ namespace App.Menus
 
 			okButton.Enabled = false;
 			cancelButton.Enabled = false;
-			int ret = EnableMenuItem(GetSystemMenu(this.Handle, false), SC_CLOSE, MF_GRAYED);
+			EnableMenuItem(GetSystemMenu(this.Handle, false), SC_CLOSE, MF_GRAYED);
 
 			dialWorker.RunWorkerAsync(new System.Net.NetworkCredential(usernameTextBox.Text, passwordTextBox.Text));
 		}
@@ -102,7 +102,7 @@ namespace App.Menus
 			{
 				okButton.Enabled = true;
 				cancelButton.Enabled = true;
-				int ret = EnableMenuItem(GetSystemMenu(this.Handle, false), SC_CLOSE, MF_ENABLED);
+				EnableMenuItem(GetSystemMenu(this.Handle, false), SC_CLOSE, MF_ENABLED);
 
 				TorlevikApi.Api.Stop(errorMessage);
 				return;
