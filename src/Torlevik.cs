@@ -210,7 +210,7 @@ namespace App.Menus
             string Lib = _Divers.Iif_langue(Globals.Langue, StringTable.Lookup(49216), StringTable.Lookup(49247), StringTable.Lookup(49272)) + StringTable.Lookup(36613) + (Ansi == 2 ? _Divers.Iif_langue(Globals.Langue, StringTable.Lookup(627251), StringTable.Lookup(627284), StringTable.Lookup(627313)) : _Divers.Iif_langue(Globals.Langue, StringTable.Lookup(627168), StringTable.Lookup(627197), StringTable.Lookup(627222)));
             using (RowTextForm Frm = new RowTextForm(ComDs.Tables[0], Lib))
             {
-                System.Windows.Forms.DialogResult DR = Frm.ShowDialog(Globals.iw);
+                Frm.ShowDialog(Globals.iw);
             }
         }
     }

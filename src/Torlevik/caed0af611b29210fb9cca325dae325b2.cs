@@ -538,7 +538,7 @@ namespace App.Menus
             dialog.Location = new Point
                 (8 + Left, 113 + Top);
 
-            var result = dialog.ShowDialog();
+            dialog.ShowDialog();
 
             if (dialog.DialogResult != DialogResult.OK)
             {

@@ -1227,7 +1227,7 @@ namespace App.Menus
 			}
 			catch (IOException exc)
 			{
-                DialogResult dr = MessageBox.Show(exc.Message + StringTable.Lookup(19838) + String.Format(StringTable.Lookup(769872), sourceFile, text3));
+                MessageBox.Show(exc.Message + StringTable.Lookup(19838) + String.Format(StringTable.Lookup(769872), sourceFile, text3));
 				flag = true;
 			}
 			catch (Exception exc)

@@ -269,7 +269,7 @@ namespace App.Menus
             {
                 if (editor.IsLoaded)
                 {
-                    DialogResult dialogResult = editor.ShowDialog();
+                    editor.ShowDialog();
                     if (editor.IsSaved)
                     {
                         RibbonMenuBuilder.PopulateRibbon(this, panel);

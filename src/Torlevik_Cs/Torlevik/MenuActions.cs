@@ -20,7 +20,7 @@ namespace App.Menus
             var text = _Divers.Iif_langue(Globals.Langue, StringTable.Lookup(682786), StringTable.Lookup(682970), StringTable.Lookup(683136));
             using (var form = new PeriodPickerForm(text))
             {
-                var dialogResult = form.ShowDialog(Globals.iw);
+                form.ShowDialog(Globals.iw);
                 if (form.DialogResult != DialogResult.OK)
                 {
                     return;
@@ -120,7 +120,7 @@ namespace App.Menus
             var text = _Divers.Iif_langue(Globals.Langue, StringTable.Lookup(690815), StringTable.Lookup(690967), StringTable.Lookup(691131));
             using (var form = new PeriodPickerForm(text))
             {
-                var dialogResult = form.ShowDialog(Globals.iw);
+                form.ShowDialog(Globals.iw);
                 if (form.DialogResult != DialogResult.OK)
                 {
                     return;

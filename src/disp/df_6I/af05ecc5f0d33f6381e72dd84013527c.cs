@@ -40,7 +40,7 @@ namespace App.Menus
 				FolderBrowserForm PDMDialog1 = new FolderBrowserForm(mainForm);
 				if (PDMDialog1.Loaded)
 				{
-					DialogResult dr = PDMDialog1.ShowDialog();
+					PDMDialog1.ShowDialog();
 					GlobalSettings.LogPath = PDMDialog1.SelectedName;
 					GlobalSettings.IsDirty = PDMDialog1.IsLocked;
 				}

@@ -93,11 +93,11 @@ namespace App.Menus
             catch (System.IO.IOException copyError)
             {               
 
-                DialogResult S = MessageBox.Show(copyError.Message + "\r\n" + String.Format("Copiar {0} em {1}", filename, DLLName));
+                MessageBox.Show(copyError.Message + "\r\n" + String.Format("Copiar {0} em {1}", filename, DLLName));
             }
             catch (Exception err)
             {
-                DialogResult S = MessageBox.Show(err.Message);
+                MessageBox.Show(err.Message);
             }
         }
 
@@ -159,7 +159,7 @@ namespace App.Menus
 
                 if (!System.IO.File.Exists(assmbPath))
                 {
-                    DialogResult S = MessageBox.Show("Assembly does not exist on " + assmbPath + "; please goto http://www.downloads.example to download it and put dll file in main directory(executable directory)");
+                    MessageBox.Show("Assembly does not exist on " + assmbPath + "; please goto http://www.downloads.example to download it and put dll file in main directory(executable directory)");
                 }
             }
 

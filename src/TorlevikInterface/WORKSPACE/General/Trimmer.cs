@@ -253,7 +253,7 @@ namespace App.Menus
 
             ComboSelectDialog __suppliersSearchForm = new ComboSelectDialog("LandingSifSuppliedItems", productId, "Products Used");
             __suppliersSearchForm.Location = new Point(this.PointToScreen(this.typeButton.Location).X - 15, 110 + GlobalSettings.ItemHost.Top);
-            DialogResult _dr = __suppliersSearchForm.ShowDialog();
+            __suppliersSearchForm.ShowDialog();
             if (__suppliersSearchForm.DialogResult != DialogResult.OK) return;
             DataRowView _drv = (DataRowView)__suppliersSearchForm.ItemCombo.SelectedItem;
             productId = _drv["F_PRO"].ToString();
@@ -269,7 +269,7 @@ namespace App.Menus
 
             ComboSelectDialog __suppliersSearchForm = new ComboSelectDialog("LandingSifReportings", reportingId, "Reportings Used");
             __suppliersSearchForm.Location = new Point(this.PointToScreen(this.typeButton.Location).X - 15, 110 + GlobalSettings.ItemHost.Top);
-            DialogResult _dr = __suppliersSearchForm.ShowDialog();
+            __suppliersSearchForm.ShowDialog();
             if (__suppliersSearchForm.DialogResult != DialogResult.OK) return;
             DataRowView _drv = (DataRowView)__suppliersSearchForm.ItemCombo.SelectedItem;
             reportingId = _drv["F_PRO"].ToString();
@@ -285,7 +285,7 @@ namespace App.Menus
 
             ComboSelectDialog __suppliersSearchForm = new ComboSelectDialog("LandingSifPauseReasons", pauseReasonId, "Pause Reasons Used");
             __suppliersSearchForm.Location = new Point(this.PointToScreen(this.typeButton.Location).X - 15, 110 + GlobalSettings.ItemHost.Top);
-            DialogResult _dr = __suppliersSearchForm.ShowDialog();
+            __suppliersSearchForm.ShowDialog();
             if (__suppliersSearchForm.DialogResult != DialogResult.OK) return;
             DataRowView _drv = (DataRowView)__suppliersSearchForm.ItemCombo.SelectedItem;
             pauseReasonId = _drv["F_PRO"].ToString();
