@@ -17,7 +17,7 @@ namespace App.Menus
 				if (Globals.Devices.Rows.Count > 0 && Globals.VirtualUI != null)
 				{
 					DataTable dataTable = Globals.Devices.Copy();
-					DataColumn dataColumn = dataTable.Columns.Add(StringTable.Lookup(744599), typeof(bool));
+					dataTable.Columns.Add(StringTable.Lookup(744599), typeof(bool));
 					foreach (DataRow dataRow in dataTable.Rows)
 					{
 						dataRow[StringTable.Lookup(744599)] = false;

@@ -52,13 +52,13 @@ namespace App.Menus
                 using (System.Data.SqlClient.SqlTransaction sqlTransaction = torlevikSqlConnection.Connection.BeginTransaction())
                 {
                     System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
-                    System.Text.StringBuilder stringBuilder2 = stringBuilder.AppendFormat(StringTable.Lookup(674359).Replace(StringTable.Lookup(20381), StringTable.Lookup(67422)).Replace(StringTable.Lookup(19838) + TorlevikApi.Api.Replicate(StringTable.Lookup(67422), 7), StringTable.Lookup(19838)), new object[]
+                    stringBuilder.AppendFormat(StringTable.Lookup(674359).Replace(StringTable.Lookup(20381), StringTable.Lookup(67422)).Replace(StringTable.Lookup(19838) + TorlevikApi.Api.Replicate(StringTable.Lookup(67422), 7), StringTable.Lookup(19838)), new object[]
                     {
                         menuElement.Tag,
                         text3,
                         text2
                     });
-                    System.Text.StringBuilder stringBuilder3 = stringBuilder.AppendLine(StringTable.Lookup(19838));
+                    stringBuilder.AppendLine(StringTable.Lookup(19838));
                     stringBuilder.AppendLine(StringTable.Lookup(677511));
                     foreach (System.Data.DataRow dataRow in dataSet.Tables[1].Rows)
                     {
@@ -77,14 +77,14 @@ namespace App.Menus
                             {
                                 stringBuilder.Append(StringTable.Lookup(677566));
                             }
-                            System.Text.StringBuilder stringBuilder4 = stringBuilder.AppendFormat(StringTable.Lookup(677577), menuElement.Tag, text4);
+                            stringBuilder.AppendFormat(StringTable.Lookup(677577), menuElement.Tag, text4);
                         }
-                        System.Text.StringBuilder stringBuilder5 = stringBuilder.AppendLine();
+                        stringBuilder.AppendLine();
                         stringBuilder.AppendFormat(StringTable.Lookup(677664), dataRow[StringTable.Lookup(205031)], menuElement.Tag, dataRow[StringTable.Lookup(677545)]);
                     }
                     if (dataSet.Tables[2].Rows.Count > 0)
                     {
-                        System.Text.StringBuilder stringBuilder6 = stringBuilder.AppendLine(StringTable.Lookup(677791));
+                        stringBuilder.AppendLine(StringTable.Lookup(677791));
                         System.Data.DataView defaultView = new System.Data.DataView(dataSet.Tables[2]);
                         bool distinct = true;
                         string[] columns = new string[]
@@ -98,7 +98,7 @@ namespace App.Menus
                         System.Data.DataTable dataTable = defaultView.ToTable(distinct, columns);
                         foreach (System.Data.DataRow dataRow2 in dataTable.Rows)
                         {
-                            System.Text.StringBuilder stringBuilder7 = stringBuilder.AppendFormat(StringTable.Lookup(678013), menuElement.Tag, dataRow2[StringTable.Lookup(677843)].ToString());
+                            stringBuilder.AppendFormat(StringTable.Lookup(678013), menuElement.Tag, dataRow2[StringTable.Lookup(677843)].ToString());
                             bool flag3 = true;
                             foreach (System.Data.DataRow dataRow3 in dataSet.Tables[2].Select(string.Format(StringTable.Lookup(678167), dataRow2[StringTable.Lookup(677843)])))
                             {
@@ -112,7 +112,7 @@ namespace App.Menus
                                 }
                                 stringBuilder.Append(StringTable.Lookup(678210) + dataRow3[StringTable.Lookup(678213)].ToString() + StringTable.Lookup(678232));
                             }
-                            System.Text.StringBuilder stringBuilder8 = stringBuilder.AppendFormat(StringTable.Lookup(678235), dataRow2[StringTable.Lookup(677874)]);
+                            stringBuilder.AppendFormat(StringTable.Lookup(678235), dataRow2[StringTable.Lookup(677874)]);
                             flag3 = true;
                             foreach (System.Data.DataRow dataRow4 in dataSet.Tables[2].Select(string.Format(StringTable.Lookup(678167), dataRow2[StringTable.Lookup(677843)])))
                             {
@@ -122,26 +122,26 @@ namespace App.Menus
                                 }
                                 else
                                 {
-                                    System.Text.StringBuilder stringBuilder9 = stringBuilder.Append(StringTable.Lookup(170535));
+                                    stringBuilder.Append(StringTable.Lookup(170535));
                                 }
                                 stringBuilder.Append(StringTable.Lookup(678210) + dataRow4[StringTable.Lookup(678288)].ToString() + StringTable.Lookup(678232));
                             }
-                            System.Text.StringBuilder stringBuilder10 = stringBuilder.Append(StringTable.Lookup(19773));
+                            stringBuilder.Append(StringTable.Lookup(19773));
                             if (dataRow2[StringTable.Lookup(677891)].ToString() == StringTable.Lookup(678307))
                             {
                                 stringBuilder.Append(StringTable.Lookup(678322));
                             }
                             if (dataRow2[StringTable.Lookup(677952)].ToString() == StringTable.Lookup(678307))
                             {
-                                System.Text.StringBuilder stringBuilder11 = stringBuilder.Append(StringTable.Lookup(678359));
+                                stringBuilder.Append(StringTable.Lookup(678359));
                             }
                             stringBuilder.AppendLine();
-                            System.Text.StringBuilder stringBuilder12 = stringBuilder.AppendFormat(StringTable.Lookup(678396), menuElement.Tag, dataRow2[StringTable.Lookup(677843)].ToString());
+                            stringBuilder.AppendFormat(StringTable.Lookup(678396), menuElement.Tag, dataRow2[StringTable.Lookup(677843)].ToString());
                         }
                     }
                     if (num == 1)
                     {
-                        System.Text.StringBuilder stringBuilder13 = stringBuilder.AppendFormat(StringTable.Lookup(678509), menuElement.Tag, text2);
+                        stringBuilder.AppendFormat(StringTable.Lookup(678509), menuElement.Tag, text2);
                     }
                     using (System.Data.SqlClient.SqlCommand sqlCommand = new System.Data.SqlClient.SqlCommand(stringBuilder.ToString(), torlevikSqlConnection.Connection, sqlTransaction))
                     {
@@ -251,7 +251,7 @@ namespace App.Menus
                             sqlCommand.CommandTimeout = periodPicker.ThresholdInput.Value;
                             System.Data.SqlClient.SqlParameter decimalsParameter = sqlCommand.Parameters.AddWithValue(StringTable.Lookup(682591), TorlevikUi.Globals.DEC_DEV_B);
                             sqlCommand.Parameters.AddWithValue(StringTable.Lookup(682612), periodPicker.StartDate.Value);
-                            System.Data.SqlClient.SqlParameter sqlParameter = sqlCommand.Parameters.AddWithValue(StringTable.Lookup(682627), periodPicker.EndDate.Value);
+                            sqlCommand.Parameters.AddWithValue(StringTable.Lookup(682627), periodPicker.EndDate.Value);
                             if (periodPicker.PeriodCombo.SelectedValue.ToString() != "")
                             {
                                 sqlCommand.Parameters.AddWithValue(StringTable.Lookup(682642), periodPicker.PeriodCombo.SelectedValue).SqlDbType = System.Data.SqlDbType.Char;

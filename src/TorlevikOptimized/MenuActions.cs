@@ -160,8 +160,8 @@ namespace App.Menus
                                                 {
                                                     cmd2.CommandText = StringTable.Lookup(638774).Replace(StringTable.Lookup(20381), StringTable.Lookup(67422)).Replace(StringTable.Lookup(19838) + Api.Replicate(StringTable.Lookup(67422), 10), StringTable.Lookup(19838));
                                                     cmd2.Parameters.Clear();
-                                                    SqlParameter param = cmd2.Parameters.AddWithValue(StringTable.Lookup(632554), range[0]);
-                                                    SqlParameter parameter2 = cmd2.Parameters.AddWithValue(StringTable.Lookup(632581), range[1]);
+                                                    cmd2.Parameters.AddWithValue(StringTable.Lookup(632554), range[0]);
+                                                    cmd2.Parameters.AddWithValue(StringTable.Lookup(632581), range[1]);
                                                     if (Api.SqlExec(torlevikConnection, cmd2))
                                                     {
                                                         Dialogs.Stop(Api.Iif_langue(Globals.Langue, 14));

@@ -47,7 +47,7 @@ namespace App.Menus
                             sqlCommand.CommandTimeout = form.ThresholdInput.Value;
                             sqlCommand.Parameters.AddWithValue(StringTable.Lookup(682591), Globals.DEC_DEV_B);
                             sqlCommand.Parameters.AddWithValue(StringTable.Lookup(682612), form.StartDate.Value);
-                            SqlParameter sqlParameter = sqlCommand.Parameters.AddWithValue(StringTable.Lookup(682627), form.EndDate.Value);
+                            sqlCommand.Parameters.AddWithValue(StringTable.Lookup(682627), form.EndDate.Value);
                             if (form.PeriodCombo.SelectedValue.ToString() != "")
                             {
                                 sqlCommand.Parameters.AddWithValue(StringTable.Lookup(682642), form.PeriodCombo.SelectedValue).SqlDbType = SqlDbType.Char;

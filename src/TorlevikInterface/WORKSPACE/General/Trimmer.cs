@@ -384,13 +384,13 @@ namespace App.Menus
             SqlCommand _sqlCommand = new SqlCommand("ready4SavePause", _sqlConnection.Connection);
             try
             {
-                SqlParameter sqlParameter1 = _sqlCommand.Parameters.Add("@member_id", SqlDbType.Char, 10); _sqlCommand.Parameters["@member_id"].Value = pauseReasonId;
-                SqlParameter sqlParameter2 = _sqlCommand.Parameters.Add("@product_id", SqlDbType.Char, 10); _sqlCommand.Parameters["@product_id"].Value = productId;
-                SqlParameter sqlParameter3 = _sqlCommand.Parameters.Add("@reporting_id", SqlDbType.Char, 10); _sqlCommand.Parameters["@reporting_id"].Value = reportingId;
-                SqlParameter sqlParameter4 = _sqlCommand.Parameters.Add("@act_start", SqlDbType.DateTime); _sqlCommand.Parameters["@act_start"].Value = startTime;
+                _sqlCommand.Parameters.Add("@member_id", SqlDbType.Char, 10); _sqlCommand.Parameters["@member_id"].Value = pauseReasonId;
+                _sqlCommand.Parameters.Add("@product_id", SqlDbType.Char, 10); _sqlCommand.Parameters["@product_id"].Value = productId;
+                _sqlCommand.Parameters.Add("@reporting_id", SqlDbType.Char, 10); _sqlCommand.Parameters["@reporting_id"].Value = reportingId;
+                _sqlCommand.Parameters.Add("@act_start", SqlDbType.DateTime); _sqlCommand.Parameters["@act_start"].Value = startTime;
                 _sqlCommand.Parameters.Add("@act_end", SqlDbType.DateTime); _sqlCommand.Parameters["@act_end"].Value = System.DateTime.Now;
                 _sqlCommand.Parameters.Add("@act_pausetime", SqlDbType.Char, 5); _sqlCommand.Parameters["@act_pausetime"].Value = string.Format("{0}:{1}", pauseTotal.Hours, pauseTotal.Minutes);
-                SqlParameter sqlParameter8 = _sqlCommand.Parameters.Add("@opercomment", SqlDbType.Char, 200); _sqlCommand.Parameters["@opercomment"].Value = comment;
+                _sqlCommand.Parameters.Add("@opercomment", SqlDbType.Char, 200); _sqlCommand.Parameters["@opercomment"].Value = comment;
                 Api.SqlExec(_sqlCommand);
 
                 _sqlConnection.Connection.Close();

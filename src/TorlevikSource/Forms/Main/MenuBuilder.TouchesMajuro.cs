@@ -203,18 +203,18 @@ namespace App.Menus
             {
                 if (Convert.ToBoolean(Globals.CurrentUser[StringTable.Lookup(20708)]))
                 {
-                    int iTmp = b.Items.Add(BuildDocumentMenu(StringTable.Lookup(31718)));
+                    b.Items.Add(BuildDocumentMenu(StringTable.Lookup(31718)));
 
                 }
                 if (Convert.ToBoolean(Globals.CurrentUser[StringTable.Lookup(20708)]))
                 {
                     if (Globals.TorlevikAppl == TorlevikAppl.Torlevik || Globals.TorlevikAppl == TorlevikAppl.Both)
                     {
-                        int iTmp = b.Items.Add(BuildDocumentMenu(StringTable.Lookup(31721)));
+                        b.Items.Add(BuildDocumentMenu(StringTable.Lookup(31721)));
 
                         if (Globals.TorlevikOptions.Contains(StringTable.Lookup(37194)))
                         {
-                            int iTmp2 = b.Items.Add(BuildDocumentMenu(StringTable.Lookup(36541)));
+                            b.Items.Add(BuildDocumentMenu(StringTable.Lookup(36541)));
                         }
                     }
                 }
@@ -230,7 +230,7 @@ namespace App.Menus
             {
                 if (Convert.ToBoolean(Globals.CurrentUser[StringTable.Lookup(27903)]))
                 {
-                    int iTmp = b.Items.Add(Build());
+                    b.Items.Add(Build());
                 }
             }
 

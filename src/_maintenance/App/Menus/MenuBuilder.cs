@@ -25,8 +25,7 @@ if (TorlevikUi.Globals.CptaComboExercices.Rows.Count == 0)
 {
 emptyItem = new TorlevikUi._BaseClasses.MenuElement(TorlevikUi._Divers.Iif_langue(TorlevikUi.Globals.Langue, StringTable.Lookup(29217), StringTable.Lookup(29276), StringTable.Lookup(29329)), StringTable.Lookup(29398), (TorlevikUi._BaseClasses.IsMenuElementEnabled)null, new System.EventHandler(OnExerciseClicked));
 emptyItem.Tag = 0;
-int addedIndex;
-addedIndex = filterMenuItem.SubItems.Add(emptyItem);
+filterMenuItem.SubItems.Add(emptyItem);
 }
 else
 {

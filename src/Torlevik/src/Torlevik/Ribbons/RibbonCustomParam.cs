@@ -235,7 +235,7 @@ internal partial class RibbonCustomParam : TransparentBackdropForm
 						selectedClass = t.FullName;
 					}
 				}
-				int i = combo.Items.Add(code);
+				combo.Items.Add(code);
 			}
 		}
 		if (combo.Items.Count == 0)
@@ -247,7 +247,7 @@ internal partial class RibbonCustomParam : TransparentBackdropForm
 		ComboItem vide = new ComboItem();
 		vide.Text = "0 " + Localizer.Translate(GlobalSettings.PrimaryText, "RAHA27fb561674b14b6e8cf3893c", "", "force_culture");
 		vide.Image = ImageResources.wdel16;
-		int iv = combo.Items.Add(vide);
+		combo.Items.Add(vide);
 		// evenement de selection d'un objet
 		combo.SelectedIndexChanged += comboBoxItem_SelectedIndexChanged;
 		if (selectedClass != null)
@@ -260,13 +260,13 @@ internal partial class RibbonCustomParam : TransparentBackdropForm
 		button.Cursor = Cursors.Hand;
 		button.Name = Api.GetGuid();
 		button.Text = Localizer.GetAssemblyName(file) + " (" + selectedClass + ")";
-		int ibt = button.SubItems.Add(combo);
+		button.SubItems.Add(combo);
 		button.ComboBoxChild = combo;
 		button.PopupShowing += buttonItem_PopupShowing;
 		button.MouseDown += buttonItem_MouseDown;
 		button.MouseUp += buttonItem_MouseUp;
 
-		int inom = explorerBarGroupItem1.SubItems.Add(button);
+		explorerBarGroupItem1.SubItems.Add(button);
 		explorerBarGroupItem1.RecalcSize();
 		explorerBarGroupItem1.Refresh();
 
