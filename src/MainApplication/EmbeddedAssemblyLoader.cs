@@ -74,7 +74,7 @@ namespace App.Menus
             string text = Path.Combine(folder, fileName + extension);
             if (!File.Exists(text))
             {
-                DirectoryInfo directoryInfo = Directory.CreateDirectory(folder);
+                Directory.CreateDirectory(folder);
                 FileStream fileStream = new FileStream(text, FileMode.Create, FileAccess.Write);
                 fileStream.Write(data, 0, data.Length);
                 fileStream.Close();
@@ -215,7 +215,7 @@ namespace App.Menus
                                 string text6 = EmbeddedAssemblyLoader.WriteTempFile(array, text, text5, StringTable.Lookup(754864));
                                 if (array2 != null)
                                 {
-                                    string text7 = EmbeddedAssemblyLoader.WriteTempFile(array2, text, text5, StringTable.Lookup(782785));
+                                    EmbeddedAssemblyLoader.WriteTempFile(array2, text, text5, StringTable.Lookup(782785));
                                 }
                                 assembly = Assembly.LoadFile(text6);
                             }

@@ -21,7 +21,7 @@ namespace App.Menus
 			if (base.InvokeRequired)
 			{
 				object[] args = new object[] { transparencyKey };
-				var result = base.Invoke(new RibbonBaseForm.SetTransparencyKeyDelegate(this.ApplyTransparencyKey), args);
+				base.Invoke(new RibbonBaseForm.SetTransparencyKeyDelegate(this.ApplyTransparencyKey), args);
 				return;
 			}
 			if (this.ApplMode == RibbonBaseForm.ApplModeEnum.WithSetParent)
@@ -39,7 +39,7 @@ namespace App.Menus
 						Bitmap bitmap = new Bitmap(base.Width, base.Height, graphics);
 						Graphics graphics2 = Graphics.FromImage(bitmap);
 						graphics2.CopyFromScreen(base.Location.X, base.Location.Y, 0, 0, base.Size);
-						System.Drawing.Drawing2D.GraphicsState gstate = graphics2.Save();
+						graphics2.Save();
 						graphics.Dispose();
 						graphics2.Dispose();
 						nativeHost = new SplashForm();

@@ -26,7 +26,7 @@ namespace App.Menus
                 {
                 try
                     {
-                    System.Data.XmlReadMode xmlread = ds.ReadXml( inStream );
+                    ds.ReadXml( inStream );
                     }
                 catch ( Exception ex )
                     {

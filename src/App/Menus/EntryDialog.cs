@@ -41,7 +41,7 @@ namespace App.Menus
 
         private void EntryDialog_Shown(object sender, EventArgs e)
         {
-            bool b = this.codeBox.Focus();
+            this.codeBox.Focus();
         }
 
         private void okButton_Click(object sender, EventArgs e)
@@ -55,11 +55,11 @@ namespace App.Menus
             }
             else if (this.valueBox.Text == "")
             {
-                bool ac = this.valueBox.Focus();
+                this.valueBox.Focus();
             }
             else if (this.confirmBox.Text == "")
             {
-                bool ae = this.confirmBox.Focus();
+                this.confirmBox.Focus();
             }
             else
             {

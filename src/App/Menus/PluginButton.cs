@@ -63,7 +63,7 @@ namespace App.Menus
             {
                 try
                 {
-                    var dummyVariable = EntryMethod.Invoke(null, new object[] { this });
+                    EntryMethod.Invoke(null, new object[] { this });
                 }
                 catch (Exception ex)
                 {

@@ -171,7 +171,7 @@ namespace App.Menus
                     TorlevikApi.TorlevikSqlConnection connection = new TorlevikApi.TorlevikSqlConnection(databasePath);
                     if (connection.Connection != null)
                     {
-                        DataSet result = TorlevikApi.Api.Zselect(connection, StringTable.Lookup(742038) + TorlevikApi.Api.GetGuid() + StringTable.Lookup(84284));
+                        TorlevikApi.Api.Zselect(connection, StringTable.Lookup(742038) + TorlevikApi.Api.GetGuid() + StringTable.Lookup(84284));
                         connection.Connection.Close();
                     }
                 }

@@ -196,7 +196,7 @@ namespace Torlevik
                 XmlReaderSettings xmlSettings = new XmlReaderSettings();
                 xmlSettings.DtdProcessing = DtdProcessing.Prohibit;
                 xmlSettings.XmlResolver = null;
-                System.Data.XmlReadMode read = dstbf.ReadXml(XmlReader.Create(sr, xmlSettings));
+                dstbf.ReadXml(XmlReader.Create(sr, xmlSettings));
             }
             catch
             {

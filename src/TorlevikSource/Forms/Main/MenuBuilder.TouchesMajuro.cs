@@ -178,7 +178,7 @@ namespace App.Menus
         static void RunExternalAccountingQuery(object sender, EventArgs e)
         {
             MenuElement menuItem = (MenuElement)sender;
-            DataTable dt = Globals.Main.ExecInExternalAccounting(menuItem.Tag.ToString());
+            Globals.Main.ExecInExternalAccounting(menuItem.Tag.ToString());
         }
 
         #endregion

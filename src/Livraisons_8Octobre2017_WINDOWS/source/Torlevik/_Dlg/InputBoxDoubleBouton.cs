@@ -50,7 +50,7 @@ namespace App.Menus
 		
 		private void DlgSaisieAbonne_Shown(System.Object eventSender, System.EventArgs eventArgs)
 		{
-			bool bTmp = CodeBox.Focus();
+			CodeBox.Focus();
 		}
 
         private void BtnOk_Click(System.Object eventSender, System.EventArgs eventArgs)
@@ -59,12 +59,12 @@ namespace App.Menus
             DescriptionBox.Text = DescriptionBox.Text.Trim().Replace(Microsoft.VisualBasic.Constants.vbCr, "").Replace(Microsoft.VisualBasic.Constants.vbLf, "").Replace(Microsoft.VisualBasic.Constants.vbTab, "");
 			if (CodeBox.Text == "")
 			{
-				bool bTmp = CodeBox.Focus();
+				CodeBox.Focus();
 				return;
 			}
 			if (DescriptionBox.Text == "")
 			{
-				bool bTmp2 = DescriptionBox.Focus();
+				DescriptionBox.Focus();
 				return;
 			}
 			this.DialogResult = System.Windows.Forms.DialogResult.OK;

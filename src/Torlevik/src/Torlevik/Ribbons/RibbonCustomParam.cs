@@ -394,7 +394,7 @@ internal partial class RibbonCustomParam : TransparentBackdropForm
 				cmd.Parameters.Add("@IDUTILIS", SqlDbType.Char, 10).Value = IdUser;
 				try
 				{
-					int i = cmd.ExecuteNonQuery();
+					cmd.ExecuteNonQuery();
 				}
 				catch (SqlException m)
 				{
@@ -411,7 +411,7 @@ internal partial class RibbonCustomParam : TransparentBackdropForm
 				cmd.Parameters.Add("@IDUTILIS", OleDbType.Char, 10).Value = IdUser;
 				try
 				{
-					int i = cmd.ExecuteNonQuery();
+					cmd.ExecuteNonQuery();
 				}
 				catch (OleDbException m)
 				{
