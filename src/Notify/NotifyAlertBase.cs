@@ -64,8 +64,7 @@ namespace Torlevik.Notify
 
         private void HoverTimer_Tick(object sender, EventArgs e)
         {
-            bool flag = base.ClientRectangle.Contains(base.PointToClient(Cursor.Position));
-            if (flag)
+            if (base.ClientRectangle.Contains(base.PointToClient(Cursor.Position)))
             {
                 if (this.FadeInTimer != null)
                 {
