@@ -290,7 +290,7 @@ namespace App.Menus {
                     if (value) {
                         EnableMenuItem(GetSystemMenu(this.Handle, false), MenuCloseCommand, MF_BYCOMMAND);
                     } else {
-                        EnableMenuItem(GetSystemMenu(this.Handle, false), MenuCloseCommand, MF_BYCOMMAND | 0x1);
+                        EnableMenuItem(GetSystemMenu(this.Handle, false), MenuCloseCommand, MF_BYCOMMAND | MenuGrayed);
                     }
                 }
             }
