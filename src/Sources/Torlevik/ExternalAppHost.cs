@@ -77,7 +77,7 @@ namespace App.Menus
 
 		internal void Shutdown()
 		{
-			if (hostForm.ApplMode == 0) hostForm.exportWorker.CancelAsync();
+			if (hostForm.ApplMode == RibbonBaseForm.ApplModeEnum.WithTransparency) hostForm.exportWorker.CancelAsync();
            
 			hostForm.RefreshTimer.Enabled = false;
 			if (AppProcess != null)
@@ -394,7 +394,7 @@ namespace App.Menus
 				hostForm.ActivationTimer.Enabled = true;
 			}
 
-			if (hostForm.ApplMode == 0)
+			if (hostForm.ApplMode == RibbonBaseForm.ApplModeEnum.WithTransparency)
 			{
 				hostForm.exportWorker.RunWorkerAsync(hostForm.Handle);
 			}
@@ -962,7 +962,7 @@ namespace App.Menus
 
 			System.Drawing.Point p = hostForm.PointToScreen(hostForm.ContentPanel.Location);
 			//The point where the VFP canevas should be positionned
-			if (hostForm.ApplMode == 0)
+			if (hostForm.ApplMode == RibbonBaseForm.ApplModeEnum.WithTransparency)
 			{
 				WMdll.SetWindowPos(CaptionWindow, (IntPtr)0, p.X, p.Y, width, height, SWP_NOZORDER | SWP_NOACTIVATE);
 			}
