@@ -18,7 +18,7 @@ namespace Torlevik.Tests
     {
     }
 
-    // The slips of issue 13, each through the job it broke, on the central database of the SQL Server stand-in.
+    // Slips that each broke a job of the program, tested through that job, on the central database of the SQL Server stand-in.
     public class SlipTests : IClassFixture<SqlServerFixture>, IDisposable
     {
         readonly SqlServerFixture sql;
