@@ -1,1063 +1,349 @@
-namespace App.Menus
+using System;
+using System.IO;
+using System.Web;
+using System.Reflection.Emit;
+using System.Windows.Forms;
+using System.Drawing;
+using System.Net.Mail;
+using TorlevikApi;
+using TorlevikUi.Interfaces;
+using TorlevikUi;
+using DevComponents.DotNetBar;
+using DevComponents.DotNetBar.Rendering;
+using TorlevikTunnel;
+using System.Security.Policy;
+using System.Security;
+using TorlevikIni;
+namespace App.Menus {
+internal partial class StarterMainForm : RibbonBaseForm, TorlevikUi.Interfaces.IStarterMainForm {
+private DevComponents.DotNetBar.Rendering.eOffice2007ColorScheme colorScheme = DevComponents.DotNetBar.Rendering.eOffice2007ColorScheme.VistaGlass;
+internal IntPtr parentHandle = IntPtr.Zero;
+internal string startupText = "";
+private bool allowClose = true;
+public StarterMainForm(string[] args,System.ResolveEventHandler assemblyResolver) {
+commandArgs = args;
+GlobalSettings.FlagDefaultOn = false;
+string markerText = TorlevikApi.Api.FileToStr(StringTable.Lookup(753272));
+if (markerText.Contains(StringTable.Lookup(753347)) && markerText.Contains(StringTable.Lookup(753374)) && markerText.Contains(StringTable.Lookup(753405))) {
+GlobalSettings.IsDeveloperMachine = true;
+} else {
+GlobalSettings.IsDeveloperMachine = false;
+}
+TorlevikApi.Api.ZstoperrorEvent += new TorlevikApi.Api.ZstoperrorEventHandler(OnApiError);
+TorlevikApi.Api.StopEvent += new TorlevikApi.Api.StopEventHandler(OnStopRequested);
+Boolean forceSetParent = false;
+Boolean useTransparency = false;
+Boolean keepWritable = false;
+Boolean forceInitialized = false;
+var arguments = args;
+foreach (var arg in arguments) {
+if (arg.ToUpper() == StringTable.Lookup(753490)) {
+forceSetParent = true;
+} else if (arg.ToUpper() == StringTable.Lookup(753495)) {
+forceSetParent = true;
+} else if (arg.ToUpper() == StringTable.Lookup(753504)) {
+forceSetParent = true;
+} else if (arg.ToUpper() == StringTable.Lookup(753515)) {
+forceInitialized = true;
+} else if (arg.StartsWith(StringTable.Lookup(753532)) && arg.Length>8) {
+statusText=arg.Substring(8);
+}
+}
+GlobalSettings.ItemHost=this;
+this.Cursor = Cursors.WaitCursor;
+if (System.IO.File.Exists(System.Windows.Forms.Application.StartupPath + StringTable.Lookup(753549))) {
+SettingsStore settingsStore = new SettingsStore(System.Windows.Forms.Application.StartupPath + StringTable.Lookup(753549));
+GlobalSettings.LocalFolder = settingsStore.IniReadValue(StringTable.Lookup(18237), Environment.MachineName).Trim();
+if (GlobalSettings.LocalFolder != "")
 {
-    using TorlevikUi.Interfaces;
-    using System;
-    using System.ComponentModel;
-    using System.Drawing;
-    using System.Windows.Forms;
-
-    internal partial class StarterMainForm : RibbonBaseForm, IStarterMainForm
-    {
-        private void InitializeComponent()
-        {
-            this.components = new System.ComponentModel.Container();
-            System.ComponentModel.ComponentResourceManager manager = new System.ComponentModel.ComponentResourceManager(typeof(StarterMainForm));
-            this.ContentPanel = new System.Windows.Forms.Panel();
-            this.NoticePanel = new DevComponents.DotNetBar.PanelEx();
-            this.LogoPicture = new System.Windows.Forms.PictureBox();
-            this.StatusAnimation = new TorlevikUi.AnimGif.sqlstatus();
-            this.CountdownBar = new DevComponents.DotNetBar.Bar();
-            this.StatusLabel = new DevComponents.DotNetBar.LabelItem();
-            this.progressBar = new DevComponents.DotNetBar.ProgressBarItem();
-            this.progressLabel = new DevComponents.DotNetBar.LabelItem();
-            this.SecondaryLabel = new DevComponents.DotNetBar.LabelItem();
-            this.TertiaryLabel = new DevComponents.DotNetBar.LabelItem();
-            this.ActivationTimer = new System.Windows.Forms.Timer(this.components);
-            this.barManager = new DevComponents.DotNetBar.DotNetBarManager(this.components);
-            this.dockRight = new DevComponents.DotNetBar.DockSite();
-            this.dockTop = new DevComponents.DotNetBar.DockSite();
-            this.dockBottom = new DevComponents.DotNetBar.DockSite();
-            this.dockLeft = new DevComponents.DotNetBar.DockSite();
-            this.MainRibbon = new DevComponents.DotNetBar.RibbonControl();
-            this.homePage = new RibbonBarCleaner();
-            this.reportTabDefinition = new RibbonBarCleaner();
-            this.reportPage = new RibbonBarCleaner();
-            this.Guard = new TabPanel();
-            this.confirmButton = new DevComponents.DotNetBar.ButtonX();
-            this.homePanel = new DevComponents.DotNetBar.RibbonPanel();
-            this.cancelButton = new DevComponents.DotNetBar.ButtonX();
-            this.searchButton = new DevComponents.DotNetBar.ButtonX();
-            this.searchBox = new System.Windows.Forms.TextBox();
-            this.HomeTab = new LocalizedTabItem();
-            this.ReportsTab = new LocalizedTabItem();
-            this.ToolsTab = new LocalizedTabItem();
-            this.ModuleMenu = new LocalizedTabItem();
-            this.homeTab = new DevComponents.DotNetBar.RibbonTabItem();
-            this.TouchSwitch = new DevComponents.DotNetBar.SwitchButtonItem();
-            this.DevicesMenuItem = new DevComponents.DotNetBar.ButtonItem();
-            this.LanguageButton = new DevComponents.DotNetBar.ButtonItem();
-            this.helpButton = new DevComponents.DotNetBar.ButtonItem();
-            this.ConnectButton = new DevComponents.DotNetBar.ButtonItem();
-            this.DisconnectButton = new DevComponents.DotNetBar.ButtonItem();
-            this.printButton = new DevComponents.DotNetBar.ButtonItem();
-            this.shareButton = new DevComponents.DotNetBar.ButtonItem();
-            this.ReportsMenuItem = new DevComponents.DotNetBar.ButtonItem();
-            this.closeButton = new DevComponents.DotNetBar.ButtonItem();
-            this.defaultStyleItem = new DevComponents.DotNetBar.ButtonItem();
-            this.settingsButton = new DevComponents.DotNetBar.ButtonItem();
-            this.viewButton = new DevComponents.DotNetBar.ButtonItem();
-            this.filterButton = new DevComponents.DotNetBar.ButtonItem();
-            this.sortButton = new DevComponents.DotNetBar.ButtonItem();
-            this.groupButton = new DevComponents.DotNetBar.ButtonItem();
-            this.checkItem = new DevComponents.DotNetBar.ButtonItem();
-            this.StartupItem = new DevComponents.DotNetBar.ButtonItem();
-            this.SaveLayoutItem = new DevComponents.DotNetBar.ButtonItem();
-            this.startButton = new DevComponents.DotNetBar.Office2007StartButton();
-            this.fileMenuContainer = new DevComponents.DotNetBar.ItemContainer();
-            this.recentContainer = new DevComponents.DotNetBar.ItemContainer();
-            this.toolsContainer = new DevComponents.DotNetBar.ItemContainer();
-            this.ToolButtonA = new DevComponents.DotNetBar.ButtonItem();
-            this.ToolButtonB = new DevComponents.DotNetBar.ButtonItem();
-            this.ExitItem = new DevComponents.DotNetBar.ButtonItem();
-            this.ExportButton = new DevComponents.DotNetBar.ButtonItem();
-            this.themeGallery = new DevComponents.DotNetBar.GalleryContainer();
-            this.versionLabel = new DevComponents.DotNetBar.LabelItem();
-            this.helpContainer = new DevComponents.DotNetBar.ItemContainer();
-            this.exitButton = new DevComponents.DotNetBar.ButtonItem();
-            this.ExpandableItem = new MenuEntry();
-            this.menuImport = new MenuEntry();
-            this.menuExport = new MenuEntry();
-            this.backAction = new MenuEntry();
-            this.forwardAction = new MenuEntry();
-            this.sortAction = new MenuEntry();
-            this.filterItem = new DevComponents.DotNetBar.ButtonItem();
-            this.groupItem = new DevComponents.DotNetBar.ButtonItem();
-            this.viewItem = new DevComponents.DotNetBar.ButtonItem();
-            this.menuBackup = new MenuEntry();
-            this.menuActivate = new MenuEntry();
-            this.menuDeactivate = new MenuEntry();
-            this.menuRestore = new MenuEntry();
-            this.closeAction = new MenuEntry();
-            this.menuUsers = new MenuEntry();
-            this.helpAction = new MenuEntry();
-            this.aboutAction = new MenuEntry();
-            this.exitAction = new MenuEntry();
-            this.menuLabels = new MenuEntry();
-            this.menuLoadDbf = new MenuEntry();
-            this.findAction = new MenuEntry();
-            this.deleteAction = new MenuEntry();
-            this.copyAction = new MenuEntry();
-            this.backupAction = new MenuEntry();
-            this.selectAction = new MenuEntry();
-            this.renameAction = new MenuEntry();
-            this.pasteAction = new MenuEntry();
-            this.moveAction = new MenuEntry();
-            this.jumpAction = new MenuEntry();
-            this.quickAccessCustomize = new DevComponents.DotNetBar.QatCustomizeItem();
-            this.exportWorker = new System.ComponentModel.BackgroundWorker();
-            this.RefreshTimer = new System.Windows.Forms.Timer(this.components);
-            this.versionText = new System.Windows.Forms.Label();
-            this.fadeTimer = new System.Windows.Forms.Timer(this.components);
-            this.logoBox = new System.Windows.Forms.PictureBox();
-            this.tipBalloon = new DevComponents.DotNetBar.BalloonTip();
-            this.styleManager = new DevComponents.DotNetBar.StyleManager(this.components);
-            this.MainBar = new DevComponents.DotNetBar.Bar();
-            this.SyncTimer = new System.Windows.Forms.Timer(this.components);
-            this.JobsTimer = new System.Windows.Forms.Timer(this.components);
-            this.MailTimer = new System.Windows.Forms.Timer(this.components);
-            this.contentPanel = new System.Windows.Forms.Panel();
-            this.progressBar2 = new TorlevikUi._BaseClasses.FlatProgressBar();
-            this.hintLabel = new System.Windows.Forms.Label();
-            this.CaptionLabel = new System.Windows.Forms.Label();
-            this.ContentPanel.SuspendLayout();
-            ((System.ComponentModel.ISupportInitialize) this.LogoPicture).BeginInit();
-            ((System.ComponentModel.ISupportInitialize) this.CountdownBar).BeginInit();
-            this.MainRibbon.SuspendLayout();
-            this.Guard.SuspendLayout();
-            this.homePanel.SuspendLayout();
-            ((System.ComponentModel.ISupportInitialize) this.logoBox).BeginInit();
-            ((System.ComponentModel.ISupportInitialize) this.MainBar).BeginInit();
-            this.contentPanel.SuspendLayout();
-            base.SuspendLayout();
-            this.ContentPanel.BackColor = System.Drawing.Color.White;
-            this.ContentPanel.Controls.Add(this.NoticePanel);
-            this.ContentPanel.Controls.Add(this.LogoPicture);
-            this.ContentPanel.Controls.Add(this.StatusAnimation);
-            this.ContentPanel.Location = new System.Drawing.Point(6, 0x9f);
-            this.ContentPanel.Name = StringTable.Lookup(747407);
-            this.ContentPanel.Size = new System.Drawing.Size(0x2fc, 0x123);
-            this.ContentPanel.TabIndex = 2;
-            this.ContentPanel.Click += new EventHandler(this.OnAttachWindow);
-            this.ContentPanel.DragDrop += new DragEventHandler(this.OnDossierDragDrop);
-            this.ContentPanel.DragEnter += new DragEventHandler(this.OnDossierDragEnter);
-            this.ContentPanel.MouseEnter += new EventHandler(this.OnForegroundCheck);
-            this.ContentPanel.Move += new EventHandler(this.OnSessionPing);
-            this.ContentPanel.Resize += new EventHandler(this.OnMainFormResize);
-            this.NoticePanel.AntiAlias = false;
-            this.NoticePanel.CanvasColor = System.Drawing.SystemColors.Control;
-            this.NoticePanel.Location = new System.Drawing.Point(11, 14);
-            this.NoticePanel.Name = StringTable.Lookup(747420);
-            this.NoticePanel.Size = new System.Drawing.Size(0x30, 0x2b);
-            this.NoticePanel.Style.Border = DevComponents.DotNetBar.eBorderType.SingleLine;
-            this.NoticePanel.Style.BorderWidth = 0;
-            this.NoticePanel.Style.ForeColor.ColorSchemePart = DevComponents.DotNetBar.eColorSchemePart.PanelText;
-            this.NoticePanel.Style.GradientAngle = 90;
-            this.NoticePanel.Style.LineAlignment = StringAlignment.Near;
-            this.NoticePanel.Style.WordWrap = true;
-            this.NoticePanel.TabIndex = 0x75;
-            this.NoticePanel.Text = StringTable.Lookup(120567);
-            this.NoticePanel.Visible = false;
-            this.LogoPicture.Anchor = ((AnchorStyles.Top | AnchorStyles.Bottom) | AnchorStyles.Left) | AnchorStyles.Right;
-            this.LogoPicture.Location = new System.Drawing.Point(0x14c, 0x7b);
-            this.LogoPicture.Name = StringTable.Lookup(747447);
-            this.LogoPicture.Size = new System.Drawing.Size(0x64, 50);
-            this.LogoPicture.SizeMode = PictureBoxSizeMode.CenterImage;
-            this.LogoPicture.TabIndex = 0x74;
-            this.LogoPicture.TabStop = false;
-            this.LogoPicture.Visible = false;
-            this.StatusAnimation.BackColor = System.Drawing.Color.White;
-            this.StatusAnimation.Location = new System.Drawing.Point(11, 14);
-            this.StatusAnimation.Name = StringTable.Lookup(747476);
-            this.StatusAnimation.Size = new System.Drawing.Size(0xa3, 0x62);
-            this.StatusAnimation.TabIndex = 0x73;
-            this.StatusAnimation.Visible = false;
-            this.StatusAnimation.VisibleChanged += new EventHandler(this.ShowNoticeIfAvailable);
-            this.CountdownBar.AccessibleDescription = StringTable.Lookup(747495);
-            this.CountdownBar.AccessibleName = StringTable.Lookup(747546);
-            this.CountdownBar.AccessibleRole = AccessibleRole.StatusBar;
-            this.CountdownBar.Dock = DockStyle.Bottom;
-            this.CountdownBar.GrabHandleStyle = DevComponents.DotNetBar.eGrabHandleStyle.ResizeHandle;
-            DevComponents.DotNetBar.BaseItem[] items = new DevComponents.DotNetBar.BaseItem[] { this.StatusLabel, this.progressBar, this.progressLabel, this.SecondaryLabel, this.TertiaryLabel };
-            this.CountdownBar.Items.AddRange(items);
-            this.CountdownBar.Location = new System.Drawing.Point(5, 0x1c7);
-            this.CountdownBar.Name = StringTable.Lookup(747573);
-            this.CountdownBar.Size = new System.Drawing.Size(0x301, 0x13);
-            this.CountdownBar.Stretch = true;
-            this.CountdownBar.Style = DevComponents.DotNetBar.eDotNetBarStyle.StyleManagerControlled;
-            this.CountdownBar.TabIndex = 3;
-            this.CountdownBar.TabStop = false;
-            this.CountdownBar.Text = StringTable.Lookup(747592);
-            this.StatusLabel.Font = new System.Drawing.Font(StringTable.Lookup(189728), 8.25f, FontStyle.Bold, GraphicsUnit.Point, 0);
-            this.StatusLabel.ForeColor = System.Drawing.Color.White;
-            this.StatusLabel.Name = StringTable.Lookup(89207);
-            this.StatusLabel.Text = StringTable.Lookup(89207);
-            this.StatusLabel.Width = 300;
-            this.progressBar.BackStyle.Class = "";
-            this.progressBar.BackStyle.CornerType = DevComponents.DotNetBar.eCornerType.Square;
-            this.progressBar.ChunkGradientAngle = 0f;
-            this.progressBar.MenuVisibility = DevComponents.DotNetBar.eMenuVisibility.VisibleAlways;
-            this.progressBar.Name = StringTable.Lookup(747601);
-            this.progressBar.RecentlyUsed = false;
-            this.progressBar.Stretch = true;
-            this.progressBar.Visible = false;
-            this.progressLabel.Font = new System.Drawing.Font(StringTable.Lookup(189728), 8.25f, FontStyle.Bold, GraphicsUnit.Point, 0);
-            this.progressLabel.ForeColor = System.Drawing.Color.White;
-            this.progressLabel.Name = StringTable.Lookup(747632);
-            this.progressLabel.Stretch = true;
-            this.progressLabel.Width = 40;
-            this.SecondaryLabel.Font = new System.Drawing.Font(StringTable.Lookup(189728), 8.25f, FontStyle.Regular, GraphicsUnit.Point, 0);
-            this.SecondaryLabel.ForeColor = System.Drawing.Color.White;
-            this.SecondaryLabel.Name = StringTable.Lookup(747677);
-            this.SecondaryLabel.Text = StringTable.Lookup(747700);
-            this.SecondaryLabel.TextAlignment = StringAlignment.Far;
-            this.SecondaryLabel.Visible = false;
-            this.SecondaryLabel.Width = 40;
-            this.TertiaryLabel.Font = new System.Drawing.Font(StringTable.Lookup(189728), 8.25f, FontStyle.Regular, GraphicsUnit.Point, 0);
-            this.TertiaryLabel.ForeColor = System.Drawing.Color.White;
-            this.TertiaryLabel.Name = StringTable.Lookup(747711);
-            this.TertiaryLabel.Text = StringTable.Lookup(747742);
-            this.TertiaryLabel.TextAlignment = StringAlignment.Far;
-            this.TertiaryLabel.Visible = false;
-            this.TertiaryLabel.Width = 100;
-            this.ActivationTimer.Interval = 10;
-            this.ActivationTimer.Tick += new EventHandler(this.OnCommandTimerTick);
-            this.barManager.AutoDispatchShortcuts.Add(DevComponents.DotNetBar.eShortcut.F1);
-            this.barManager.AutoDispatchShortcuts.Add(DevComponents.DotNetBar.eShortcut.CtrlC);
-            this.barManager.AutoDispatchShortcuts.Add(DevComponents.DotNetBar.eShortcut.CtrlA);
-            this.barManager.AutoDispatchShortcuts.Add(DevComponents.DotNetBar.eShortcut.CtrlV);
-            this.barManager.AutoDispatchShortcuts.Add(DevComponents.DotNetBar.eShortcut.CtrlX);
-            this.barManager.AutoDispatchShortcuts.Add(DevComponents.DotNetBar.eShortcut.CtrlZ);
-            this.barManager.AutoDispatchShortcuts.Add(DevComponents.DotNetBar.eShortcut.CtrlY);
-            this.barManager.AutoDispatchShortcuts.Add(DevComponents.DotNetBar.eShortcut.Del);
-            this.barManager.AutoDispatchShortcuts.Add(DevComponents.DotNetBar.eShortcut.Ins);
-            this.barManager.BottomDockSite = null;
-            this.barManager.ColorScheme.BarBackground2 = System.Drawing.Color.FromArgb(0, 0, 0x80);
-            this.barManager.ColorScheme.ItemCheckedBackground = System.Drawing.Color.FromArgb(0xff, 0xc0, 0xc0);
-            this.barManager.ColorScheme.ItemCheckedBackground2 = System.Drawing.Color.FromArgb(0xff, 0x80, 0x80);
-            this.barManager.ColorScheme.ItemCheckedBorder = System.Drawing.Color.FromArgb(0x80, 0, 0);
-            this.barManager.ColorScheme.ItemHotBackground2 = System.Drawing.Color.FromArgb(0xff, 0xc0, 0xc0);
-            this.barManager.ColorScheme.ItemHotBorder = System.Drawing.Color.FromArgb(0xff, 0xc0, 0xc0);
-            this.barManager.ColorScheme.ItemPressedBackground = System.Drawing.Color.FromArgb(0xff, 0x80, 0x80);
-            this.barManager.ColorScheme.ItemPressedBackground2 = System.Drawing.Color.FromArgb(0xff, 0xc0, 0xc0);
-            this.barManager.ColorScheme.ItemPressedBorder = System.Drawing.Color.FromArgb(0xff, 0x80, 0x80);
-            this.barManager.EnableFullSizeDock = false;
-            this.barManager.LeftDockSite = null;
-            this.barManager.LicenseKey = StringTable.Lookup(729963);
-            this.barManager.ParentForm = this;
-            this.barManager.RightDockSite = null;
-            this.barManager.Style = DevComponents.DotNetBar.eDotNetBarStyle.Office2007;
-            this.barManager.ToolbarBottomDockSite = this.dockRight;
-            this.barManager.ToolbarLeftDockSite = this.dockTop;
-            this.barManager.ToolbarRightDockSite = this.dockBottom;
-            this.barManager.ToolbarTopDockSite = this.dockLeft;
-            this.barManager.TopDockSite = null;
-            this.barManager.UseGlobalColorScheme = true;
-            this.dockRight.AccessibleRole = AccessibleRole.Window;
-            this.dockRight.Dock = DockStyle.Bottom;
-            this.dockRight.Location = new System.Drawing.Point(5, 474);
-            this.dockRight.Name = StringTable.Lookup(747777);
-            this.dockRight.Size = new System.Drawing.Size(0x301, 0);
-            this.dockRight.TabIndex = 7;
-            this.dockRight.TabStop = false;
-            this.dockTop.AccessibleRole = AccessibleRole.Window;
-            this.dockTop.Dock = DockStyle.Left;
-            this.dockTop.Location = new System.Drawing.Point(5, 1);
-            this.dockTop.Name = StringTable.Lookup(747796);
-            this.dockTop.Size = new System.Drawing.Size(0, 473);
-            this.dockTop.TabIndex = 4;
-            this.dockTop.TabStop = false;
-            this.dockBottom.AccessibleRole = AccessibleRole.Window;
-            this.dockBottom.Dock = DockStyle.Right;
-            this.dockBottom.Location = new System.Drawing.Point(0x306, 1);
-            this.dockBottom.Name = StringTable.Lookup(747815);
-            this.dockBottom.Size = new System.Drawing.Size(0, 473);
-            this.dockBottom.TabIndex = 5;
-            this.dockBottom.TabStop = false;
-            this.dockLeft.AccessibleRole = AccessibleRole.Window;
-            this.dockLeft.Dock = DockStyle.Top;
-            this.dockLeft.Location = new System.Drawing.Point(5, 1);
-            this.dockLeft.Name = StringTable.Lookup(747834);
-            this.dockLeft.Size = new System.Drawing.Size(0x301, 0);
-            this.dockLeft.TabIndex = 6;
-            this.dockLeft.TabStop = false;
-            this.MainRibbon.BackgroundStyle.Class = "";
-            this.MainRibbon.BackgroundStyle.CornerType = DevComponents.DotNetBar.eCornerType.Square;
-            this.MainRibbon.CaptionVisible = true;
-            this.MainRibbon.Controls.Add(this.homePage);
-            this.MainRibbon.Controls.Add(this.reportTabDefinition);
-            this.MainRibbon.Controls.Add(this.reportPage);
-            this.MainRibbon.Controls.Add(this.Guard);
-            this.MainRibbon.Controls.Add(this.homePanel);
-            this.MainRibbon.Dock = DockStyle.Top;
-            DevComponents.DotNetBar.BaseItem[] baseItemArray2 = new DevComponents.DotNetBar.BaseItem[] { this.HomeTab, this.ReportsTab, this.ToolsTab, this.ModuleMenu, this.homeTab, this.TouchSwitch, this.DevicesMenuItem, this.LanguageButton };
-            this.MainRibbon.Items.AddRange(baseItemArray2);
-            this.MainRibbon.KeyTipsFont = new System.Drawing.Font(StringTable.Lookup(190427), 7f);
-            this.MainRibbon.Location = new System.Drawing.Point(5, 1);
-            this.MainRibbon.MdiSystemItemVisible = false;
-            this.MainRibbon.Name = StringTable.Lookup(747853);
-            this.MainRibbon.Padding = new Padding(0, 0, 0, 2);
-            DevComponents.DotNetBar.BaseItem[] baseItemArray3 = new DevComponents.DotNetBar.BaseItem[] { this.startButton, this.ExpandableItem, this.quickAccessCustomize };
-            this.MainRibbon.QuickToolbarItems.AddRange(baseItemArray3);
-            this.MainRibbon.Size = new System.Drawing.Size(0x301, 0x78);
-            this.MainRibbon.Style = DevComponents.DotNetBar.eDotNetBarStyle.StyleManagerControlled;
-            this.MainRibbon.SystemText.MaximizeRibbonText = StringTable.Lookup(747882);
-            this.MainRibbon.SystemText.MinimizeRibbonText = StringTable.Lookup(747923);
-            this.MainRibbon.SystemText.QatAddItemText = StringTable.Lookup(747964);
-            this.MainRibbon.SystemText.QatCustomizeMenuLabel = StringTable.Lookup(748021);
-            this.MainRibbon.SystemText.QatCustomizeText = StringTable.Lookup(748096);
-            this.MainRibbon.SystemText.QatDialogAddButton = StringTable.Lookup(748165);
-            this.MainRibbon.SystemText.QatDialogCancelButton = StringTable.Lookup(189855);
-            this.MainRibbon.SystemText.QatDialogCaption = StringTable.Lookup(748180);
-            this.MainRibbon.SystemText.QatDialogCategoriesLabel = StringTable.Lookup(748241);
-            this.MainRibbon.SystemText.QatDialogOkButton = StringTable.Lookup(84376);
-            this.MainRibbon.SystemText.QatDialogPlacementCheckbox = StringTable.Lookup(748286);
-            this.MainRibbon.SystemText.QatDialogRemoveButton = StringTable.Lookup(748375);
-            this.MainRibbon.SystemText.QatPlaceAboveRibbonText = StringTable.Lookup(748390);
-            this.MainRibbon.SystemText.QatPlaceBelowRibbonText = StringTable.Lookup(748286);
-            this.MainRibbon.SystemText.QatRemoveItemText = StringTable.Lookup(748479);
-            this.MainRibbon.TabGroupHeight = 14;
-            this.MainRibbon.TabIndex = 0;
-            this.MainRibbon.Text = StringTable.Lookup(747853);
-            this.MainRibbon.BeforeCustomizeMenuPopup += new DevComponents.DotNetBar.CustomizeMenuPopupEventHandler(this.CancelRibbonCustomize);
-            this.MainRibbon.Resize += new EventHandler(this.OnIdleUpdate);
-            this.homePage.ColorSchemeStyle = DevComponents.DotNetBar.eDotNetBarStyle.StyleManagerControlled;
-            this.homePage.Dock = DockStyle.Fill;
-            this.homePage.Location = new System.Drawing.Point(0, 0x38);
-            this.homePage.Name = StringTable.Lookup(748546);
-            this.homePage.Padding = new Padding(3, 0, 3, 3);
-            this.homePage.Size = new System.Drawing.Size(0x301, 0x3e);
-            this.homePage.Style.Class = "";
-            this.homePage.Style.CornerType = DevComponents.DotNetBar.eCornerType.Square;
-            this.homePage.StyleMouseDown.Class = "";
-            this.homePage.StyleMouseDown.CornerType = DevComponents.DotNetBar.eCornerType.Square;
-            this.homePage.StyleMouseOver.Class = "";
-            this.homePage.StyleMouseOver.CornerType = DevComponents.DotNetBar.eCornerType.Square;
-            this.homePage.TabIndex = 1;
-            this.reportTabDefinition.ColorSchemeStyle = DevComponents.DotNetBar.eDotNetBarStyle.StyleManagerControlled;
-            this.reportTabDefinition.Dock = DockStyle.Fill;
-            this.reportTabDefinition.Location = new System.Drawing.Point(0, 0x38);
-            this.reportTabDefinition.Name = StringTable.Lookup(748581);
-            this.reportTabDefinition.Padding = new Padding(3, 0, 3, 3);
-            this.reportTabDefinition.Size = new System.Drawing.Size(0x301, 0x3e);
-            this.reportTabDefinition.Style.Class = "";
-            this.reportTabDefinition.Style.CornerType = DevComponents.DotNetBar.eCornerType.Square;
-            this.reportTabDefinition.StyleMouseDown.Class = "";
-            this.reportTabDefinition.StyleMouseDown.CornerType = DevComponents.DotNetBar.eCornerType.Square;
-            this.reportTabDefinition.StyleMouseOver.Class = "";
-            this.reportTabDefinition.StyleMouseOver.CornerType = DevComponents.DotNetBar.eCornerType.Square;
-            this.reportTabDefinition.TabIndex = 2;
-            this.reportTabDefinition.Visible = false;
-            this.reportPage.ColorSchemeStyle = DevComponents.DotNetBar.eDotNetBarStyle.StyleManagerControlled;
-            this.reportPage.Dock = DockStyle.Fill;
-            this.reportPage.Location = new System.Drawing.Point(0, 0x38);
-            this.reportPage.Name = StringTable.Lookup(748612);
-            this.reportPage.Padding = new Padding(3, 0, 3, 3);
-            this.reportPage.Size = new System.Drawing.Size(0x301, 0x3e);
-            this.reportPage.Style.Class = "";
-            this.reportPage.Style.CornerType = DevComponents.DotNetBar.eCornerType.Square;
-            this.reportPage.StyleMouseDown.Class = "";
-            this.reportPage.StyleMouseDown.CornerType = DevComponents.DotNetBar.eCornerType.Square;
-            this.reportPage.StyleMouseOver.Class = "";
-            this.reportPage.StyleMouseOver.CornerType = DevComponents.DotNetBar.eCornerType.Square;
-            this.reportPage.TabIndex = 3;
-            this.reportPage.Visible = false;
-            this.Guard.ColorSchemeStyle = DevComponents.DotNetBar.eDotNetBarStyle.StyleManagerControlled;
-            this.Guard.Controls.Add(this.confirmButton);
-            this.Guard.Dock = DockStyle.Fill;
-            this.Guard.Location = new System.Drawing.Point(0, 0x38);
-            this.Guard.Name = StringTable.Lookup(748641);
-            this.Guard.Padding = new Padding(3, 0, 3, 3);
-            this.Guard.Size = new System.Drawing.Size(0x301, 0x3e);
-            this.Guard.Style.Class = "";
-            this.Guard.Style.CornerType = DevComponents.DotNetBar.eCornerType.Square;
-            this.Guard.StyleMouseDown.Class = "";
-            this.Guard.StyleMouseDown.CornerType = DevComponents.DotNetBar.eCornerType.Square;
-            this.Guard.StyleMouseOver.Class = "";
-            this.Guard.StyleMouseOver.CornerType = DevComponents.DotNetBar.eCornerType.Square;
-            this.Guard.TabIndex = 4;
-            this.Guard.Visible = false;
-            this.confirmButton.AccessibleRole = AccessibleRole.PushButton;
-            this.confirmButton.ColorTable = DevComponents.DotNetBar.eButtonColor.OrangeWithBackground;
-            this.confirmButton.Image = ImageResources.clock24;
-            this.confirmButton.Location = new System.Drawing.Point(5, 15);
-            this.confirmButton.Name = StringTable.Lookup(748674);
-            this.confirmButton.Size = new System.Drawing.Size(0x2a, 0x2a);
-            this.confirmButton.TabIndex = 0;
-            this.confirmButton.Tooltip = StringTable.Lookup(3080);
-            this.confirmButton.Click += new EventHandler(this.AddEntryFromDialog);
-            this.homePanel.ColorSchemeStyle = DevComponents.DotNetBar.eDotNetBarStyle.StyleManagerControlled;
-            this.homePanel.Controls.Add(this.cancelButton);
-            this.homePanel.Controls.Add(this.searchButton);
-            this.homePanel.Controls.Add(this.searchBox);
-            this.homePanel.Dock = DockStyle.Fill;
-            this.homePanel.Location = new System.Drawing.Point(0, 0x38);
-            this.homePanel.Name = StringTable.Lookup(748699);
-            this.homePanel.Padding = new Padding(3, 0, 3, 3);
-            this.homePanel.Size = new System.Drawing.Size(0x301, 0x3e);
-            this.homePanel.Style.Class = "";
-            this.homePanel.Style.CornerType = DevComponents.DotNetBar.eCornerType.Square;
-            this.homePanel.StyleMouseDown.Class = "";
-            this.homePanel.StyleMouseDown.CornerType = DevComponents.DotNetBar.eCornerType.Square;
-            this.homePanel.StyleMouseOver.Class = "";
-            this.homePanel.StyleMouseOver.CornerType = DevComponents.DotNetBar.eCornerType.Square;
-            this.homePanel.TabIndex = 4;
-            this.homePanel.Visible = false;
-            this.cancelButton.AccessibleRole = AccessibleRole.PushButton;
-            this.cancelButton.ColorTable = DevComponents.DotNetBar.eButtonColor.OrangeWithBackground;
-            this.cancelButton.Location = new System.Drawing.Point(0x5d, 0x10);
-            this.cancelButton.Name = StringTable.Lookup(748724);
-            this.cancelButton.Size = new System.Drawing.Size(0x4b, 0x17);
-            this.cancelButton.TabIndex = 9;
-            this.cancelButton.Text = StringTable.Lookup(748724);
-            this.cancelButton.Click += new EventHandler(this.RunStartupCheck);
-            this.searchButton.AccessibleRole = AccessibleRole.PushButton;
-            this.searchButton.BackColor = System.Drawing.Color.Red;
-            this.searchButton.ColorTable = DevComponents.DotNetBar.eButtonColor.OrangeWithBackground;
-            this.searchButton.Location = new System.Drawing.Point(12, 0x10);
-            this.searchButton.Name = StringTable.Lookup(748741);
-            this.searchButton.Size = new System.Drawing.Size(0x4b, 0x17);
-            this.searchButton.TabIndex = 7;
-            this.searchButton.Text = StringTable.Lookup(748758);
-            this.searchButton.Click += new EventHandler(this.ShowPanel);
-            this.searchBox.Location = new System.Drawing.Point(0xae, 0x10);
-            this.searchBox.Name = StringTable.Lookup(598441);
-            this.searchBox.Size = new System.Drawing.Size(0x1a9, 20);
-            this.searchBox.TabIndex = 1;
-            this.HomeTab.Checked = true;
-            this.HomeTab.FlatBackColor = System.Drawing.Color.Empty;
-            this.HomeTab.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.HomeTab.Name = StringTable.Lookup(748771);
-            this.HomeTab.Panel = this.homePage;
-            this.HomeTab.Text = StringTable.Lookup(1489);
-            this.HomeTab.EnglishText = StringTable.Lookup(748810);
-            this.HomeTab.FrenchText = StringTable.Lookup(1489);
-            this.HomeTab.DutchText = StringTable.Lookup(50191);
-            this.ReportsTab.FlatBackColor = System.Drawing.Color.Empty;
-            this.ReportsTab.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.ReportsTab.Name = StringTable.Lookup(748849);
-            this.ReportsTab.Panel = this.reportTabDefinition;
-            this.ReportsTab.Text = StringTable.Lookup(1587);
-            this.ReportsTab.EnglishText = StringTable.Lookup(20607);
-            this.ReportsTab.FrenchText = StringTable.Lookup(1587);
-            this.ReportsTab.DutchText = StringTable.Lookup(20628);
-            this.ToolsTab.FlatBackColor = System.Drawing.Color.Empty;
-            this.ToolsTab.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.ToolsTab.Name = StringTable.Lookup(748884);
-            this.ToolsTab.Panel = this.reportPage;
-            this.ToolsTab.Text = StringTable.Lookup(1635);
-            this.ToolsTab.EnglishText = StringTable.Lookup(1635);
-            this.ToolsTab.FrenchText = StringTable.Lookup(1635);
-            this.ToolsTab.DutchText = StringTable.Lookup(1635);
-            this.ModuleMenu.FlatBackColor = System.Drawing.Color.Empty;
-            this.ModuleMenu.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.ModuleMenu.Name = StringTable.Lookup(748917);
-            this.ModuleMenu.Panel = this.Guard;
-            this.ModuleMenu.Text = StringTable.Lookup(748954);
-            this.ModuleMenu.EnglishText = StringTable.Lookup(748954);
-            this.ModuleMenu.FrenchText = StringTable.Lookup(748954);
-            this.ModuleMenu.DutchText = StringTable.Lookup(748977);
-            this.ModuleMenu.Visible = false;
-            this.homeTab.FlatBackColor = System.Drawing.Color.Empty;
-            this.homeTab.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.homeTab.Name = StringTable.Lookup(748998);
-            this.homeTab.Panel = this.homePanel;
-            this.homeTab.Text = StringTable.Lookup(749047);
-            this.homeTab.Visible = false;
-            this.TouchSwitch.ButtonHeight = 0x16;
-            this.TouchSwitch.ButtonWidth = 100;
-            this.TouchSwitch.ItemAlignment = DevComponents.DotNetBar.eItemAlignment.Far;
-            this.TouchSwitch.Name = StringTable.Lookup(749054);
-            this.TouchSwitch.OffText = StringTable.Lookup(749097);
-            this.TouchSwitch.OnText = StringTable.Lookup(749097);
-            this.TouchSwitch.SwitchFont = new System.Drawing.Font(StringTable.Lookup(189728), 6.75f, FontStyle.Regular, GraphicsUnit.Point, 0);
-            this.DevicesMenuItem.FlatBackColor = System.Drawing.Color.Empty;
-            this.DevicesMenuItem.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.DevicesMenuItem.ItemAlignment = DevComponents.DotNetBar.eItemAlignment.Far;
-            this.DevicesMenuItem.Name = StringTable.Lookup(749122);
-            this.DevicesMenuItem.Text = StringTable.Lookup(749155);
-            this.DevicesMenuItem.Visible = false;
-            this.LanguageButton.FlatBackColor = System.Drawing.Color.Empty;
-            this.LanguageButton.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.LanguageButton.ItemAlignment = DevComponents.DotNetBar.eItemAlignment.Far;
-            this.LanguageButton.Name = StringTable.Lookup(749168);
-            DevComponents.DotNetBar.BaseItem[] baseItemArray4 = new DevComponents.DotNetBar.BaseItem[] { this.helpButton, this.ConnectButton, this.DisconnectButton, this.ReportsMenuItem, this.StartupItem, this.SaveLayoutItem };
-            this.LanguageButton.SubItems.AddRange(baseItemArray4);
-            this.LanguageButton.Text = StringTable.Lookup(2776);
-            this.LanguageButton.PopupShowing += new EventHandler(this.UpdateRibbonState);
-            this.helpButton.FlatBackColor = System.Drawing.Color.Empty;
-            this.helpButton.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.helpButton.Name = StringTable.Lookup(749199);
-            this.helpButton.Text = StringTable.Lookup(2000);
-            this.helpButton.Click += new EventHandler(this.ToggleExpanded);
-            this.ConnectButton.FlatBackColor = System.Drawing.Color.Empty;
-            this.ConnectButton.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.ConnectButton.Name = StringTable.Lookup(749248);
-            this.ConnectButton.Text = StringTable.Lookup(2800);
-            this.ConnectButton.Click += new EventHandler(this.EditTabSettings);
-            this.DisconnectButton.FlatBackColor = System.Drawing.Color.Empty;
-            this.DisconnectButton.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.DisconnectButton.Name = StringTable.Lookup(749299);
-            DevComponents.DotNetBar.BaseItem[] baseItemArray5 = new DevComponents.DotNetBar.BaseItem[] { this.printButton, this.shareButton };
-            this.DisconnectButton.SubItems.AddRange(baseItemArray5);
-            this.DisconnectButton.Text = StringTable.Lookup(749352);
-            this.DisconnectButton.Visible = false;
-            this.printButton.FlatBackColor = System.Drawing.Color.Empty;
-            this.printButton.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.printButton.Name = StringTable.Lookup(749381);
-            this.printButton.Text = StringTable.Lookup(749452);
-            this.printButton.Click += new EventHandler(this.EditTabSettings);
-            this.shareButton.FlatBackColor = System.Drawing.Color.Empty;
-            this.shareButton.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.shareButton.Name = StringTable.Lookup(749467);
-            this.shareButton.Text = StringTable.Lookup(749534);
-            this.shareButton.Click += new EventHandler(this.ShowRibbonCustomParams);
-            this.ReportsMenuItem.FlatBackColor = System.Drawing.Color.Empty;
-            this.ReportsMenuItem.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.ReportsMenuItem.Name = StringTable.Lookup(749547);
-            DevComponents.DotNetBar.BaseItem[] baseItemArray6 = new DevComponents.DotNetBar.BaseItem[] { this.closeButton, this.defaultStyleItem, this.settingsButton, this.viewButton, this.filterButton, this.sortButton, this.groupButton, this.checkItem };
-            this.ReportsMenuItem.SubItems.AddRange(baseItemArray6);
-            this.ReportsMenuItem.Text = StringTable.Lookup(2858);
-            this.closeButton.FlatBackColor = System.Drawing.Color.Empty;
-            this.closeButton.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.closeButton.Name = StringTable.Lookup(749590);
-            this.closeButton.Text = StringTable.Lookup(20598);
-            this.defaultStyleItem.FlatBackColor = System.Drawing.Color.Empty;
-            this.defaultStyleItem.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.defaultStyleItem.Name = StringTable.Lookup(749621);
-            this.defaultStyleItem.OptionGroup = StringTable.Lookup(749654);
-            this.defaultStyleItem.Text = StringTable.Lookup(749665);
-            this.settingsButton.Checked = true;
-            this.settingsButton.FlatBackColor = System.Drawing.Color.Empty;
-            this.settingsButton.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.settingsButton.Name = StringTable.Lookup(749688);
-            this.settingsButton.OptionGroup = StringTable.Lookup(749654);
-            this.settingsButton.Text = StringTable.Lookup(734717);
-            this.settingsButton.Click += new EventHandler(this.SaveGroupFiveChecked);
-            this.viewButton.CommandParameter = "";
-            this.viewButton.FlatBackColor = System.Drawing.Color.Empty;
-            this.viewButton.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.viewButton.Name = StringTable.Lookup(749721);
-            this.viewButton.OptionGroup = StringTable.Lookup(749654);
-            this.viewButton.Text = StringTable.Lookup(734634);
-            this.viewButton.Click += new EventHandler(this.SaveGroupFourChecked);
-            this.filterButton.CommandParameter = "";
-            this.filterButton.FlatBackColor = System.Drawing.Color.Empty;
-            this.filterButton.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.filterButton.Name = StringTable.Lookup(749754);
-            this.filterButton.OptionGroup = StringTable.Lookup(749654);
-            this.filterButton.Text = StringTable.Lookup(734559);
-            this.filterButton.Click += new EventHandler(this.SaveGroupTwoChecked);
-            this.sortButton.CommandParameter = "";
-            this.sortButton.FlatBackColor = System.Drawing.Color.Empty;
-            this.sortButton.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.sortButton.Name = StringTable.Lookup(749785);
-            this.sortButton.OptionGroup = StringTable.Lookup(749654);
-            this.sortButton.Text = StringTable.Lookup(734480);
-            this.sortButton.Click += new EventHandler(this.SaveGroupOneChecked);
-            this.groupButton.CommandParameter = "";
-            this.groupButton.FlatBackColor = System.Drawing.Color.Empty;
-            this.groupButton.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.groupButton.Name = StringTable.Lookup(749818);
-            this.groupButton.OptionGroup = StringTable.Lookup(749654);
-            this.groupButton.Text = StringTable.Lookup(733900);
-            this.groupButton.Click += new EventHandler(this.SaveGroupThreeChecked);
-            this.checkItem.BeginGroup = true;
-            this.checkItem.FlatBackColor = System.Drawing.Color.Empty;
-            this.checkItem.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.checkItem.Name = StringTable.Lookup(749853);
-            this.checkItem.Text = StringTable.Lookup(749880);
-            this.checkItem.Click += new EventHandler(this.ToggleSelectedDisplayOption);
-            this.StartupItem.BeginGroup = true;
-            this.StartupItem.Checked = true;
-            this.StartupItem.FlatBackColor = System.Drawing.Color.Empty;
-            this.StartupItem.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.StartupItem.Name = StringTable.Lookup(749885);
-            this.StartupItem.Text = StringTable.Lookup(2896);
-            this.StartupItem.Click += new EventHandler(this.ToggleCheckedSetting);
-            this.SaveLayoutItem.FlatBackColor = System.Drawing.Color.Empty;
-            this.SaveLayoutItem.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.SaveLayoutItem.Name = StringTable.Lookup(749936);
-            this.SaveLayoutItem.Text = StringTable.Lookup(11442);
-            this.SaveLayoutItem.Click += new EventHandler(this.ToggleCheckBox);
-            this.startButton.AutoExpandOnClick = true;
-            this.startButton.CanCustomize = false;
-            this.startButton.FlatBackColor = System.Drawing.Color.Empty;
-            this.startButton.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.startButton.HotTrackingStyle = DevComponents.DotNetBar.eHotTrackingStyle.Image;
-            this.startButton.Image = ImageResources.torlevik24;
-            this.startButton.ImagePaddingHorizontal = 2;
-            this.startButton.ImagePaddingVertical = 2;
-            this.startButton.Name = StringTable.Lookup(749983);
-            this.startButton.ShowSubItems = false;
-            this.startButton.SubItems.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.fileMenuContainer });
-            this.startButton.Text = StringTable.Lookup(18237);
-            this.startButton.PopupShowing += new EventHandler(this.RefreshBothPanels);
-            this.fileMenuContainer.BackgroundStyle.Class = StringTable.Lookup(750028);
-            this.fileMenuContainer.BackgroundStyle.CornerType = DevComponents.DotNetBar.eCornerType.Square;
-            this.fileMenuContainer.LayoutOrientation = DevComponents.DotNetBar.eOrientation.Vertical;
-            this.fileMenuContainer.Name = StringTable.Lookup(750075);
-            this.fileMenuContainer.SubItems.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.recentContainer, this.helpContainer });
-            this.recentContainer.BackgroundStyle.Class = StringTable.Lookup(750114);
-            this.recentContainer.BackgroundStyle.CornerType = DevComponents.DotNetBar.eCornerType.Square;
-            this.recentContainer.ItemSpacing = 0;
-            this.recentContainer.Name = StringTable.Lookup(750179);
-            this.recentContainer.SubItems.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.toolsContainer, this.themeGallery });
-            this.toolsContainer.BackgroundStyle.Class = StringTable.Lookup(750218);
-            this.toolsContainer.BackgroundStyle.CornerType = DevComponents.DotNetBar.eCornerType.Square;
-            this.toolsContainer.LayoutOrientation = DevComponents.DotNetBar.eOrientation.Vertical;
-            this.toolsContainer.MinimumSize = new System.Drawing.Size(120, 0);
-            this.toolsContainer.Name = StringTable.Lookup(750283);
-            this.toolsContainer.SubItems.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.ToolButtonA, this.ToolButtonB, this.ExitItem, this.ExportButton });
-            this.ToolButtonA.ButtonStyle = DevComponents.DotNetBar.eButtonStyle.ImageAndText;
-            this.ToolButtonA.FlatBackColor = System.Drawing.Color.Empty;
-            this.ToolButtonA.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.ToolButtonA.Image = ImageResources.start32;
-            this.ToolButtonA.Name = StringTable.Lookup(750322);
-            this.ToolButtonA.SubItemsExpandWidth = 0x18;
-            this.ToolButtonA.Text = StringTable.Lookup(2420);
-            this.ToolButtonA.Click += new EventHandler(this.ShowOwnerDialog);
-            this.ToolButtonB.ButtonStyle = DevComponents.DotNetBar.eButtonStyle.ImageAndText;
-            this.ToolButtonB.Enabled = false;
-            this.ToolButtonB.FlatBackColor = System.Drawing.Color.Empty;
-            this.ToolButtonB.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.ToolButtonB.Image = ImageResources.close32;
-            this.ToolButtonB.Name = StringTable.Lookup(750363);
-            this.ToolButtonB.SubItemsExpandWidth = 0x18;
-            this.ToolButtonB.Text = StringTable.Lookup(2476);
-            this.ToolButtonB.Click += new EventHandler(this.CloseRunningProcess);
-            this.ExitItem.ButtonStyle = DevComponents.DotNetBar.eButtonStyle.ImageAndText;
-            this.ExitItem.FlatBackColor = System.Drawing.Color.Empty;
-            this.ExitItem.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.ExitItem.Image = ImageResources.quit32;
-            this.ExitItem.Name = StringTable.Lookup(750406);
-            this.ExitItem.SubItemsExpandWidth = 0x18;
-            this.ExitItem.Text = StringTable.Lookup(2540);
-            this.ExitItem.Click += new EventHandler(this.ExitIfNoOwnedForms);
-            this.ExportButton.BeginGroup = true;
-            this.ExportButton.ButtonStyle = DevComponents.DotNetBar.eButtonStyle.ImageAndText;
-            this.ExportButton.FlatBackColor = System.Drawing.Color.Empty;
-            this.ExportButton.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.ExportButton.Image = ImageResources.moon32;
-            this.ExportButton.Name = StringTable.Lookup(750447);
-            this.ExportButton.SubItemsExpandWidth = 0x18;
-            this.ExportButton.Text = StringTable.Lookup(2574);
-            this.ExportButton.Click += new EventHandler(this.ConfirmAndExit);
-            this.themeGallery.BackgroundStyle.Class = StringTable.Lookup(750496);
-            this.themeGallery.BackgroundStyle.CornerType = DevComponents.DotNetBar.eCornerType.Square;
-            this.themeGallery.EnableGalleryPopup = false;
-            this.themeGallery.LayoutOrientation = DevComponents.DotNetBar.eOrientation.Vertical;
-            this.themeGallery.MinimumSize = new System.Drawing.Size(250, 160);
-            this.themeGallery.Name = StringTable.Lookup(750561);
-            this.themeGallery.PopupUsesStandardScrollbars = false;
-            this.themeGallery.SubItems.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.versionLabel });
-            this.versionLabel.BorderSide = DevComponents.DotNetBar.eBorderSide.Bottom;
-            this.versionLabel.BorderType = DevComponents.DotNetBar.eBorderType.Etched;
-            this.versionLabel.CanCustomize = false;
-            this.versionLabel.Name = StringTable.Lookup(750606);
-            this.versionLabel.PaddingBottom = 2;
-            this.versionLabel.PaddingTop = 2;
-            this.versionLabel.Stretch = true;
-            this.versionLabel.Text = StringTable.Lookup(2630);
-            this.helpContainer.BackgroundStyle.Class = StringTable.Lookup(750637);
-            this.helpContainer.BackgroundStyle.CornerType = DevComponents.DotNetBar.eCornerType.Square;
-            this.helpContainer.HorizontalItemAlignment = DevComponents.DotNetBar.eHorizontalItemsAlignment.Right;
-            this.helpContainer.Name = StringTable.Lookup(750696);
-            this.helpContainer.SubItems.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.exitButton });
-            this.exitButton.ButtonStyle = DevComponents.DotNetBar.eButtonStyle.ImageAndText;
-            this.exitButton.ColorTable = DevComponents.DotNetBar.eButtonColor.OrangeWithBackground;
-            this.exitButton.FlatBackColor = System.Drawing.Color.Empty;
-            this.exitButton.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.exitButton.Image = ((System.Drawing.Image) manager.GetObject(StringTable.Lookup(750735)));
-            this.exitButton.Name = StringTable.Lookup(750798);
-            this.exitButton.SubItemsExpandWidth = 0x18;
-            this.exitButton.Text = StringTable.Lookup(2696);
-            this.exitButton.Click += new EventHandler(this.ExitIfNoOwnedForms);
-            this.ExpandableItem.FlatBackColor = System.Drawing.Color.Empty;
-            this.ExpandableItem.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.ExpandableItem.Name = StringTable.Lookup(750849);
-            DevComponents.DotNetBar.BaseItem[] baseItemArray7 = new DevComponents.DotNetBar.BaseItem[] { 
-                this.menuImport, this.menuExport, this.menuBackup, this.menuRestore, this.helpAction, this.aboutAction, this.exitAction, this.menuLabels, this.menuLoadDbf, this.findAction, 
-                this.deleteAction, this.jumpAction
-             };
-            this.ExpandableItem.SubItems.AddRange(baseItemArray7);
-            this.ExpandableItem.Text = StringTable.Lookup(11532);
-            this.ExpandableItem.EnglishText = StringTable.Lookup(750880);
-            this.ExpandableItem.FrenchText = StringTable.Lookup(11532);
-            this.ExpandableItem.DutchText = StringTable.Lookup(750919);
-            this.ExpandableItem.PopupShowing += new EventHandler(this.UpdateMenuState);
-            this.ExpandableItem.Click += new EventHandler(this.OnFormLoad2);
-            this.menuImport.FlatBackColor = System.Drawing.Color.Empty;
-            this.menuImport.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.menuImport.Image = ImageResources.folder_process24;
-            this.menuImport.Name = StringTable.Lookup(750950);
-            this.menuImport.Text = StringTable.Lookup(11813);
-            this.menuImport.EnglishText = StringTable.Lookup(750985);
-            this.menuImport.FrenchText = StringTable.Lookup(11813);
-            this.menuImport.DutchText = StringTable.Lookup(751006);
-            this.menuImport.Click += new EventHandler(this.OnImport);
-            this.menuExport.FlatBackColor = System.Drawing.Color.Empty;
-            this.menuExport.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.menuExport.Image = ImageResources.folder_edit24;
-            this.menuExport.Name = StringTable.Lookup(751033);
-            DevComponents.DotNetBar.BaseItem[] baseItemArray8 = new DevComponents.DotNetBar.BaseItem[] { this.backAction, this.forwardAction, this.sortAction };
-            this.menuExport.SubItems.AddRange(baseItemArray8);
-            this.menuExport.Text = StringTable.Lookup(11865);
-            this.menuExport.EnglishText = StringTable.Lookup(751054);
-            this.menuExport.FrenchText = StringTable.Lookup(11865);
-            this.menuExport.DutchText = StringTable.Lookup(751091);
-            this.backAction.FlatBackColor = System.Drawing.Color.Empty;
-            this.backAction.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.backAction.Image = ImageResources.voucher;
-            this.backAction.Name = StringTable.Lookup(751136);
-            this.backAction.Text = StringTable.Lookup(11768);
-            this.backAction.EnglishText = StringTable.Lookup(11768);
-            this.backAction.FrenchText = StringTable.Lookup(11768);
-            this.backAction.DutchText = StringTable.Lookup(11768);
-            this.backAction.Click += new EventHandler(this.OnExport);
-            this.forwardAction.FlatBackColor = System.Drawing.Color.Empty;
-            this.forwardAction.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.forwardAction.Name = StringTable.Lookup(751173);
-            this.forwardAction.Text = StringTable.Lookup(11971);
-            this.forwardAction.EnglishText = StringTable.Lookup(751204);
-            this.forwardAction.FrenchText = StringTable.Lookup(11971);
-            this.forwardAction.DutchText = StringTable.Lookup(751229);
-            this.forwardAction.Click += new EventHandler(this.ShowAbout2);
-            this.sortAction.BeginGroup = true;
-            this.sortAction.FlatBackColor = System.Drawing.Color.Empty;
-            this.sortAction.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.sortAction.Image = ImageResources.identif;
-            this.sortAction.Name = StringTable.Lookup(751256);
-            DevComponents.DotNetBar.BaseItem[] baseItemArray9 = new DevComponents.DotNetBar.BaseItem[] { this.filterItem, this.groupItem, this.viewItem };
-            this.sortAction.SubItems.AddRange(baseItemArray9);
-            this.sortAction.Text = StringTable.Lookup(37993);
-            this.sortAction.EnglishText = StringTable.Lookup(37993);
-            this.sortAction.FrenchText = StringTable.Lookup(37993);
-            this.sortAction.DutchText = StringTable.Lookup(38022);
-            this.filterItem.FlatBackColor = System.Drawing.Color.Empty;
-            this.filterItem.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.filterItem.Name = StringTable.Lookup(751293);
-            this.filterItem.Text = StringTable.Lookup(21650);
-            this.filterItem.Click += new EventHandler(this.OnBackup);
-            this.groupItem.FlatBackColor = System.Drawing.Color.Empty;
-            this.groupItem.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.groupItem.Name = StringTable.Lookup(751336);
-            this.groupItem.Text = StringTable.Lookup(22582);
-            this.groupItem.Click += new EventHandler(this.OnRestore);
-            this.viewItem.FlatBackColor = System.Drawing.Color.Empty;
-            this.viewItem.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.viewItem.Name = StringTable.Lookup(751379);
-            this.viewItem.Text = StringTable.Lookup(23048);
-            this.viewItem.Click += new EventHandler(this.OnCheckUpdate);
-            this.menuBackup.FlatBackColor = System.Drawing.Color.Empty;
-            this.menuBackup.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.menuBackup.Image = ImageResources.folder_lock24;
-            this.menuBackup.Name = StringTable.Lookup(751422);
-            DevComponents.DotNetBar.BaseItem[] baseItemArray10 = new DevComponents.DotNetBar.BaseItem[] { this.menuActivate, this.menuDeactivate };
-            this.menuBackup.SubItems.AddRange(baseItemArray10);
-            this.menuBackup.Text = StringTable.Lookup(11682);
-            this.menuBackup.EnglishText = StringTable.Lookup(545478);
-            this.menuBackup.FrenchText = StringTable.Lookup(11682);
-            this.menuBackup.DutchText = StringTable.Lookup(751451);
-            this.menuActivate.FlatBackColor = System.Drawing.Color.Empty;
-            this.menuActivate.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.menuActivate.Name = StringTable.Lookup(751468);
-            this.menuActivate.Text = StringTable.Lookup(11724);
-            this.menuActivate.EnglishText = StringTable.Lookup(51590);
-            this.menuActivate.FrenchText = StringTable.Lookup(11724);
-            this.menuActivate.DutchText = StringTable.Lookup(51605);
-            this.menuActivate.Click += new EventHandler(this.LoadLicenseState);
-            this.menuDeactivate.FlatBackColor = System.Drawing.Color.Empty;
-            this.menuDeactivate.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.menuDeactivate.Name = StringTable.Lookup(751517);
-            this.menuDeactivate.Text = StringTable.Lookup(12369);
-            this.menuDeactivate.EnglishText = StringTable.Lookup(48314);
-            this.menuDeactivate.FrenchText = StringTable.Lookup(12369);
-            this.menuDeactivate.DutchText = StringTable.Lookup(617006);
-            this.menuDeactivate.Click += new EventHandler(this.LoadOfflineState);
-            this.menuRestore.BeginGroup = true;
-            this.menuRestore.FlatBackColor = System.Drawing.Color.Empty;
-            this.menuRestore.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.menuRestore.Image = ImageResources.folder_add24;
-            this.menuRestore.Name = StringTable.Lookup(751562);
-            DevComponents.DotNetBar.BaseItem[] baseItemArray11 = new DevComponents.DotNetBar.BaseItem[] { this.closeAction, this.menuUsers };
-            this.menuRestore.SubItems.AddRange(baseItemArray11);
-            this.menuRestore.Text = StringTable.Lookup(11606);
-            this.menuRestore.EnglishText = StringTable.Lookup(751589);
-            this.menuRestore.FrenchText = StringTable.Lookup(11606);
-            this.menuRestore.DutchText = StringTable.Lookup(751604);
-            this.closeAction.FlatBackColor = System.Drawing.Color.Empty;
-            this.closeAction.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.closeAction.Name = StringTable.Lookup(751623);
-            this.closeAction.Text = StringTable.Lookup(12179);
-            this.closeAction.EnglishText = StringTable.Lookup(751668);
-            this.closeAction.FrenchText = StringTable.Lookup(12179);
-            this.closeAction.DutchText = StringTable.Lookup(751701);
-            this.closeAction.Click += new EventHandler(this.OnLabels);
-            this.menuUsers.FlatBackColor = System.Drawing.Color.Empty;
-            this.menuUsers.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.menuUsers.Name = StringTable.Lookup(751734);
-            this.menuUsers.Text = StringTable.Lookup(12249);
-            this.menuUsers.EnglishText = StringTable.Lookup(751777);
-            this.menuUsers.FrenchText = StringTable.Lookup(12249);
-            this.menuUsers.DutchText = StringTable.Lookup(751800);
-            this.menuUsers.Click += new EventHandler(this.OnActivate);
-            this.helpAction.FlatBackColor = System.Drawing.Color.Empty;
-            this.helpAction.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.helpAction.Image = ImageResources.folder_next24;
-            this.helpAction.Name = StringTable.Lookup(751827);
-            this.helpAction.Text = StringTable.Lookup(13400);
-            this.helpAction.EnglishText = StringTable.Lookup(751858);
-            this.helpAction.FrenchText = StringTable.Lookup(13400);
-            this.helpAction.DutchText = StringTable.Lookup(751893);
-            this.helpAction.Click += new EventHandler(this.OnSendReport);
-            this.aboutAction.FlatBackColor = System.Drawing.Color.Empty;
-            this.aboutAction.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.aboutAction.Image = ImageResources.folder_remove24;
-            this.aboutAction.Name = StringTable.Lookup(751930);
-            this.aboutAction.Text = StringTable.Lookup(12403);
-            this.aboutAction.EnglishText = StringTable.Lookup(751957);
-            this.aboutAction.FrenchText = StringTable.Lookup(12403);
-            this.aboutAction.DutchText = StringTable.Lookup(751986);
-            this.aboutAction.Click += new EventHandler(this.OnLicenseRequest);
-            this.exitAction.BeginGroup = true;
-            this.exitAction.FlatBackColor = System.Drawing.Color.Empty;
-            this.exitAction.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.exitAction.Image = ImageResources.folder_info24;
-            this.exitAction.Name = StringTable.Lookup(752025);
-            this.exitAction.Text = StringTable.Lookup(12305);
-            this.exitAction.EnglishText = StringTable.Lookup(752050);
-            this.exitAction.FrenchText = StringTable.Lookup(12305);
-            this.exitAction.DutchText = StringTable.Lookup(752077);
-            this.exitAction.Click += new EventHandler(this.OnSetConnected);
-            this.menuLabels.BeginGroup = true;
-            this.menuLabels.FlatBackColor = System.Drawing.Color.Empty;
-            this.menuLabels.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.menuLabels.Name = StringTable.Lookup(752106);
-            this.menuLabels.Text = StringTable.Lookup(17825);
-            this.menuLabels.EnglishText = StringTable.Lookup(752131);
-            this.menuLabels.FrenchText = StringTable.Lookup(17825);
-            this.menuLabels.DutchText = StringTable.Lookup(37830);
-            this.menuLabels.Click += new EventHandler(this.OnImportDbf);
-            this.menuLoadDbf.FlatBackColor = System.Drawing.Color.Empty;
-            this.menuLoadDbf.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.menuLoadDbf.Name = StringTable.Lookup(752148);
-            this.menuLoadDbf.Text = StringTable.Lookup(12533);
-            this.menuLoadDbf.EnglishText = StringTable.Lookup(752179);
-            this.menuLoadDbf.FrenchText = StringTable.Lookup(12533);
-            this.menuLoadDbf.DutchText = StringTable.Lookup(752238);
-            this.menuLoadDbf.Click += new EventHandler(this.OnExportTable);
-            this.findAction.FlatBackColor = System.Drawing.Color.Empty;
-            this.findAction.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.findAction.Name = StringTable.Lookup(752311);
-            this.findAction.Text = StringTable.Lookup(12085);
-            this.findAction.EnglishText = StringTable.Lookup(752336);
-            this.findAction.FrenchText = StringTable.Lookup(12085);
-            this.findAction.DutchText = StringTable.Lookup(752385);
-            this.findAction.Click += new EventHandler(this.OpenStartPage);
-            this.deleteAction.BeginGroup = true;
-            this.deleteAction.FlatBackColor = System.Drawing.Color.Empty;
-            this.deleteAction.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.deleteAction.Image = ImageResources.folder_transf24;
-            this.deleteAction.Name = StringTable.Lookup(752438);
-            DevComponents.DotNetBar.BaseItem[] baseItemArray12 = new DevComponents.DotNetBar.BaseItem[] { this.copyAction, this.backupAction, this.selectAction, this.renameAction, this.pasteAction, this.moveAction };
-            this.deleteAction.SubItems.AddRange(baseItemArray12);
-            this.deleteAction.Text = StringTable.Lookup(12467);
-            this.deleteAction.EnglishText = StringTable.Lookup(752471);
-            this.deleteAction.FrenchText = StringTable.Lookup(12467);
-            this.deleteAction.DutchText = StringTable.Lookup(752494);
-            this.copyAction.FlatBackColor = System.Drawing.Color.Empty;
-            this.copyAction.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.copyAction.Name = StringTable.Lookup(752549);
-            this.copyAction.Text = StringTable.Lookup(8955);
-            this.copyAction.EnglishText = StringTable.Lookup(37660);
-            this.copyAction.FrenchText = StringTable.Lookup(8955);
-            this.copyAction.DutchText = StringTable.Lookup(37671);
-            this.copyAction.Click += new EventHandler(this.OnRegisterSignatures);
-            this.backupAction.FlatBackColor = System.Drawing.Color.Empty;
-            this.backupAction.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.backupAction.Name = StringTable.Lookup(752586);
-            this.backupAction.Text = StringTable.Lookup(43451);
-            this.backupAction.EnglishText = StringTable.Lookup(43423);
-            this.backupAction.FrenchText = StringTable.Lookup(43451);
-            this.backupAction.DutchText = StringTable.Lookup(43436);
-            this.backupAction.Click += new EventHandler(this.OnOpenGroups);
-            this.selectAction.FlatBackColor = System.Drawing.Color.Empty;
-            this.selectAction.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.selectAction.Name = StringTable.Lookup(752625);
-            this.selectAction.Text = StringTable.Lookup(11783);
-            this.selectAction.EnglishText = StringTable.Lookup(39143);
-            this.selectAction.FrenchText = StringTable.Lookup(11783);
-            this.selectAction.DutchText = StringTable.Lookup(39164);
-            this.selectAction.Click += new EventHandler(this.OnOpenCurrencies);
-            this.renameAction.BeginGroup = true;
-            this.renameAction.FlatBackColor = System.Drawing.Color.Empty;
-            this.renameAction.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.renameAction.Name = StringTable.Lookup(752666);
-            this.renameAction.Text = StringTable.Lookup(12533);
-            this.renameAction.EnglishText = StringTable.Lookup(752179);
-            this.renameAction.FrenchText = StringTable.Lookup(12533);
-            this.renameAction.DutchText = StringTable.Lookup(752238);
-            this.renameAction.Click += new EventHandler(this.OnExportTable);
-            this.pasteAction.FlatBackColor = System.Drawing.Color.Empty;
-            this.pasteAction.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.pasteAction.Name = StringTable.Lookup(752709);
-            this.pasteAction.Text = StringTable.Lookup(12669);
-            this.pasteAction.EnglishText = StringTable.Lookup(752742);
-            this.pasteAction.FrenchText = StringTable.Lookup(12669);
-            this.pasteAction.DutchText = StringTable.Lookup(752779);
-            this.pasteAction.Click += new EventHandler(this.RunTabImport);
-            this.moveAction.FlatBackColor = System.Drawing.Color.Empty;
-            this.moveAction.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.moveAction.Name = StringTable.Lookup(752822);
-            this.moveAction.Text = StringTable.Lookup(12753);
-            this.moveAction.EnglishText = StringTable.Lookup(752863);
-            this.moveAction.FrenchText = StringTable.Lookup(12753);
-            this.moveAction.DutchText = StringTable.Lookup(752900);
-            this.moveAction.Click += new EventHandler(this.ShowAbout);
-            this.jumpAction.BeginGroup = true;
-            this.jumpAction.FlatBackColor = System.Drawing.Color.Empty;
-            this.jumpAction.FlatDisabledBackColor = System.Drawing.Color.Empty;
-            this.jumpAction.Name = StringTable.Lookup(752947);
-            this.jumpAction.Text = StringTable.Lookup(11648);
-            this.jumpAction.EnglishText = StringTable.Lookup(80330);
-            this.jumpAction.FrenchText = StringTable.Lookup(11648);
-            this.jumpAction.DutchText = StringTable.Lookup(197480);
-            this.jumpAction.Click += new EventHandler(this.HandleLogout);
-            this.quickAccessCustomize.Name = StringTable.Lookup(752972);
-            this.quickAccessCustomize.Visible = false;
-            this.exportWorker.WorkerSupportsCancellation = true;
-            this.exportWorker.DoWork += new DoWorkEventHandler(this.TrackForegroundWindowOrder);
-            this.RefreshTimer.Tick += new EventHandler(this.UncheckPopupButtons);
-            this.versionText.AutoSize = true;
-            this.versionText.BackColor = System.Drawing.Color.Red;
-            this.versionText.Font = new System.Drawing.Font(StringTable.Lookup(189728), 12f, FontStyle.Regular, GraphicsUnit.Point, 0);
-            this.versionText.ForeColor = System.Drawing.Color.White;
-            this.versionText.Location = new System.Drawing.Point(0xd8, 6);
-            this.versionText.Name = StringTable.Lookup(753007);
-            this.versionText.Size = new System.Drawing.Size(0xd3, 20);
-            this.versionText.TabIndex = 8;
-            this.versionText.Text = StringTable.Lookup(13480);
-            this.versionText.Visible = false;
-            this.fadeTimer.Interval = 500;
-            this.fadeTimer.Tick += new EventHandler(this.ToggleSidePanel);
-            this.logoBox.BackColor = System.Drawing.Color.Transparent;
-            this.logoBox.Image = ImageResources.shield;
-            this.logoBox.Location = new System.Drawing.Point(0xc1, 8);
-            this.logoBox.Name = StringTable.Lookup(753030);
-            this.logoBox.Size = new System.Drawing.Size(0x10, 0x10);
-            this.logoBox.TabIndex = 9;
-            this.logoBox.TabStop = false;
-            this.logoBox.Visible = false;
-            this.tipBalloon.AlertAnimation = DevComponents.DotNetBar.eAlertAnimation.TopToBottom;
-            this.tipBalloon.AutoClose = false;
-            this.tipBalloon.AutoCloseTimeOut = 10;
-            this.tipBalloon.DefaultBalloonWidth = 400;
-            this.tipBalloon.ShowAlways = true;
-            this.tipBalloon.Style = DevComponents.DotNetBar.eBallonStyle.Office2007Alert;
-            this.styleManager.ManagerStyle = DevComponents.DotNetBar.eStyle.Office2007Blue;
-            this.styleManager.MetroColorParameters = new DevComponents.DotNetBar.Metro.ColorTables.MetroColorGeneratorParameters(System.Drawing.Color.White, System.Drawing.Color.FromArgb(0xff, 0xa3, 0x1a));
-            this.MainBar.AccessibleDescription = StringTable.Lookup(753063);
-            this.MainBar.AccessibleName = StringTable.Lookup(747546);
-            this.MainBar.AccessibleRole = AccessibleRole.MenuBar;
-            this.MainBar.Dock = DockStyle.Top;
-            this.MainBar.Location = new System.Drawing.Point(5, 0x79);
-            this.MainBar.MenuBar = true;
-            this.MainBar.Name = StringTable.Lookup(753112);
-            this.MainBar.Size = new System.Drawing.Size(0x301, 0x18);
-            this.MainBar.Stretch = true;
-            this.MainBar.Style = DevComponents.DotNetBar.eDotNetBarStyle.StyleManagerControlled;
-            this.MainBar.TabIndex = 10;
-            this.MainBar.TabStop = false;
-            this.MainBar.Text = StringTable.Lookup(753129);
-            this.MainBar.Visible = false;
-            this.MainBar.VisibleChanged += new EventHandler(this.ToggleMenuBarLayout);
-            this.SyncTimer.Interval = 0xea60;
-            this.SyncTimer.Tick += new EventHandler(this.UpdateCountdown);
-            this.JobsTimer.Tick += new EventHandler(this.OnJobsTimerTick);
-            this.MailTimer.Tick += new EventHandler(this.OnMailTimerTick);
-            this.contentPanel.BackColor = System.Drawing.Color.Black;
-            this.contentPanel.Controls.Add(this.progressBar2);
-            this.contentPanel.Controls.Add(this.hintLabel);
-            this.contentPanel.Controls.Add(this.CaptionLabel);
-            this.contentPanel.Dock = DockStyle.Bottom;
-            this.contentPanel.Font = new System.Drawing.Font(StringTable.Lookup(737267), 12f, FontStyle.Regular, GraphicsUnit.Point, 0);
-            this.contentPanel.Location = new System.Drawing.Point(5, 0x1ab);
-            this.contentPanel.Name = StringTable.Lookup(753148);
-            this.contentPanel.Size = new System.Drawing.Size(0x301, 0x1c);
-            this.contentPanel.TabIndex = 11;
-            this.contentPanel.Visible = false;
-            this.contentPanel.SizeChanged += new EventHandler(this.OnContentResized);
-            this.progressBar2.ForeColor = System.Drawing.Color.Orange;
-            this.progressBar2.Location = new System.Drawing.Point(0x107, 5);
-            this.progressBar2.Name = StringTable.Lookup(753175);
-            this.progressBar2.Size = new System.Drawing.Size(0x10b, 0x11);
-            this.progressBar2.Style = ProgressBarStyle.Continuous;
-            this.progressBar2.TabIndex = 2;
-            this.progressBar2.Visible = false;
-            this.hintLabel.Anchor = AnchorStyles.Right;
-            this.hintLabel.ForeColor = System.Drawing.Color.White;
-            this.hintLabel.Location = new System.Drawing.Point(620, 3);
-            this.hintLabel.Name = StringTable.Lookup(753206);
-            this.hintLabel.Size = new System.Drawing.Size(0x93, 0x15);
-            this.hintLabel.TabIndex = 1;
-            this.hintLabel.Text = StringTable.Lookup(747742);
-            this.hintLabel.TextAlign = ContentAlignment.MiddleRight;
-            this.hintLabel.Visible = false;
-            this.hintLabel.VisibleChanged += new EventHandler(this.OnContentResized);
-            this.CaptionLabel.Anchor = AnchorStyles.Left;
-            this.CaptionLabel.AutoSize = true;
-            this.CaptionLabel.ForeColor = System.Drawing.Color.White;
-            this.CaptionLabel.Location = new System.Drawing.Point(10, 3);
-            this.CaptionLabel.Name = StringTable.Lookup(753245);
-            this.CaptionLabel.Size = new System.Drawing.Size(100, 0x15);
-            this.CaptionLabel.TabIndex = 0;
-            this.CaptionLabel.Text = StringTable.Lookup(753245);
-            this.CaptionLabel.TextAlign = ContentAlignment.MiddleLeft;
-            this.CaptionLabel.SizeChanged += new EventHandler(this.OnContentResized);
-            base.AutoScaleDimensions = new System.Drawing.SizeF(6f, 13f);
-            base.AutoScaleMode = AutoScaleMode.Font;
-            base.ClientSize = new System.Drawing.Size(779, 476);
-            base.Controls.Add(this.contentPanel);
-            base.Controls.Add(this.MainBar);
-            base.Controls.Add(this.logoBox);
-            base.Controls.Add(this.versionText);
-            base.Controls.Add(this.CountdownBar);
-            base.Controls.Add(this.MainRibbon);
-            base.Controls.Add(this.dockTop);
-            base.Controls.Add(this.dockBottom);
-            base.Controls.Add(this.dockLeft);
-            base.Controls.Add(this.dockRight);
-            base.Controls.Add(this.ContentPanel);
-            base.EnableGlass = false;
-            base.Icon = (System.Drawing.Icon) manager.GetObject(StringTable.Lookup(616605));
-            base.KeyPreview = true;
-            this.MaximumSize = new System.Drawing.Size(1000000016, 999999975);
-            this.MinimumSize = new System.Drawing.Size(779, 477);
-            base.Name = StringTable.Lookup(28488);
-            base.StartPosition = FormStartPosition.Manual;
-            this.Text = StringTable.Lookup(18237);
-            this.FormClosing += new FormClosingEventHandler(this.OnFormClosing);
-            this.FormClosed += new FormClosedEventHandler(this.OnFormClosed);
-            this.Load += new EventHandler(this.OnFormLoad);
-            this.Shown += new EventHandler(this.SetMinimumSize);
-            this.Paint += new PaintEventHandler(this.OnHostPaint);
-            this.KeyUp += new KeyEventHandler(this.HandleKeyDown);
-            this.Move += new EventHandler(this.OnHostTick);
-            this.Resize += new EventHandler(this.OnFormResize);
-            this.ContentPanel.ResumeLayout(false);
-            ((System.ComponentModel.ISupportInitialize) this.LogoPicture).EndInit();
-            ((System.ComponentModel.ISupportInitialize) this.CountdownBar).EndInit();
-            this.MainRibbon.ResumeLayout(false);
-            this.MainRibbon.PerformLayout();
-            this.Guard.ResumeLayout(false);
-            this.homePanel.ResumeLayout(false);
-            this.homePanel.PerformLayout();
-            ((System.ComponentModel.ISupportInitialize) this.logoBox).EndInit();
-            ((System.ComponentModel.ISupportInitialize) this.MainBar).EndInit();
-            this.contentPanel.ResumeLayout(false);
-            this.contentPanel.PerformLayout();
-            base.ResumeLayout(false);
-            base.PerformLayout();
-        }
-    }
+if (!GlobalSettings.LocalFolder.EndsWith(StringTable.Lookup(18099))) {
+GlobalSettings.LocalFolder += StringTable.Lookup(18099);
+}
+}
+}
+if (System.IO.File.Exists(System.Windows.Forms.Application.StartupPath + StringTable.Lookup(753578))) {
+GlobalSettings.IsInitialized = true;
+}
+if (GlobalSettings.IsInitialized) {
+GlobalSettings.AppPath = TorlevikApi.Api.AddBS(System.Windows.Forms.Application.StartupPath) + StringTable.Lookup(753611);
+TorlevikIni.IniFile iniFile = new TorlevikIni.IniFile(GlobalSettings.AppPath.Substring(0, GlobalSettings.AppPath.Length - 6) + StringTable.Lookup(18206));
+if (iniFile.IniReadValue(StringTable.Lookup(18237), StringTable.Lookup(735344)).Trim() != StringTable.Lookup(76100)) {
+GlobalSettings.ExportFolder = null;
+} else {
+GlobalSettings.ExportFolder = GlobalSettings.AppPath;
+}
+} else {
+GlobalSettings.AppPath = TorlevikApi.Api.Iif(GlobalSettings.LocalFolder != "", GlobalSettings.LocalFolder, TorlevikApi.Api.AddBS(System.Windows.Forms.Application.StartupPath)) + StringTable.Lookup(753624);
+GlobalSettings.ExportFolder = TorlevikApi.Api.AddBS(System.Windows.Forms.Application.StartupPath) + StringTable.Lookup(753661);
+}
+GlobalSettings.AppFolder = TorlevikApi.Api.AddBS(TorlevikApi.Api.JustPath(GlobalSettings.AppPath));
+GlobalSettings.Theme = TorlevikApi.Api.AddBS(System.Windows.Forms.Application.StartupPath);
+var savedSize = new System.Drawing.Size(0, 0);
+string placement = "";
+if (virtualUi == null) {
+placement = Localizer.GetSetting(StringTable.Lookup(737424));
+if (placement != "") {
+if (Localizer.GetScreenLayout() == Localizer.GetSetting(StringTable.Lookup(737449))) {
+var parts = placement.Split(',');
+if (parts.Length >= 4) {
+int[] values = new int[5];
+for (int i = 0; i < 5; i++) {
+if (parts.Length == 4 && i == 4) {
+values[4] = 0;
+continue;
+}
+bool parsed = Int32.TryParse(parts[i], out values[i]);
+if (!parsed) {
+values[i] = 0;
+}
+}
+if (values[2] != 0 && values[3] != 0) {
+if (values[4] == 0) {
+WindowState = System.Windows.Forms.FormWindowState.Normal;
+} else {
+WindowState = System.Windows.Forms.FormWindowState.Maximized;
+}
+Location = new System.Drawing.Point(values[0], values[1]);
+Size = new System.Drawing.Size(values[2], values[3]);
+savedSize = this.Size;
+isDragging = true;
+}
+}
+}
+}
+}
+if (savedSize.Width == 0) {
+this.WindowState = System.Windows.Forms.FormWindowState.Maximized;
+}
+isInitialized = forceInitialized || Localizer.GetSetting(StringTable.Lookup(753680), true) == StringTable.Lookup(76100);
+if (System.Windows.Forms.SystemInformation.TerminalServerSession || forceSetParent) {
+ApplMode = ApplModeEnum.WithSetParent;
+}
+if (System.Windows.Forms.SystemInformation.TerminalServerSession) {
+if (useTransparency) {
+ApplMode = ApplModeEnum.WithTransparency;
+}
+}
+string sessionName;
+sessionName = System.Environment.GetEnvironmentVariable(StringTable.Lookup(753697));
+if (virtualUi == null && System.Windows.Forms.SystemInformation.TerminalServerSession) {
+if (sessionName.StartsWith(StringTable.Lookup(753720)) && !keepWritable) {
+GlobalSettings.IsReadOnly = true;
+ApplMode = ApplModeEnum.WithTransparency;
+}
+}
+GlobalSettings.PrimaryText = Localizer.GetLanguage();
+if (!System.IO.Directory.Exists(StringTable.Lookup(753727))) {
+System.IO.DirectoryInfo createdDirectory = System.IO.Directory.CreateDirectory(StringTable.Lookup(753727));
+}
+if (System.Environment.OSVersion.Version.Major >= 6) {
+if (!System.IO.File.Exists(StringTable.Lookup(753750))) {
+System.Drawing.Image iconImage = Localizer.GetIconImage(System.Windows.Forms.MessageBoxIcon.Question);
+iconImage.Save(StringTable.Lookup(753750), System.Drawing.Imaging.ImageFormat.Png);
+}
+}
+this.InitializeComponent();
+this.startButton.Image = this.GetLogoImage();
+this.NoticePanel.AutoSize = true;
+if (savedSize.Width > 0) {
+this.Size = savedSize;
+}
+this.InitializeForm();
+if (GlobalSettings.PrimaryText == StringTable.Lookup(18200)) {
+this.HomeTab.Text = HomeTab.DutchText;
+this.ReportsTab.Text = ReportsTab.DutchText;
+this.ToolsTab.Text = ToolsTab.DutchText;
+this.versionText.Text = StringTable.Lookup(753799);
+} else if (GlobalSettings.PrimaryText == StringTable.Lookup(18203)) {
+this.HomeTab.Text = HomeTab.EnglishText;
+this.ReportsTab.Text = ReportsTab.EnglishText;
+this.ToolsTab.Text = ToolsTab.EnglishText;
+this.versionText.Text = StringTable.Lookup(753852);
+} else if (GlobalSettings.PrimaryText == StringTable.Lookup(302)) {
+this.HomeTab.Text = Localizer.Translate(GlobalSettings.PrimaryText, HomeTab.FrenchText);
+this.ReportsTab.Text = Localizer.Translate(GlobalSettings.PrimaryText, ReportsTab.FrenchText);
+this.ToolsTab.Text = Localizer.Translate(GlobalSettings.PrimaryText, this.ToolsTab.Text);
+this.versionText.Text = Localizer.Translate(GlobalSettings.PrimaryText, this.versionText.Text);
+}
+this.ExpandableItem.ShowSubItems = false;
+this.MainRibbon.SelectedRibbonTabItem = this.HomeTab;
+string colorSchemeName = Localizer.GetSetting(StringTable.Lookup(732804));
+string schemeVersion = Localizer.GetSetting(StringTable.Lookup(753899));
+if (schemeVersion != StringTable.Lookup(753918))
+{
+colorSchemeName = StringTable.Lookup(753925);
+Localizer.SaveSetting(StringTable.Lookup(753899), StringTable.Lookup(753918));
+Localizer.SaveSetting(StringTable.Lookup(732804), StringTable.Lookup(753925));
+Localizer.SaveSetting(StringTable.Lookup(738885), StringTable.Lookup(50523));
+}
+if (colorSchemeName == "") {
+colorSchemeName = StringTable.Lookup(753925);
+}
+if (colorSchemeName == StringTable.Lookup(20587)) {
+colorSchemeName = StringTable.Lookup(753925);
+}
+string animationSetting;
+animationSetting = Localizer.GetSetting(StringTable.Lookup(738885));
+if (animationSetting == "") {
+if (System.Windows.Forms.SystemInformation.TerminalServerSession) {
+animationSetting = StringTable.Lookup(50523);
+} else {
+animationSetting = StringTable.Lookup(76100);
+}
+}
+this.checkItem.Checked = animationSetting == StringTable.Lookup(76100);
+this.OpenSilently(colorSchemeName, animationSetting == StringTable.Lookup(76100));
+this.filterButton.Checked = colorSchemeName == StringTable.Lookup(732795);
+this.sortButton.Checked = colorSchemeName == StringTable.Lookup(738737);
+this.groupButton.Checked = colorSchemeName == StringTable.Lookup(738748);
+this.viewButton.Checked = colorSchemeName == StringTable.Lookup(738764);
+this.settingsButton.Checked = colorSchemeName == StringTable.Lookup(738726);
+this.defaultStyleItem.Checked = colorSchemeName.StartsWith(StringTable.Lookup(20587));
+this.closeButton.Checked = colorSchemeName.StartsWith(StringTable.Lookup(20598));
+this.closeButton.Visible = false;
+string startupSetting = Localizer.GetSetting(StringTable.Lookup(742604));
+if (startupSetting != StringTable.Lookup(50523)) {
+this.StartupItem.Checked = true;
+} else {
+this.StartupItem.Checked = false;
+}
+this.StatusLabel.Text = "";
+this.CountdownBar.MinimumSize = new System.Drawing.Size(0, 19);
+if (!System.IO.File.Exists(GlobalSettings.ExportFolder) && (GlobalSettings.ExportFolder == null || !GlobalSettings.ExportFolder.EndsWith(StringTable.Lookup(753952)))) {
+GlobalSettings.ExportFolder = null;
+this.ExpandableItem.Enabled = false;
+this.ToolButtonA.Enabled = false;
+this.ToolButtonB.Enabled = false;
+this.StartupItem.Enabled = false;
+this.StartupItem.Checked = true;
+} else {
+if (!GlobalSettings.IsInitialized) {
+if (System.IO.File.Exists(GlobalSettings.ExportFolder.Substring(0, GlobalSettings.ExportFolder.Length - 3))) {
+GlobalSettings.ReferenceDossierCode = Localizer.LoadSearchText();
+Localizer.ApplyStoredSettings();
+} else {
+this.StartupItem.Enabled = false;
+this.StartupItem.Checked = false;
+}
+} else if (System.IO.File.Exists(GlobalSettings.ExportFolder.Substring(0, GlobalSettings.ExportFolder.Length - 6) + StringTable.Lookup(753967))) {
+GlobalSettings.ReferenceDossierCode = Localizer.LoadSearchText();
+Localizer.ApplyStoredSettings();
+} else {
+this.StartupItem.Enabled = false;
+this.StartupItem.Checked = false;
+}
+this.deleteAction.Visible = GlobalSettings.MaxItems >= 720;
+this.menuLoadDbf.Visible = GlobalSettings.MaxItems < 720;
+this.helpAction.Visible = GlobalSettings.MaxItems >= 730;
+this.sortAction.Visible = false;
+}
+DatabaseMaintenance.RebuildRecentMenu(this);
+ApplyLanguage(GlobalSettings.PrimaryText);
+this.ExportButton.Enabled = System.IO.File.Exists(StringTable.Lookup(737493));
+if (Localizer.GetSetting(StringTable.Lookup(742575)) == StringTable.Lookup(50523)) {
+ToggleExpanded(null, null);
+}
+foreach (var colors in DevComponents.DotNetBar.Metro.ColorTables.MetroColorGeneratorParameters.GetAllPredefinedThemes()) {
+if (!colors.ThemeName.StartsWith(StringTable.Lookup(738737)) && colors.ThemeName != StringTable.Lookup(754006) && !colors.ThemeName.StartsWith(StringTable.Lookup(20598))) {
+StyleManager.MetroColorGeneratorParameters = colors;
+DevComponents.DotNetBar.Metro.ColorTables.MetroColorTable mc = DevComponents.DotNetBar.Metro.Rendering.MetroRender.GetColorTable();
+System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(16, 16);
+using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(bmp))
+using (var brush = new System.Drawing.SolidBrush(colors.CanvasColor))
+using (var aPen2 = new System.Drawing.Pen(colors.BaseColor, 2)) {
+g.DrawRectangle(aPen2, new System.Drawing.Rectangle(3, 3, 10, 10));
+g.FillRectangle(brush, new System.Drawing.Rectangle(4, 4, 8, 8));
+}
+string Thename;
+if (colors.ThemeName == StringTable.Lookup(744584))
+{
+Thename = TorlevikUi._Divers.Iif_langue(GlobalSettings.PrimaryText, StringTable.Lookup(54241), StringTable.Lookup(34233), StringTable.Lookup(54268));
+} else {
+Thename = colors.ThemeName;
+}
+DevComponents.DotNetBar.ButtonItem xyz = new DevComponents.DotNetBar.ButtonItem(colors.ThemeName, Thename);
+xyz.Image = bmp;
+xyz.Click += new System.EventHandler(OnThemeItemClick);
+this.defaultStyleItem.SubItems.Add(xyz);
+if (string.IsNullOrEmpty(GlobalSettings.MetroColorTheme) || GlobalSettings.MetroColorTheme == StringTable.Lookup(744584)) {
+if (colors.ThemeName == StringTable.Lookup(744584)) {
+xyz.Checked = true;
+continue;
+}
+}
+if (colors.ThemeName == GlobalSettings.MetroColorTheme) {
+xyz.Checked = true;
+}
+}
+}
+foreach (var colors in DevComponents.DotNetBar.Metro.ColorTables.MetroColorGeneratorParameters.GetAllPredefinedThemes()) {
+if (colors.ThemeName.StartsWith(StringTable.Lookup(20598))) {
+StyleManager.MetroColorGeneratorParameters = colors;
+DevComponents.DotNetBar.Metro.ColorTables.MetroColorTable mc = DevComponents.DotNetBar.Metro.Rendering.MetroRender.GetColorTable();
+System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(16, 16);
+using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(bmp))
+using (var brush = new System.Drawing.SolidBrush(colors.BaseColor))
+using (var aPen = new System.Drawing.Pen(System.Drawing.Color.Black, 3)) {
+g.DrawRectangle(aPen, new System.Drawing.Rectangle(3, 3, 10, 10));
+g.FillRectangle(brush, new System.Drawing.Rectangle(5, 5, 7, 7));
+}
+string Thename;
+if (colors.ThemeName == StringTable.Lookup(754033)) {
+Thename = TorlevikUi._Divers.Iif_langue(GlobalSettings.PrimaryText, StringTable.Lookup(54241), StringTable.Lookup(34233), StringTable.Lookup(54268));
+} else {
+Thename = colors.ThemeName;
+}
+DevComponents.DotNetBar.ButtonItem xyz = new DevComponents.DotNetBar.ButtonItem(colors.ThemeName, Thename.Substring(4));
+xyz.Image = bmp;
+xyz.Tag = colors.BaseColor;
+xyz.Click += new System.EventHandler(OnColorItemClick);
+this.closeButton.SubItems.Add(xyz);
+if (!string.IsNullOrEmpty(GlobalSettings.MetroColorTheme) && !(GlobalSettings.MetroColorTheme == StringTable.Lookup(754033)) || !(colors.ThemeName == StringTable.Lookup(754033))) {
+if (!(colors.ThemeName == GlobalSettings.MetroColorTheme)) {
+continue;
+}
+}
+xyz.Checked = true;
+GlobalSettings.AccentColor = colors.BaseColor;
+}
+}
+// the loops above made each theme current in turn: the chosen one again
+StyleManager.MetroColorGeneratorParameters = TorlevikUi._Divers.MetroColorGeneratorParameterByName(GlobalSettings.MetroColorTheme);
+this.SaveLayoutItem.Checked = placement != "";
+if (virtualUi != null) {
+this.SaveLayoutItem.Visible = false;
+}
+SentinelValues.UnsetMarker = 0;
+string passwordSeed = StringTable.Lookup(754056);
+string localFolder = GlobalSettings.Theme;
+string passwordKey = StringTable.Lookup(36576);
+var sessionPassword = TorlevikApi.Api.Xsha1(passwordSeed+localFolder+passwordKey+System.DateTime.Today.ToString(StringTable.Lookup(754079), global::System.Globalization.DateTimeFormatInfo.InvariantInfo));
+GlobalSettings.MainForm = new TorlevikUi.Main(null,
+sessionPassword,
+GlobalSettings.PrimaryText,
+GlobalSettings.Theme,
+GlobalSettings.DataSourceName+(!string.IsNullOrEmpty(GlobalSettings.MetroColorTheme)?StringTable.Lookup(738761)+GlobalSettings.MetroColorTheme:""),
+GlobalSettings.AnimationsEnabled,
+0,
+GlobalSettings.Theme,
+9999,
+0);
+if (GlobalSettings.IsInitialized) {
+GlobalSettings.MainForm.PassStarterMainForm(this);
+}
+GlobalSettings.MainForm.PassEventHandlersForBaseForm(new System.EventHandler(TransparentBackdropForm.CaptureBackdrop), new System.Windows.Forms.PaintEventHandler(TransparentBackdropForm.RefreshBackdrop), new System.Windows.Forms.FormClosedEventHandler(TransparentBackdropForm.ReleaseBackdrop));
+AppDomain.CurrentDomain.AssemblyResolve -= assemblyResolver;
+if (!TorlevikApi.Api.IsWaitMessageEventDefined()) {
+TorlevikApi.Api.WaitMessageEvent += new TorlevikApi.Api.WaitMessageEventHandler(OnWaitMessage);
+}
+if (!TorlevikApi.Api.IsWaitClearEventDefined()) {
+TorlevikApi.Api.WaitClearEvent += new TorlevikApi.Api.WaitClearEventHandler(OnWaitClear);
+}
+var osVersion = System.Environment.OSVersion;
+this.progressBar.VisibleChanged += new System.EventHandler(OnProgressVisibleChanged);
+if (osVersion.Version.Major == 6 && osVersion.Version.Minor >= 1 || osVersion.Version.Major > 6) {
+this.progressBar.ValueChanged += new System.EventHandler(OnProgressValueChanged);
+}
+}
+}
 }
