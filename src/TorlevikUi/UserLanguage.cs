@@ -6,7 +6,7 @@ namespace TorlevikUi
     /// <summary>
     /// The type of Globals.Langue: it compares and converts as an ApiLangues (Globals.Langue == ApiLangues.Francais,
     /// Iif_langue(Globals.Langue, ...), Caption[Globals.Langue]), and its text is the program's language code (299,
-    /// 18200, 18203, 302): AF.cs copies Globals.Langue.ToString() into GlobalSettings.PrimaryText, which
+    /// 18200, 18203, 302): StarterMainForm.EngineCallbacks.cs copies Globals.Langue.ToString() into GlobalSettings.PrimaryText, which
     /// ApplyLanguage compares with those codes, and the series keys (SERIE{1}{0}{2}) and the Langue = '{0}' queries
     /// take it as one.
     /// </summary>

@@ -12,7 +12,7 @@ using Xunit;
 namespace Torlevik.Tests
 {
     // The administration ("Multi") menu of the main window, in SQL mode, against the SQL Server stand-in: each test
-    // runs a handler of src/G/M.cs and answers the dialogs it opens as a user would.
+    // runs a handler of StarterMainForm.MultiDossierMenu.cs and answers the dialogs it opens as a user would.
     public class AdministrationTests : IClassFixture<SqlServerFixture>
     {
         static Server shared;

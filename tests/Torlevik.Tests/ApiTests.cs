@@ -10,7 +10,7 @@ namespace Torlevik.Tests
         [Fact]
         public void StrExtractTakesTheTextAfterTheNthBeginDelimiter()
         {
-            // As caf_choixPdtFrm takes a group path's level-th part.
+            // As FolderBrowserForm takes a group path's level-th part.
             Assert.Equal("Sales", Api.StrExtract("\\Sales\\Shops\\North\\", "\\", "\\", 1));
             Assert.Equal("Shops", Api.StrExtract("\\Sales\\Shops\\North\\", "\\", "\\", 2));
             Assert.Equal("", Api.StrExtract("\\Sales\\Shops\\North\\", "\\", "\\", 4));

@@ -93,7 +93,7 @@ namespace Torlevik.Tests
             Dossier d = new Dossier { sql = sql, App = sql.Theme, Database = "Torlevik" + code };
             d.Folder = Path.Combine(sql.Folder, code) + "/";
             Directory.CreateDirectory(d.Folder);
-            // the settings ParamandlesUser and SchemaUpgrader write: server, database
+            // the settings ConnectionSettingsForm and SchemaUpgrader write: server, database
             File.WriteAllText(d.Folder + StringTable.Lookup(19365), "[Torlevik]\r\n" + StringTable.Lookup(120459) + sql.Server + "\r\n" + StringTable.Lookup(19404) + " = " + d.Database + "\r\n");
             File.WriteAllText(d.Folder + StringTable.Lookup(90777), "[Torlevik]\r\n");
             File.WriteAllText(d.App + StringTable.Lookup(18206), "[Torlevik]\r\n" + StringTable.Lookup(19318) + " = " + d.Folder + "\r\n");

@@ -39,7 +39,7 @@ namespace Torlevik.Tests
         [Fact]
         public void ThePimReminderShowsItsButtonsInTheUsersLanguage()
         {
-            // AF.cs opens NotifyAlertPim for a due PIM reminder; its buttons and snooze choices go through Iif_langue.
+            // StarterMainForm.EngineCallbacks.cs opens NotifyAlertPim for a due PIM reminder; its buttons and snooze choices go through Iif_langue.
             UserLanguage saved = Globals.Langue;
             try
             {
@@ -105,7 +105,7 @@ namespace Torlevik.Tests
         [Fact]
         public void DialogsReturnTheAnswerOfTheButtonClicked()
         {
-            // As SchemaUpgrader asks for the administrator's password and G/M.cs asks yes or no.
+            // As SchemaUpgrader asks for the administrator's password and StarterMainForm.MultiDossierMenu.cs asks yes or no.
             using (WinForms.ClickLater(button => button.DialogResult == DialogResult.OK, "secret", "Password?"))
                 Assert.Equal("secret", Dialogs.AskString("Password?", "", "E", "", false, 20, false, '●'));
             using (WinForms.ClickLater(button => button.DialogResult == DialogResult.Cancel, "secret", "Password?"))

@@ -147,7 +147,7 @@ namespace Torlevik.Tests
         [Fact]
         public void ANotificationShowsItsTitleAsTitleAndItsMessageAsMessage()
         {
-            // Caring.cs: the notification server's <TL_NOTIFY> message becomes a toast.
+            // StarterMainForm.HostedAppMessages.cs: the notification server's <TL_NOTIFY> message becomes a toast.
             StarterMainForm host = WinForms.Host(new RibbonControl());
             host.ProcessTorlevikMessage("<TL_NOTIFY><MSG>Backup done</MSG><TITLE>Server</TITLE><SECONDS>30</SECONDS>");
             Form toast = Application.OpenForms.OfType<Torlevik.Notify.NotifyAlertInfo>().Last();
@@ -266,7 +266,7 @@ namespace Torlevik.Tests
         [Fact]
         public void TheRibbonButtonOffersToExpandTheCollapsedRibbonInFrench()
         {
-            // ApplyLanguage (_TorlevikForm.cs) relabels the ribbon's collapse/expand button for the ribbon's state.
+            // ApplyLanguage (StarterMainForm.Language.cs) relabels the ribbon's collapse/expand button for the ribbon's state.
             using (StarterMainForm form = new StarterMainForm(new string[0], null))
             {
                 form.MainRibbon.Expanded = false;

@@ -11,7 +11,7 @@ using Microsoft.Win32;
 namespace App.Menus
 {
     /// <summary>
-    /// The starter's own helpers: language choice, per-user settings (the registry key that caf_choixPdtFrm also
+    /// The starter's own helpers: language choice, per-user settings (the registry key that FolderBrowserForm also
     /// uses), the central multi-dossier settings, plug-in file names, and the start gate of Program.Main.
     /// </summary>
     internal static class Localizer
@@ -85,8 +85,8 @@ namespace App.Menus
 
         /// <summary>
         /// Picks one of the three texts: English for the English code, Dutch for the Dutch code, else the French
-        /// (designer) text. The order (EN, NL, FR) is that of _Divers.Iif_langue: AF.cs:124 passes the texts that
-        /// _TorlevikForm.ApplyLanguage shows for the EN code, the NL code and by default.
+        /// (designer) text. The order (EN, NL, FR) is that of _Divers.Iif_langue: StarterMainForm.EngineCallbacks.cs passes the texts that
+        /// StarterMainForm.ApplyLanguage shows for the EN code, the NL code and by default.
         /// </summary>
         internal static string Translate(string lang, string english, string dutch, string french)
         {

@@ -10,7 +10,7 @@ namespace App.Menus
     internal static partial class MenuBuilder
     {
         // The Extra menu, shown to the users who have the right to it (MenuBuilder.TouchesMajuro): the tools of
-        // Delegates.cs and Torlevik_a03dd2da.cs and the dossier maintenance commands of MenuActions. ClearMenu finds
+        // MenuBuilder.ExtraMenuTools.cs and MenuBuilder.ExtraMenuHandlers.cs and the dossier maintenance commands of MenuActions. ClearMenu finds
         // it by its name, with UpdateParamToggleState on its PopupShowing and the Allowances item by its name.
         private static MenuElement BuildExtraMenu()
         {

@@ -58,7 +58,7 @@ namespace Torlevik.eu.torlevik.webservice
 
 namespace App.Menus
 {
-    // The completion arguments of the service's asynchronous calls, which the delegates of MaskedDrawingPanel.cs and
+    // The completion arguments of the service's asynchronous calls, which the delegates of ServiceTorlevikDelegates.cs and
     // Surrogate.cs name from App.Menus (only as types: no call of the proxy completes asynchronously).
 
     public class TestLicenceCompletedEventArgs : AsyncCompletedEventArgs
