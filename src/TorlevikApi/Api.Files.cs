@@ -239,7 +239,8 @@ namespace TorlevikApi
         public static Image BytesToImage(byte[] data)
         {
             using (MemoryStream stream = new MemoryStream(data))
-                return new Bitmap(Image.FromStream(stream));
+            using (Image streamImage = Image.FromStream(stream))
+                return new Bitmap(streamImage);
         }
     }
 }

@@ -325,11 +325,7 @@ namespace App.Menus
                                                     byte[] imageBytes = TorlevikApi.Api.SqlFileToBytes(imagePath);
                                                     if (imageBytes != null)
                                                     {
-                                                        using (MemoryStream imageStream = new MemoryStream(imageBytes))
-                                                        using (Image streamImage = Image.FromStream(imageStream))
-                                                        {
-                                                            image = new Bitmap(streamImage);
-                                                        }
+                                                        image = TorlevikApi.Api.BytesToImage(imageBytes);
                                                     }
                                                     else
                                                         image = ImageResources.nihil24;
