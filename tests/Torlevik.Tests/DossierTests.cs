@@ -4,6 +4,7 @@ using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using App.Menus;
 using TorlevikUi;
@@ -71,6 +72,33 @@ namespace Torlevik.Tests
                 Torlevik.Notify.NotifyAlertPim alert = Application.OpenForms.OfType<Torlevik.Notify.NotifyAlertPim>().Single();
                 Assert.Equal(new[] { "1", "ADMIN", "C0001" }, new[] { alert.ObjectCode, alert.OwnerCode, alert.ClientCode }.Select(s => s.Trim()));
                 alert.Close();
+            }
+        }
+
+        [Fact]
+        public void TheMailTickShowsTheUsersMailsInProgressAndTicksOn()
+        {
+            // the internal mail: mails (xa) of a user (cu), their lines (pl) on the send-mail action (an); ADMIN has one
+            // in progress and one waiting for him, JAN one in progress
+            using (Dossier dossier = Dossier.Create(sql, "DOS3", "CREATE TABLE xa (xa int, cu char(10), xasavedate datetime)\r\n" +
+                "CREATE TABLE pl (xa int, an int, plmailstate int, plproc int, plenddate datetime, plactorcu char(10))\r\n" +
+                "CREATE TABLE an (an int, anliproot varchar(60))\r\nINSERT INTO cu (cu) VALUES ('JAN')\r\n" +
+                "INSERT INTO an VALUES (1, 'util-mms-sendmail')\r\nINSERT INTO xa VALUES (7, 'ADMIN', '2026-03-02 10:00')\r\n" +
+                "INSERT INTO xa VALUES (8, 'JAN', '2026-03-02 11:00')\r\nINSERT INTO xa VALUES (9, 'JAN', '2026-03-01 09:00')\r\n" +
+                "INSERT INTO pl VALUES (7, 1, 0, 1, NULL, 'JAN')\r\nINSERT INTO pl VALUES (8, 1, 0, 1, NULL, 'ADMIN')\r\n" +
+                "INSERT INTO pl VALUES (9, 1, 0, 0, NULL, 'ADMIN')"))
+            using (StarterMainForm form = Dossier.MainWindow())
+            {
+                dossier.OpenIn(form);
+                GlobalSettings.AutoLoginUser = "ADMIN";
+                Assert.True(GlobalSettings.MainForm.Login(LoginModeEnum.ConnectFromRibbon));
+                typeof(StarterMainForm).GetMethod("OnMailTimerTick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { form.MailTimer, EventArgs.Empty });
+                Form mail = Application.OpenForms.OfType<TorlevikUi.Forms.Other.MMailForm>().Single();
+                // one window, for his mail in progress; its key names the user and the last mail waiting for him
+                Assert.Matches("^MMailForm\\(ADMIN *-2026-03-01 09:00, ADMIN *, 7, 1, " + Regex.Escape(new DateTime(2026, 3, 2, 10, 0, 0).ToString()) + "\\)$", mail.Text);
+                Assert.True(form.MailTimer.Enabled);
+                mail.Close();
+                form.MailTimer.Enabled = false;
             }
         }
     }

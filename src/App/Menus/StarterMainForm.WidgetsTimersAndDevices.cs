@@ -331,12 +331,12 @@ internal partial class StarterMainForm : RibbonBaseForm, TorlevikUi.Interfaces.I
         return;
 		MailTimer.Enabled = false;
 		string query =
-			" select count(xa.xa) TheCount" +
+			" select xa.cu, pl.plproc actioninprogress, xa.xa mmail, xa.xasavedate" +
 			" from xa" +
 			" join pl on xa.xa=pl.xa" +
 			" join an on pl.an=an.an" +
 			" join cu on cu.cu=xa.cu" +
-			" where cu.cu=xa.cu and pl.plmailstate<>8" +
+			" where cu.cu=@cu and pl.plmailstate<>8" +
 			" and an.anliproot='util-mms-sendmail' and pl.plproc>0 and pl.plenddate is null;" +
 			" select max(xa.xasavedate) as TheDate from xa" +
 			" join pl on xa.xa=pl.xa" +
